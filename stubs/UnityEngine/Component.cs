@@ -1,0 +1,95 @@
+// Stand-in for the engine's UnityEngine.Component, Behaviour and MonoBehaviour: the parts a
+// script is made of, with coroutines and Invoke run by the engine's frame loop.
+using System;
+using System.Collections;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        public GameObject gameObject { get; internal set; }
+
+        public Transform transform
+        {
+            get { return gameObject.transform; }
+        }
+
+        public override string name
+        {
+            get { return gameObject.name; }
+            set { gameObject.name = value; }
+        }
+
+        public T GetComponent<T>()
+        {
+            return gameObject.GetComponent<T>();
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return gameObject.GetComponent(type);
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return gameObject.GetComponentInChildren<T>();
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            return gameObject.GetComponentsInChildren<T>(includeInactive);
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        private bool _enabled = true;
+
+        public bool enabled
+        {
+            get { return _enabled; }
+            set
+            {
+                if (_enabled == value)
+                    return;
+                _enabled = value;
+                if (this is MonoBehaviour behaviour && gameObject.activeInHierarchy && behaviour.awoken)
+                    EngineLoop.Call(behaviour, value ? "OnEnable" : "OnDisable");
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return _enabled && gameObject.activeInHierarchy; }
+        }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken;
+        internal bool started;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            return EngineLoop.StartCoroutine(this, routine);
+        }
+
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            EngineLoop.StopCoroutines(this, c => c.routine == routine);
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            EngineLoop.StopCoroutines(this, c => c == routine);
+        }
+
+        public void Invoke(string methodName, float time)
+        {
+            EngineLoop.AddInvoke(this, methodName, time);
+        }
+
+    }
+}

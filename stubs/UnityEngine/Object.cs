@@ -1,0 +1,99 @@
+// Stand-in for the engine's UnityEngine.Object: the base of every engine object, with the
+// engine's "destroyed objects compare equal to null" rule and its find, destroy and clone calls.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        internal bool destroyed;
+        private string _name;
+
+        public virtual string name
+        {
+            get { return _name; }
+            set { _name = value; }
+        }
+
+        public override string ToString()
+        {
+            return (name ?? string.Empty) + " (" + GetType().Name + ")";
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Object o ? this == o : base.Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+        }
+
+        private static bool IsNull(Object o)
+        {
+            return ReferenceEquals(o, null) || o.destroyed;
+        }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aNull = IsNull(a), bNull = IsNull(b);
+            if (aNull || bNull)
+                return aNull && bNull;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b)
+        {
+            return !(a == b);
+        }
+
+        public static implicit operator bool(Object o)
+        {
+            return !IsNull(o);
+        }
+
+        public static void Destroy(Object obj)
+        {
+            Destroy(obj, 0f);
+        }
+
+        public static void Destroy(Object obj, float delay)
+        {
+            if (IsNull(obj))
+                return;
+            EngineLoop.ScheduleDestroy(obj, Time.time + delay);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (IsNull(obj))
+                return;
+            EngineLoop.DestroyNow(obj);
+        }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            // One scene is loaded for the whole run, so every object already outlives it.
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            return FindObjectsOfType(type).FirstOrDefault();
+        }
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T));
+        }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            return EngineLoop.LiveComponents()
+                .Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy)
+                .Cast<Object>().ToArray();
+        }
+    }
+}

@@ -1,0 +1,68 @@
+// Stand-in for the engine's UnityEngine.Transform: the parent and children of an object.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Transform : Component
+    {
+        private Transform _parent;
+        internal readonly List<Transform> children = new List<Transform>();
+
+        public Transform parent
+        {
+            get { return _parent; }
+            set { SetParent(value); }
+        }
+
+        public int childCount
+        {
+            get { return children.Count; }
+        }
+
+        public void SetParent(Transform newParent)
+        {
+            SetParent(newParent, true);
+        }
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            bool wasActive = gameObject.activeInHierarchy;
+            if (!ReferenceEquals(_parent, null))
+                _parent.children.Remove(this);
+            _parent = newParent;
+            if (!ReferenceEquals(newParent, null))
+                newParent.children.Add(this);
+            bool isActive = gameObject.activeInHierarchy;
+            if (!wasActive && isActive)
+                EngineLoop.Activate(gameObject);
+            else if (wasActive && !isActive)
+                EngineLoop.Deactivate(gameObject);
+        }
+
+        public Transform GetChild(int index)
+        {
+            return children[index];
+        }
+
+        public Transform Find(string name)
+        {
+            Transform current = this;
+            foreach (string part in name.Split('/'))
+            {
+                current = current.children.FirstOrDefault(c => c.name == part);
+                if (ReferenceEquals(current, null))
+                    return null;
+            }
+            return current;
+        }
+
+        internal IEnumerable<Transform> SelfAndDescendants()
+        {
+            yield return this;
+            foreach (Transform child in children.ToList())
+                foreach (Transform t in child.SelfAndDescendants())
+                    yield return t;
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine is one per process: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the host does, in a data folder of the test's own.</summary>
+internal sealed class GameRun
+{
+    public readonly string DataPath;
+    public readonly List<string> Log = new List<string>();
+
+    public GameRun(string dataPath = null)
+    {
+        DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(DataPath, "server"));
+    }
+
+    public GameRun Service(string fileName, string json)
+    {
+        File.WriteAllText(Path.Combine(DataPath, "server", fileName), json);
+        return this;
+    }
+
+    public GameRun Start(int frames = 10)
+    {
+        Log.Clear();
+        EngineLoop.Begin(DataPath);
+        Debug.LogWritten += Record;
+        new GameObject("CastleMobileStartup").AddComponent<CastleMobileStartup>();
+        EngineLoop.RunFrames(frames);
+        return this;
+    }
+
+    public void Quit()
+    {
+        EngineLoop.Pause(true);
+        EngineLoop.Quit();
+        Debug.LogWritten -= Record;
+    }
+
+    private void Record(string level, string text)
+    {
+        Log.Add(level + ": " + text);
+    }
+
+    public int IndexOf(string text)
+    {
+        return Log.FindIndex(line => line.Contains(text));
+    }
+}
