@@ -1,7 +1,6 @@
 // Temporary: the start adds these components, whose own files are not in the build yet. Each
 // class leaves this file when its issue brings its file in.
 public class CheatManager : SVSingletonBehaviour<CheatManager> { }
-public class GameProtoDatabase : SVSingletonBehaviour<GameProtoDatabase> { }
 public class LapserManager : SVSingletonBehaviour<LapserManager> { }
 public class GameEventManager : SVSingletonBehaviour<GameEventManager> { }
 public class GameHardwareManager : SVSingletonBehaviour<GameHardwareManager> { }

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using ProtoBuf;
 using ProtoBuf.Meta;
 public partial class SVProtoSerializer2: ProtoBuf.Meta.TypeModel {
@@ -1044,5 +1046,228 @@ public partial class SVProtoSerializer2: ProtoBuf.Meta.TypeModel {
       }
     }
     return result;
+  }
+
+  /// <summary>
+  /// The data file holds one ProtoDatabase; it is the only root type this model reads. The game
+  /// never writes the format.
+  /// </summary>
+  protected override int GetKeyImpl(Type key) {
+    return key == typeof(ProtoDatabase) ? 0 : -1;
+  }
+
+  protected override object Deserialize(int key, object value, ProtoReader source) {
+    return key == 0 ? ReadProtoDatabase(source) : null;
+  }
+
+  protected override void Serialize(int key, object value, ProtoWriter dest) {
+    throw new NotSupportedException("SVProtoSerializer2 only reads the data file.");
+  }
+
+  /// <summary>
+  /// Field 1 repeats one entry per record: the record's id and the record itself. The id becomes
+  /// the record's id; a later entry with the same id replaces an earlier one.
+  /// </summary>
+  static ProtoDatabase ReadProtoDatabase(ProtoReader reader) {
+    ProtoDatabase result = new ProtoDatabase();
+    int num;
+    while ((num = reader.ReadFieldHeader()) > 0) {
+      switch (num) {
+        case 1:
+          ProtoBuf.SubItemToken datasToken = ProtoReader.StartSubItem(reader);
+          KeyValuePair<string, ProtoData> entry = ReadKeyValuePair_System_String_ProtoData_(reader);
+          ProtoReader.EndSubItem(datasToken, reader);
+          if (entry.Key != null && entry.Value != null) {
+            entry.Value.id = entry.Key;
+            result.datas[entry.Key] = entry.Value;
+          }
+          break;
+        default:
+          reader.SkipField();
+          break;
+      }
+    }
+    return result;
+  }
+
+  static KeyValuePair<string, ProtoData> ReadKeyValuePair_System_String_ProtoData_(ProtoReader reader) {
+    string key = null;
+    ProtoData value = null;
+    int num;
+    while ((num = reader.ReadFieldHeader()) > 0) {
+      switch (num) {
+        case 1:
+          key = reader.ReadString();
+          break;
+        case 2:
+          value = ReadProtoData(ProtoReader.AppendBytes(null, reader));
+          break;
+        default:
+          reader.SkipField();
+          break;
+      }
+    }
+    return new KeyValuePair<string, ProtoData>(key, value);
+  }
+
+  static KeyValuePair<string, int> ReadKeyValuePair_System_String_System_Int32_(ProtoReader reader) {
+    string key = null;
+    int value = 0;
+    int num;
+    while ((num = reader.ReadFieldHeader()) > 0) {
+      switch (num) {
+        case 1:
+          key = reader.ReadString();
+          break;
+        case 2:
+          value = reader.ReadInt32();
+          break;
+        default:
+          reader.SkipField();
+          break;
+      }
+    }
+    return new KeyValuePair<string, int>(key, value);
+  }
+
+  /// <summary>
+  /// One record, from its message: the subtype field in it names the record's kind. A kind with a
+  /// Read method of its own is read by it; any other kind by protobuf-net's runtime model, which
+  /// knows every kind from [ProtoDerivedFromData].
+  /// </summary>
+  static ProtoData ReadProtoData(byte[] message) {
+    MethodInfo read;
+    ProtoReaders.TryGetValue(FindSubtypeNumber(message), out read);
+    using (MemoryStream ms = new MemoryStream(message)) {
+      if (read == null) {
+        return (ProtoData)RuntimeModel.Deserialize(ms, null, typeof(ProtoData));
+      }
+      using (ProtoReader reader = ProtoReader.Create(ms, null, null)) {
+        return (ProtoData)read.Invoke(null, new object[] { reader });
+      }
+    }
+  }
+
+  static int FindSubtypeNumber(byte[] message) {
+    using (MemoryStream ms = new MemoryStream(message))
+    using (ProtoReader reader = ProtoReader.Create(ms, null, null)) {
+      int num;
+      while ((num = reader.ReadFieldHeader()) > 0) {
+        if (ProtoDataSubtypes.ContainsKey(num)) {
+          return num;
+        }
+        reader.SkipField();
+      }
+    }
+    return 0;
+  }
+
+  static Dictionary<int, Type> _protoDataSubtypes;
+  static Dictionary<int, MethodInfo> _protoReaders;
+  static RuntimeTypeModel _runtimeModel;
+
+  /// <summary>
+  /// The kinds of record under ProtoData, by subtype number.
+  /// </summary>
+  static Dictionary<int, Type> ProtoDataSubtypes {
+    get {
+      if (_protoDataSubtypes == null) {
+        _protoDataSubtypes = new Dictionary<int, Type>();
+        foreach (Type type in typeof(ProtoData).Assembly.GetTypes()) {
+          ProtoDerivedFromDataAttribute derived = (ProtoDerivedFromDataAttribute)Attribute.GetCustomAttribute(type, typeof(ProtoDerivedFromDataAttribute), false);
+          if (derived != null && derived.BaseType == typeof(ProtoData)) {
+            _protoDataSubtypes[derived.Number] = type;
+          }
+        }
+      }
+      return _protoDataSubtypes;
+    }
+  }
+
+  static Dictionary<int, MethodInfo> ProtoReaders {
+    get {
+      if (_protoReaders == null) {
+        _protoReaders = new Dictionary<int, MethodInfo>();
+        foreach (KeyValuePair<int, Type> subtype in ProtoDataSubtypes) {
+          MethodInfo read = typeof(SVProtoSerializer2).GetMethod("Read" + subtype.Value.Name, BindingFlags.Static | BindingFlags.NonPublic, null, new Type[] { typeof(ProtoReader) }, null);
+          if (read != null) {
+            _protoReaders[subtype.Key] = read;
+          }
+        }
+      }
+      return _protoReaders;
+    }
+  }
+
+  static RuntimeTypeModel RuntimeModel {
+    get {
+      if (_runtimeModel == null) {
+        _runtimeModel = CreateRuntimeModel();
+      }
+      return _runtimeModel;
+    }
+  }
+
+  /// <summary>
+  /// protobuf-net's runtime model of the data file, with every subtype that [ProtoDerivedFromData]
+  /// names. The tool that writes the data file uses it too.
+  /// </summary>
+  public static RuntimeTypeModel CreateRuntimeModel() {
+    RuntimeTypeModel model = RuntimeTypeModel.Create();
+    foreach (Type type in typeof(ProtoData).Assembly.GetTypes()) {
+      ProtoDerivedFromDataAttribute derived = (ProtoDerivedFromDataAttribute)Attribute.GetCustomAttribute(type, typeof(ProtoDerivedFromDataAttribute), false);
+      if (derived != null) {
+        model.Add(derived.BaseType, true).AddSubType(derived.Number, type);
+      }
+    }
+    return model;
+  }
+
+  static ProtoExpression ReadProtoExpression(ProtoReader reader) {
+    ProtoExpression result = new ProtoExpression();
+    int num;
+    while ((num = reader.ReadFieldHeader()) > 0) {
+      switch (num) {
+        case 1:
+          result.expression = reader.ReadString();
+          break;
+        default:
+          reader.SkipField();
+          break;
+      }
+    }
+    return result;
+  }
+
+  static float ReadFloat(ProtoReader reader) {
+    return reader.ReadSingle();
+  }
+
+  static BoostOpType ReadBoostOpType(ProtoReader reader) {
+    return (BoostOpType)reader.ReadInt32();
+  }
+
+  static BoostOpAction ReadBoostOpAction(ProtoReader reader) {
+    return (BoostOpAction)reader.ReadInt32();
+  }
+
+  static BoostSource ReadBoostSource(ProtoReader reader) {
+    return (BoostSource)reader.ReadInt32();
+  }
+
+  static DLCBundleLocation ReadDLCBundleLocation(ProtoReader reader) {
+    return (DLCBundleLocation)reader.ReadInt32();
+  }
+
+  static DragonMerchantOrderLength ReadDragonMerchantOrderLength(ProtoReader reader) {
+    return (DragonMerchantOrderLength)reader.ReadInt32();
+  }
+
+  static MultiTendBehaviorOnFinish ReadMultiTendBehaviorOnFinish(ProtoReader reader) {
+    return (MultiTendBehaviorOnFinish)reader.ReadInt32();
+  }
+
+  static ComplexMerchantItemDifficulty ReadComplexMerchantItemDifficulty(ProtoReader reader) {
+    return (ComplexMerchantItemDifficulty)reader.ReadInt32();
   }
 }

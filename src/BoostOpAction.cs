@@ -1,0 +1,6 @@
+/// <summary>
+/// Kept in the game's data as a number; the data names no value of it.
+/// </summary>
+public enum BoostOpAction
+{
+}

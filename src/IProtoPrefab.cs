@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a kind of record; nothing is asked of it.
+/// </summary>
+public interface IProtoPrefab
+{
+}

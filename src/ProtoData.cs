@@ -1,0 +1,15 @@
+using ProtoBuf;
+
+/// <summary>
+/// One record of the game's data. Each kind of record is a subclass registered with
+/// [ProtoDerivedFromData]; id is the record's key in the database, sortKey orders records of a
+/// kind.
+/// </summary>
+[ProtoContract]
+public class ProtoData
+{
+	public string id { get; set; }
+
+	[ProtoMember(1, IsRequired = false)]
+	public int sortKey { get; set; }
+}

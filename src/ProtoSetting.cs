@@ -1,0 +1,29 @@
+using System.Globalization;
+using ProtoBuf;
+
+/// <summary>
+/// A named setting of the game's data. Its value is kept as text and read as the type the caller
+/// casts it to.
+/// </summary>
+[ProtoContract]
+[ProtoDerivedFromData(209, typeof(ProtoData))]
+public class ProtoSetting : ProtoData
+{
+	[ProtoMember(2, IsRequired = false)]
+	public string value { get; set; }
+
+	public static explicit operator string(ProtoSetting setting)
+	{
+		return setting.value;
+	}
+
+	public static explicit operator int(ProtoSetting setting)
+	{
+		return int.Parse(setting.value, CultureInfo.InvariantCulture);
+	}
+
+	public static explicit operator float(ProtoSetting setting)
+	{
+		return float.Parse(setting.value, CultureInfo.InvariantCulture);
+	}
+}

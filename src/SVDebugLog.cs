@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Reports to the game's log server. Here the log server is this program's console.
+/// </summary>
+public static class SVDebugLog
+{
+	public static void DelayedSplunkLog(string message, string category, string parameters)
+	{
+		Debug.Log("SplunkLog [" + category + "] " + message + " " + parameters);
+	}
+}

@@ -1,0 +1,33 @@
+// Stand-in for the engine's UnityEngine.Resources and TextAsset: assets loaded by name from the
+// Resources folder that the build copies beside the program.
+using System;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        public byte[] bytes { get; internal set; }
+    }
+
+    public static class Resources
+    {
+        public static string Folder
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
+        }
+
+        // The asset at path (no extension) under the Resources folder, or null where there is none.
+        public static T Load<T>(string path) where T : Object
+        {
+            string folder = Path.GetDirectoryName(Path.Combine(Folder, path));
+            string file = Directory.Exists(folder)
+                ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").OrderBy(f => f).FirstOrDefault()
+                : null;
+            if (file == null || !typeof(T).IsAssignableFrom(typeof(TextAsset)))
+                return null;
+            return (T)(Object)new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
+        }
+    }
+}
