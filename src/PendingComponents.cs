@@ -1,14 +1,11 @@
 // Temporary: the start adds these components, whose own files are not in the build yet. Each
 // class leaves this file when its issue brings its file in.
-public class CheatManager : SVSingletonBehaviour<CheatManager> { }
-public class LapserManager : SVSingletonBehaviour<LapserManager> { }
 public class GameEventManager : SVSingletonBehaviour<GameEventManager> { }
 public class GameHardwareManager : SVSingletonBehaviour<GameHardwareManager> { }
 public class FacebookEventManager : SVSingletonBehaviour<FacebookEventManager> { }
 public class FacebookRequestManager : SVSingletonBehaviour<FacebookRequestManager> { }
 public class GameMECOCoroutineManager : SVSingletonBehaviour<GameMECOCoroutineManager> { }
 public class SpeedSpellManager : SVSingletonBehaviour<SpeedSpellManager> { }
-public class SessionManager : SVSingletonBehaviour<SessionManager> { }
 public class BoostManager : SVSingletonBehaviour<BoostManager> { }
 public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager> { }
 public class MercenaryManager : SVSingletonBehaviour<MercenaryManager> { }
@@ -17,4 +14,3 @@ public class LeaderboardManager : SVSingletonBehaviour<LeaderboardManager> { }
 public class WatchToEarnManager : SVSingletonBehaviour<WatchToEarnManager> { }
 public class DayNightManager : SVSingletonBehaviour<DayNightManager> { }
 public class Spring2014Manager : SVSingletonBehaviour<Spring2014Manager> { }
-public class A2UManager : SVSingletonBehaviour<A2UManager> { }

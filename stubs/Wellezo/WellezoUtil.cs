@@ -1,4 +1,4 @@
-// Stand-in for the vendor SDK's dictionary helpers.
+// Stand-in for the vendor SDK's dictionary and string helpers.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,6 +11,28 @@ public static class WellezoUtil
         object value;
         if (dict == null || !dict.TryGetValue(key, out value) || value == null)
             return defaultValue;
+        return TryConvert(value, defaultValue);
+    }
+
+    public static TValue GetOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dict, TKey key, TValue defaultValue)
+    {
+        TValue value;
+        return dict != null && dict.TryGetValue(key, out value) ? value : defaultValue;
+    }
+
+    // The list under key, its elements converted to T; an empty list where there is none.
+    public static List<T> GetList<T>(this Dictionary<string, object> dict, string key)
+    {
+        var list = new List<T>();
+        object value;
+        if (dict != null && dict.TryGetValue(key, out value) && value is System.Collections.IEnumerable items && !(value is string))
+            foreach (object item in items)
+                list.Add(TryConvert(item, default(T)));
+        return list;
+    }
+
+    private static T TryConvert<T>(object value, T defaultValue)
+    {
         if (value is T)
             return (T)value;
         try
@@ -21,5 +43,19 @@ public static class WellezoUtil
         {
             return defaultValue;
         }
+    }
+
+    // The text before the first separator, or all of it where there is none.
+    public static string BeforeFirst(this string text, char separator)
+    {
+        int index = text.IndexOf(separator);
+        return index < 0 ? text : text.Substring(0, index);
+    }
+
+    // The text after the first separator, or an empty string where there is none.
+    public static string AfterFirst(this string text, char separator)
+    {
+        int index = text.IndexOf(separator);
+        return index < 0 ? string.Empty : text.Substring(index + 1);
     }
 }

@@ -1,0 +1,7 @@
+/// <summary>
+/// A part of the game that makes the device notifications (reminders) it wants sent.
+/// </summary>
+public interface INotificationGenerator
+{
+	void GenerateNotifications();
+}

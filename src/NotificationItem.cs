@@ -1,0 +1,7 @@
+/// <summary>
+/// One device notification, due at triggerTimeSeconds.
+/// </summary>
+public class NotificationItem
+{
+	public long triggerTimeSeconds { get; set; }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the engine's UnityEngine.Mathf: the maths helpers scripts call.
+namespace UnityEngine
+{
+    public static class Mathf
+    {
+        public static int Min(int a, int b)
+        {
+            return a < b ? a : b;
+        }
+
+        public static int Max(int a, int b)
+        {
+            return a > b ? a : b;
+        }
+
+        public static int Clamp(int value, int min, int max)
+        {
+            return value < min ? min : value > max ? max : value;
+        }
+    }
+}
