@@ -10,6 +10,31 @@ public static class Program
         var db = new ProtoDatabase();
         // Settings that the game reads at its start.
         Setting(db, "EntityLoadBalance", "10");
+        Setting(db, "HardCostCurrency", "gem");
+        Setting(db, "SoftCostCurrency", "coin");
+
+        // Loot tables: fixed drops always come; random drops come at their rate (0 shows in the
+        // UI only), or once in each deck of deckSize cards.
+        db.datas["lt_chest"] = new ProtoLootTable
+        {
+            fixedDrops = new[] { Fixed("coin", 10) },
+            randomDrops = new[]
+            {
+                new ProtoRandomLootInfo { item = "gem", amount = 1, DropRate = 0.1f },
+                new ProtoRandomLootInfo { item = "gem", amount = 1, DropRate = 0.15f },
+                new ProtoRandomLootInfo { item = "potion", amount = 1, deckSize = 4 },
+                new ProtoRandomLootInfo { item = "banner", amount = 1, DropRate = 0f },
+            },
+        };
+        db.datas["lt_wood"] = new ProtoLootTable { fixedDrops = new[] { Fixed("wood", 5) } };
+        db.datas["lt_stone"] = new ProtoLootTable { fixedDrops = new[] { Fixed("stone", 3) } };
+        db.datas["lt_egg_red"] = new ProtoLootTable { fixedDrops = new[] { Fixed("red_dragon", 1) } };
+        db.datas["lt_egg_blue"] = new ProtoLootTable { fixedDrops = new[] { Fixed("blue_dragon", 1) } };
+        // Techniques, one of each kind, over those tables.
+        Technique(db, "ltt_standard", LootTechniqueType.Standard, new ProtoLootStandardTechniqueData { lootTables = new[] { "lt_wood", "lt_stone" } });
+        Technique(db, "ltt_drop_one", LootTechniqueType.DropN, new ProtoLootDropNTechniqueData { lootTables = new[] { "lt_wood", "lt_stone" }, dropCount = 1 });
+        Technique(db, "ltt_egg_hatch", LootTechniqueType.CollectionHatch, new ProtoLootCollectionHatchTechniqueData { lootTables = new[] { "lt_egg_red", "lt_egg_blue" } });
+        Technique(db, "ltt_random_table", LootTechniqueType.RandomTable, new ProtoLootRandomTableTechniqueData { lootTables = new[] { "lt_wood", "lt_stone" } });
 
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "Game.slnx")))
@@ -24,5 +49,15 @@ public static class Program
     private static void Setting(ProtoDatabase db, string name, string value)
     {
         db.datas[name] = new ProtoSetting { value = value };
+    }
+
+    private static ProtoFixedLootInfo Fixed(string item, int amount)
+    {
+        return new ProtoFixedLootInfo { item = item, amount = amount };
+    }
+
+    private static void Technique(ProtoDatabase db, string name, LootTechniqueType type, ProtoLootTechniqueData data)
+    {
+        db.datas[name] = new ProtoLootTableTechnique { techniqueType = type, techniqueData = data };
     }
 }

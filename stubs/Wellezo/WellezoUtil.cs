@@ -58,4 +58,25 @@ public static class WellezoUtil
         int index = text.IndexOf(separator);
         return index < 0 ? string.Empty : text.Substring(index + 1);
     }
+
+    // Adds amount to what the dictionary holds under key.
+    public static void AddWith(this Dictionary<string, int> dict, string key, int amount)
+    {
+        int current;
+        dict.TryGetValue(key, out current);
+        dict[key] = current + amount;
+    }
+
+    // A saved number in a form that is not plain to read; UnobfuscateInt turns it back.
+    public static string Obfuscate(this int value)
+    {
+        return (value ^ ObfuscationMask).ToString("x8", CultureInfo.InvariantCulture);
+    }
+
+    public static int UnobfuscateInt(this string text)
+    {
+        return int.Parse(text, NumberStyles.HexNumber, CultureInfo.InvariantCulture) ^ ObfuscationMask;
+    }
+
+    private const int ObfuscationMask = 0x2E5A3C71;
 }
