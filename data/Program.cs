@@ -13,6 +13,11 @@ public static class Program
         Setting(db, "HardCostCurrency", "gem");
         Setting(db, "SoftCostCurrency", "coin");
 
+        // Items.
+        foreach (string item in new[] { "coin", "gem", "potion", "banner", "wood", "stone", "red_dragon", "blue_dragon" })
+            db.datas[item] = new ProtoInventoryItem { hardCashPrice = 1, sellPrice = 1 };
+        db.datas["chest"] = new ProtoInventoryItem { hardCashPrice = 5, lootTableId = "lt_chest" };
+
         // Loot tables: fixed drops always come; random drops come at their rate (0 shows in the
         // UI only), or once in each deck of deckSize cards.
         db.datas["lt_chest"] = new ProtoLootTable

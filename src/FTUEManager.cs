@@ -1,6 +1,16 @@
 /// <summary>
-/// Added at the start by CastleMobileStartup; nothing in the game calls on it yet.
+/// The first-time user experience (the tutorial). It is active while the game is in the forced
+/// quest flow, and complete once the player's FTUEComplete flag is set.
 /// </summary>
 public class FTUEManager : SVSingletonBehaviour<FTUEManager>
 {
+	public static bool IsFTUEComplete()
+	{
+		return GameInventoryManager.Instance != null && GameInventoryManager.Instance.GetFlag("FTUEComplete") > 0;
+	}
+
+	public static bool IsFTUEActive()
+	{
+		return SVSingletonBehaviour<SVGameStateManager>.Instance.CurrentState() is ForcedQuestFlowState;
+	}
 }

@@ -1,7 +1,9 @@
 using ProtoBuf;
+using Wellezo.Zdk.ZLocalization;
 
 /// <summary>
-/// An item the player can hold: its price in premium currency and what it sells for.
+/// An item the player can hold: its price in premium currency, what it sells for, and the loot
+/// table it gives when opened.
 /// </summary>
 [ProtoContract]
 [ProtoDerivedFromData(200, typeof(ProtoData))]
@@ -12,4 +14,15 @@ public class ProtoInventoryItem : ProtoData
 
 	[ProtoMember(3, IsRequired = false)]
 	public int sellPrice { get; set; }
+
+	[ProtoMember(4, IsRequired = false)]
+	public string lootTableId { get; set; }
+
+	/// <summary>
+	/// The item's name as the player reads it, for count of it.
+	/// </summary>
+	public string GetItemNameToken(int count)
+	{
+		return ZLoc.T2("Items", id, "count", count);
+	}
 }

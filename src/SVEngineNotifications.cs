@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// Events of the engine's side of the game.
@@ -7,6 +8,20 @@ public static class SVEngineNotifications
 {
 	/// <summary>Raised once the player's saved progress has been restored.</summary>
 	public static event Action GameDidLoad;
+
+	/// <summary>Raised when the placement of an entity ends, with whether it was placed.</summary>
+	public static event Action<GameObject, bool> PlacementDone;
+
+	/// <summary>Raised when the engine destroys every entity of the land.</summary>
+	public static event Action OnDestroyAll;
+
+	public static void RaisePlacementDone(GameObject entity, bool result)
+	{
+		if (PlacementDone != null)
+		{
+			PlacementDone(entity, result);
+		}
+	}
 
 	public static void RaiseGameDidLoad()
 	{

@@ -4,5 +4,8 @@
 /// </summary>
 public static class SVEntityChunkManager
 {
+	/// <summary>Raised when the entities added to the land have all loaded.</summary>
+	public static event System.Action LoadAddedEntitiesComplete;
+
 	public static int EntityLoadBalance { get; set; }
 }

@@ -9,6 +9,26 @@ public static class SVGameNotifications
 
 	public static event Action<string, int> FlagSet;
 
+	public static event Action<string, IProtoMarketItem, string> MarketBuyComplete;
+
+	public static event Action<bool> EnableGameBoard;
+
+	public static void RaiseMarketBuyComplete(string itemId, IProtoMarketItem item, string category)
+	{
+		if (MarketBuyComplete != null)
+		{
+			MarketBuyComplete(itemId, item, category);
+		}
+	}
+
+	public static void RaiseEnableGameBoard(bool enable)
+	{
+		if (EnableGameBoard != null)
+		{
+			EnableGameBoard(enable);
+		}
+	}
+
 	public static void RaiseCheatDetected(CheatManager.CheatTypes cheatType)
 	{
 		if (CheatDetected != null)

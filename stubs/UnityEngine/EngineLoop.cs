@@ -41,6 +41,8 @@ namespace UnityEngine
             _coroutines.Clear();
             _invokes.Clear();
             _destroys.Clear();
+            Input.pressed.Clear();
+            pressedNextFrame.Clear();
             Time.time = 0f;
             Time.deltaTime = 0f;
             Time.frameCount = 0;
@@ -53,8 +55,19 @@ namespace UnityEngine
                 Frame();
         }
 
+        // The device's key goes down in the next frame, and up after it.
+        public static void PressKey(KeyCode key)
+        {
+            pressedNextFrame.Add(key);
+        }
+
+        private static readonly HashSet<KeyCode> pressedNextFrame = new HashSet<KeyCode>();
+
         public static void Frame()
         {
+            Input.pressed.Clear();
+            Input.pressed.UnionWith(pressedNextFrame);
+            pressedNextFrame.Clear();
             Time.deltaTime = FrameSeconds;
             Time.time += Time.deltaTime;
             Time.frameCount++;

@@ -75,13 +75,25 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            Component component = (Component)Activator.CreateInstance(componentType, true);
-            component.gameObject = this;
-            components.Add(component);
+            foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(required.type) == null)
+                    AddComponent(required.type);
+            Component component = Attach(componentType);
             if (activeInHierarchy)
                 EngineLoop.Wake(component);
             return component;
         }
+
+        internal Component Attach(Type componentType)
+        {
+            Component component = (Component)Activator.CreateInstance(componentType, true);
+            component.gameObject = this;
+            components.Add(component);
+            return component;
+        }
+
+        // A prefab loaded by Resources: not part of the scene until it is instantiated.
+        internal bool isPrefabAsset;
 
         public T GetComponent<T>()
         {

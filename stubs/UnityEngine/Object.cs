@@ -74,6 +74,22 @@ namespace UnityEngine
             EngineLoop.DestroyNow(obj);
         }
 
+        // A copy of an object with its children and components; of a component, the copy's
+        // component.
+        public static Object Instantiate(Object original)
+        {
+            if (original is GameObject o)
+                return Prefab.Clone(o);
+            Component c = (Component)original;
+            GameObject clone = Prefab.Clone(c.gameObject);
+            return clone.components[c.gameObject.components.IndexOf(c)];
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Instantiate((Object)original);
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             // One scene is loaded for the whole run, so every object already outlives it.

@@ -1,5 +1,6 @@
 // Stand-in for the engine's UnityEngine.Resources and TextAsset: assets loaded by name from the
-// Resources folder that the build copies beside the program.
+// Resources folder that the build copies beside the program: prefabs (see Prefab.cs), and any
+// other file as a TextAsset of its bytes.
 using System;
 using System.IO;
 using System.Linq;
@@ -25,9 +26,15 @@ namespace UnityEngine
             string file = Directory.Exists(folder)
                 ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").OrderBy(f => f).FirstOrDefault()
                 : null;
+            if (file != null && file.EndsWith(".prefab") && typeof(T).IsAssignableFrom(typeof(GameObject)))
+                return (T)(Object)Prefab.Load(path, file);
             if (file == null || !typeof(T).IsAssignableFrom(typeof(TextAsset)))
                 return null;
             return (T)(Object)new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
+        }
+
+        public static void UnloadUnusedAssets()
+        {
         }
     }
 }

@@ -6,5 +6,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
     }
 }

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// A tooltip: a prefab with a label, shown at an anchor.
+/// </summary>
+public class SVTooltip : MonoBehaviour
+{
+	public UILabel Label;
+
+	public static SVTooltip AddTooltip(GameObject anchor, GameObject prefab, string text)
+	{
+		GameObject tooltip = (GameObject)Instantiate(prefab);
+		tooltip.transform.parent = anchor.transform;
+		SVTooltip component = tooltip.GetComponent<SVTooltip>();
+		component.Label.text = text;
+		return component;
+	}
+}

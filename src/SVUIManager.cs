@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Opens the game's screens (dialogs) from their prefabs, by name (Resources/Dialogs/name), by
+/// prefab or by the type of their component, keeps them stacked in the order they opened, and
+/// closes them.
+/// </summary>
+public class SVUIManager : SVSingletonBehaviour<SVUIManager>
+{
+	private const string DialogFolder = "Dialogs/";
+
+	private readonly List<SVDialog> _openDialogs = new List<SVDialog>();
+
+	public bool UseDynamicDoobers { get; set; }
+
+	public GameObject OpenDialogByName(string dialogName, bool animate = true)
+	{
+		GameObject prefab = SVAssetManager.Load<GameObject>(DialogFolder + dialogName);
+		if (prefab == null)
+		{
+			Debug.LogError("No dialog prefab " + DialogFolder + dialogName);
+			return null;
+		}
+		return OpenDialog(prefab);
+	}
+
+	public GameObject OpenDialog(GameObject prefab)
+	{
+		GameObject dialog = (GameObject)Instantiate(prefab);
+		dialog.transform.parent = transform;
+		SVDialog svDialog = dialog.GetComponent<SVDialog>() ?? dialog.AddComponent<SVDialog>();
+		_openDialogs.Add(svDialog);
+		return dialog;
+	}
+
+	public T OpenCustomDialog<T>() where T : Component
+	{
+		GameObject dialog = OpenDialogByName(typeof(T).Name);
+		return dialog == null ? null : dialog.GetComponent<T>();
+	}
+
+	public void CloseDialog(GameObject dialog, bool animate = true)
+	{
+		_openDialogs.RemoveAll(d => d == null || d.gameObject == dialog);
+		Destroy(dialog);
+	}
+
+	public bool AnyOpenDialogs()
+	{
+		_openDialogs.RemoveAll(d => d == null);
+		return _openDialogs.Count > 0;
+	}
+
+	public IEnumerable<SVDialog> GetOpenDialogs()
+	{
+		return _openDialogs.FindAll(d => d != null);
+	}
+}

@@ -1,0 +1,6 @@
+// Stand-in for the NGUI toolkit's base widget: a part of a screen. Nothing is drawn.
+using UnityEngine;
+
+public class UIWidget : MonoBehaviour
+{
+}

@@ -1,0 +1,23 @@
+// Stand-ins for the engine's script attributes.
+using System;
+
+namespace UnityEngine
+{
+    // Adding the component adds the components it requires first.
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public readonly Type type;
+
+        public RequireComponent(Type requiredComponent)
+        {
+            type = requiredComponent;
+        }
+    }
+
+    // A private field that prefabs set and Instantiate copies.
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for the vendor SDK's localisation: the strings of a file (Dialogs, Items, ...) are a
+// JSON object of keys and texts in the game's Resources at ZLoc/<file>. A text names its
+// parameters in braces, {amount}; T2 takes them as name and value pairs. A key with no text
+// shows as the key.
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+namespace Wellezo.Zdk.ZLocalization
+{
+    public static class ZLoc
+    {
+        private static readonly Dictionary<string, Dictionary<string, object>> _files = new Dictionary<string, Dictionary<string, object>>();
+
+        public static string T(string file, string key)
+        {
+            Dictionary<string, object> strings;
+            if (!_files.TryGetValue(file, out strings))
+            {
+                TextAsset asset = Resources.Load<TextAsset>("ZLoc/" + file);
+                strings = asset == null ? null : ZMiniJSON.Json.Deserialize(Encoding.UTF8.GetString(asset.bytes)) as Dictionary<string, object>;
+                strings = strings ?? new Dictionary<string, object>();
+                _files[file] = strings;
+            }
+            object text;
+            return strings.TryGetValue(key, out text) && text is string ? (string)text : key;
+        }
+
+        public static string T2(string file, string key, params object[] args)
+        {
+            string text = T(file, key);
+            for (int i = 0; i + 1 < args.Length; i += 2)
+                text = text.Replace("{" + args[i] + "}", System.Convert.ToString(args[i + 1], System.Globalization.CultureInfo.InvariantCulture));
+            return text;
+        }
+    }
+}
