@@ -1,14 +1,11 @@
 // Temporary: the start adds these components, whose own files are not in the build yet. Each
 // class leaves this file when its issue brings its file in.
 public class GameEventManager : SVSingletonBehaviour<GameEventManager> { }
-public class FacebookEventManager : SVSingletonBehaviour<FacebookEventManager> { }
 public class FacebookRequestManager : SVSingletonBehaviour<FacebookRequestManager> { }
-public class GameMECOCoroutineManager : SVSingletonBehaviour<GameMECOCoroutineManager> { }
 public class SpeedSpellManager : SVSingletonBehaviour<SpeedSpellManager> { }
 public class BoostManager : SVSingletonBehaviour<BoostManager> { }
 public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager> { }
 public class MercenaryManager : SVSingletonBehaviour<MercenaryManager> { }
 public class LeaderboardManager : SVSingletonBehaviour<LeaderboardManager> { }
 public class WatchToEarnManager : SVSingletonBehaviour<WatchToEarnManager> { }
-public class DayNightManager : SVSingletonBehaviour<DayNightManager> { }
 public class Spring2014Manager : SVSingletonBehaviour<Spring2014Manager> { }

@@ -9,6 +9,9 @@ public static class SVGameNotifications
 
 	public static event Action<string, int> FlagSet;
 
+	/// <summary>Raised when the player finishes the tutorial.</summary>
+	public static event Action FTUEComplete;
+
 	public static event Action<string, IProtoMarketItem, string> MarketBuyComplete;
 
 	public static event Action<bool> EnableGameBoard;

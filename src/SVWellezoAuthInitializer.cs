@@ -12,6 +12,7 @@ public class SVWellezoAuthInitializer : SVSingletonBehaviour<SVWellezoAuthInitia
 		WellezoUsersession session = WellezoAuth.SignIn();
 		SVGameManager.PlayerID = session.PlayerId;
 		Debug.Log("Signed in as player " + session.PlayerId);
+		SVEngineNotifications.RaiseAuthenticate(session, !session.IsNew);
 		yield break;
 	}
 }

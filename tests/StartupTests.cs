@@ -12,6 +12,7 @@ public class StartupTests
         int game = run.IndexOf("Startup: running SVGameManager");
         Assert.True(auth >= 0 && auth < experiments && experiments < game, string.Join("\n", run.Log));
         Assert.True(run.IndexOf("Startup: SVGameManager finished") > game);
+        Assert.True(run.IndexOf("FacebookAuth: event fb_mobile_complete_registration") > auth);
         Assert.NotNull(GameObject.Find("CastleMobileStartup").GetComponent<GameArtSwap>());
         Assert.Same(SVSingletonBehaviour<SVGameManager>.Instance.ArtSwap, GameObject.Find("CastleMobileStartup").GetComponent<GameArtSwap>());
         run.Quit();
