@@ -15,7 +15,7 @@ internal sealed class GameRun
 
     public GameRun(string dataPath = null)
     {
-        DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        DataPath = dataPath ?? Path.Combine(AppContext.BaseDirectory, "test-data", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(DataPath, "server"));
     }
 
