@@ -14,8 +14,8 @@ public static class Program
         Setting(db, "SoftCostCurrency", "coin");
 
         // Items.
-        foreach (string item in new[] { "coin", "gem", "potion", "banner", "wood", "stone", "red_dragon", "blue_dragon" })
-            db.datas[item] = new ProtoInventoryItem { hardCashPrice = 1, sellPrice = 1 };
+        foreach (string item in new[] { "coin", "gem", "crown", "potion", "banner", "wood", "stone", "red_dragon", "blue_dragon" })
+            db.datas[item] = new ProtoInventoryItem { hardCashPrice = 1, sellPrice = 1, icon = "icon_" + item };
         db.datas["chest"] = new ProtoInventoryItem { hardCashPrice = 5, lootTableId = "lt_chest" };
 
         // Loot tables: fixed drops always come; random drops come at their rate (0 shows in the
@@ -35,6 +35,13 @@ public static class Program
         db.datas["lt_stone"] = new ProtoLootTable { fixedDrops = new[] { Fixed("stone", 3) } };
         db.datas["lt_egg_red"] = new ProtoLootTable { fixedDrops = new[] { Fixed("red_dragon", 1) } };
         db.datas["lt_egg_blue"] = new ProtoLootTable { fixedDrops = new[] { Fixed("blue_dragon", 1) } };
+        // Watch to earn: the first ad at the magic house gives crowns, the later ones may give a gem.
+        db.datas["WatchToEarn_Magnus_First"] = new ProtoLootTable { fixedDrops = new[] { Fixed("crown", 5) } };
+        db.datas["WatchToEarn_Magnus_Subsequent"] = new ProtoLootTable
+        {
+            fixedDrops = new[] { Fixed("crown", 1) },
+            randomDrops = new[] { new ProtoRandomLootInfo { item = "gem", amount = 1, DropRate = 0.2f } },
+        };
         // Techniques, one of each kind, over those tables.
         Technique(db, "ltt_standard", LootTechniqueType.Standard, new ProtoLootStandardTechniqueData { lootTables = new[] { "lt_wood", "lt_stone" } });
         Technique(db, "ltt_drop_one", LootTechniqueType.DropN, new ProtoLootDropNTechniqueData { lootTables = new[] { "lt_wood", "lt_stone" }, dropCount = 1 });

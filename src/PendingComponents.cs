@@ -7,5 +7,4 @@ public class BoostManager : SVSingletonBehaviour<BoostManager> { }
 public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager> { }
 public class MercenaryManager : SVSingletonBehaviour<MercenaryManager> { }
 public class LeaderboardManager : SVSingletonBehaviour<LeaderboardManager> { }
-public class WatchToEarnManager : SVSingletonBehaviour<WatchToEarnManager> { }
 public class Spring2014Manager : SVSingletonBehaviour<Spring2014Manager> { }

@@ -18,6 +18,9 @@ public class ProtoInventoryItem : ProtoData
 	[ProtoMember(4, IsRequired = false)]
 	public string lootTableId { get; set; }
 
+	[ProtoMember(5, IsRequired = false)]
+	public string icon { get; set; }
+
 	/// <summary>
 	/// The item's name as the player reads it, for count of it.
 	/// </summary>

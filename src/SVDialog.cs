@@ -6,6 +6,9 @@ using UnityEngine;
 /// </summary>
 public class SVDialog : MonoBehaviour
 {
+	/// <summary>Called when SVUIManager closes the screen.</summary>
+	public System.Action CloseDelegate;
+
 	public virtual void OnBackButton()
 	{
 		SVUIManager.Instance.CloseDialog(gameObject);

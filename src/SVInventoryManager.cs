@@ -32,6 +32,14 @@ public class SVInventoryManager : SVSingletonBehaviour<SVInventoryManager>, IUse
 		InventoryList.GetOrCreate(inventoryName).Add(itemName, count, reason);
 	}
 
+	/// <summary>
+	/// Gives the player amount of a currency.
+	/// </summary>
+	public void Credit(string currency, int amount, string reason)
+	{
+		Add(CurrencyInventoryName, currency, amount, reason);
+	}
+
 	public SVTransaction BeginTransaction(string reason)
 	{
 		return new SVTransaction(this, reason);

@@ -24,3 +24,13 @@ public class SVSingletonBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 		}
 	}
 }
+
+namespace Wellezo.Core.Util
+{
+	/// <summary>
+	/// The same singleton under the name the vendor's code gives it.
+	/// </summary>
+	public class SVSingletonBehaviour<T> : global::SVSingletonBehaviour<T> where T : MonoBehaviour
+	{
+	}
+}

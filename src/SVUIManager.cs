@@ -42,8 +42,13 @@ public class SVUIManager : SVSingletonBehaviour<SVUIManager>
 
 	public void CloseDialog(GameObject dialog, bool animate = true)
 	{
+		SVDialog svDialog = _openDialogs.Find(d => d != null && d.gameObject == dialog);
 		_openDialogs.RemoveAll(d => d == null || d.gameObject == dialog);
 		Destroy(dialog);
+		if (svDialog != null && svDialog.CloseDelegate != null)
+		{
+			svDialog.CloseDelegate();
+		}
 	}
 
 	public bool AnyOpenDialogs()

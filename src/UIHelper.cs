@@ -19,4 +19,9 @@ public static class UIHelper
 		}
 		return null;
 	}
+
+	public static void SetIcon(string icon, UISprite sprite)
+	{
+		sprite.spriteName = icon;
+	}
 }

@@ -3,11 +3,12 @@
 //   { "name": "MDSDialog",
 //     "components": { "MDSDialog": { "TitleLabel": "Title", "ItemLabels": ["gold", "gems"] } },
 //     "children": [ { "name": "Title", "components": { "UILabel": {} } } ] }
-// A field naming an object or component takes the child at that path ("." is the object
-// itself, "@path" another prefab); any other field takes the value as it is. Components are
+// A field naming an object or component takes the object at that path below the component's
+// own ("." is the object itself, "/path" starts at the prefab's root, "@path" is another
+// prefab); any other field takes the value as it is. Components are
 // found by their class name, as the engine finds a scene's scripts. Instantiate clones an object
-// with its children, components and the fields the engine keeps (public or [SerializeField]),
-// pointing references inside the object at their clones.
+// with its children, components and the fields the engine keeps (public or [SerializeField], not
+// delegates), pointing references inside the object at their clones.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,7 +35,7 @@ namespace UnityEngine
                 prefab = Build(json.RootElement, null, fields);
                 prefab.isPrefabAsset = true;
                 foreach (var field in fields)
-                    SetMember(field.Key, field.Value.Name, Resolve(prefab, field.Value.Value, MemberType(field.Key, field.Value.Name)));
+                    SetMember(field.Key, field.Value.Name, Resolve(prefab, field.Key.gameObject, field.Value.Value, MemberType(field.Key, field.Value.Name)));
             }
             _loaded[path] = prefab;
             return prefab;
@@ -88,7 +89,7 @@ namespace UnityEngine
                 ((PropertyInfo)member).SetValue(target, value);
         }
 
-        private static object Resolve(GameObject root, JsonElement value, Type type)
+        private static object Resolve(GameObject root, GameObject owner, JsonElement value, Type type)
         {
             if (type.IsArray)
             {
@@ -96,14 +97,16 @@ namespace UnityEngine
                 JsonElement[] items = value.EnumerateArray().ToArray();
                 Array array = Array.CreateInstance(elementType, items.Length);
                 for (int i = 0; i < items.Length; i++)
-                    array.SetValue(Resolve(root, items[i], elementType), i);
+                    array.SetValue(Resolve(root, owner, items[i], elementType), i);
                 return array;
             }
             if (typeof(Object).IsAssignableFrom(type))
             {
                 string path = value.GetString();
                 GameObject o = path.StartsWith("@") ? Resources.Load<GameObject>(path.Substring(1))
-                    : path == "." ? root : root.transform.Find(path)?.gameObject;
+                    : path == "." ? owner
+                    : path.StartsWith("/") ? root.transform.Find(path.Substring(1))?.gameObject
+                    : owner.transform.Find(path)?.gameObject;
                 if (o == null)
                     throw new InvalidOperationException("No object " + path + " for " + root.name);
                 return type == typeof(GameObject) ? o : (object)o.GetComponent(type);
@@ -150,7 +153,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                         yield return f;
         }
 

@@ -1,0 +1,14 @@
+// Stand-in for the NGUI toolkit's UISprite: keeps the name of the sprite it shows.
+using UnityEngine;
+
+public class UISprite : UIWidget
+{
+    [SerializeField]
+    private string mSpriteName = string.Empty;
+
+    public string spriteName
+    {
+        get { return mSpriteName; }
+        set { mSpriteName = value; }
+    }
+}
