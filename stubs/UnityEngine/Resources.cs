@@ -14,7 +14,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static string Folder
+        internal static string Folder
         {
             get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
         }
