@@ -33,6 +33,20 @@ public class SaveTests
     }
 
     [Fact]
+    public void AClockTurnedBackMoreThanThreeHoursIsCountedAsACheat()
+    {
+        long later = SVTime.CurrentUnix() + 4 * 3600;
+        var run = new GameRun().Service("account.json", Account)
+            .Service("userblob-42.json", "{\"CheatManager\": {\"lastRecordedTimestamp\": " + later + "}}")
+            .Start();
+        Assert.False(CheatManager.Instance.IsCheater);
+        EngineLoop.RunFrames((int)(61 / EngineLoop.FrameSeconds));
+        Assert.True(CheatManager.Instance.IsCheater);
+        Assert.True(new ProtoExpression { expression = "IsCheater('TimeAdvance')" }.EvaluateOrDefault(false));
+        run.Quit();
+    }
+
+    [Fact]
     public void DayNightParticlesStayOffOutsideTheExperiment()
     {
         var run = new GameRun().Service("account.json", Account).Start();
