@@ -1,6 +1,58 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
 /// <summary>
-/// Added at the start by CastleMobileStartup; nothing in the game calls on it yet.
+/// Opens the game's screens, at once or in turn: queued screens open one at a time, each once no
+/// screen is open.
 /// </summary>
 public class DialogManager : SVSingletonBehaviour<DialogManager>
 {
+	private readonly Queue<Action> _queue = new Queue<Action>();
+
+	public GameObject OpenDialogByName(string dialogName)
+	{
+		return SVUIManager.Instance.OpenDialogByName(dialogName);
+	}
+
+	public T OpenCustomDialog<T>() where T : Component
+	{
+		return SVUIManager.Instance.OpenCustomDialog<T>();
+	}
+
+	/// <summary>
+	/// Queues the opening of a screen; onOpened gets its dialog (null where it has no prefab).
+	/// </summary>
+	public void QueueDialogByName(string dialogName, Action<SVDialog> onOpened)
+	{
+		Add(() =>
+		{
+			GameObject dialog = OpenDialogByName(dialogName);
+			if (onOpened != null)
+			{
+				onOpened(dialog == null ? null : dialog.GetComponent<SVDialog>());
+			}
+		});
+	}
+
+	/// <summary>
+	/// Queues an action that opens a screen.
+	/// </summary>
+	public void Add(Action openDialog)
+	{
+		_queue.Enqueue(openDialog);
+	}
+
+	public bool AnyQueuedDialogs()
+	{
+		return _queue.Count > 0;
+	}
+
+	private void Update()
+	{
+		if (_queue.Count > 0 && !SVUIManager.Instance.AnyOpenDialogs())
+		{
+			_queue.Dequeue()();
+		}
+	}
 }

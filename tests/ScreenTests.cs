@@ -63,6 +63,23 @@ public class ScreenTests
     }
 
     [Fact]
+    public void QueuedScreensOpenOneAtATime()
+    {
+        var run = new GameRun().Start();
+        var opened = new List<SVDialog>();
+        SVSingletonBehaviour<DialogManager>.Instance.QueueDialogByName("AboutItemDialog", opened.Add);
+        SVSingletonBehaviour<DialogManager>.Instance.QueueDialogByName("MDSDialog", opened.Add);
+        EngineLoop.RunFrames(3);
+        Assert.Equal(new[] { "AboutItemDialog(Clone)" }, OpenDialogNames());
+        Assert.True(SVSingletonBehaviour<DialogManager>.Instance.AnyQueuedDialogs());
+        UI.CloseDialog(opened[0].gameObject);
+        EngineLoop.RunFrames(1);
+        Assert.Equal(new[] { "MDSDialog(Clone)" }, OpenDialogNames());
+        Assert.False(SVSingletonBehaviour<DialogManager>.Instance.AnyQueuedDialogs());
+        run.Quit();
+    }
+
+    [Fact]
     public void MDSDialogShowsItsItemsCallsBackAndCloses()
     {
         var run = new GameRun().Start();
