@@ -20,13 +20,18 @@ public class SVGenericMultifunctionDialog : SVDialog
 
 	public static SVGenericMultifunctionDialog OpenLocalized(string titleKey, string bodyKey, string[] buttonKeys)
 	{
+		return Open(ZLoc.T("Dialogs", titleKey), ZLoc.T("Dialogs", bodyKey), Array.ConvertAll(buttonKeys, key => ZLoc.T("Dialogs", key)));
+	}
+
+	public static SVGenericMultifunctionDialog Open(string title, string body, string[] buttons)
+	{
 		SVGenericMultifunctionDialog dialog = SVUIManager.Instance.OpenCustomDialog<SVGenericMultifunctionDialog>();
-		dialog.TitleLabel.text = ZLoc.T("Dialogs", titleKey);
-		dialog.BodyLabel.text = ZLoc.T("Dialogs", bodyKey);
+		dialog.TitleLabel.text = title;
+		dialog.BodyLabel.text = body;
 		for (int i = 0; i < dialog.Buttons.Length; i++)
 		{
-			dialog.Buttons[i].gameObject.SetActive(i < buttonKeys.Length);
-			dialog.ButtonLabels[i].text = i < buttonKeys.Length ? ZLoc.T("Dialogs", buttonKeys[i]) : string.Empty;
+			dialog.Buttons[i].gameObject.SetActive(i < buttons.Length);
+			dialog.ButtonLabels[i].text = i < buttons.Length ? buttons[i] : string.Empty;
 		}
 		return dialog;
 	}

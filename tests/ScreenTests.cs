@@ -129,6 +129,23 @@ public class ScreenTests
     }
 
     [Fact]
+    public void AMessageCallsItsButtonThenItsCloseAndTheBackButtonOnlyCloses()
+    {
+        var run = new GameRun().Start();
+        var calls = new List<string>();
+        SVGenericMultifunctionDialog message = SVGenericDialog.OpenLocalized("ExitGameConfirmationTitle", "ExitGameConfirmationBody", "OK", () => calls.Add("button"), () => calls.Add("close"));
+        Assert.Equal(("Leave the game?", "OK"), (message.TitleLabel.text, message.ButtonLabels[0].text));
+        message.Buttons[0].OnActivate();
+        Assert.Equal(new[] { "button", "close" }, calls);
+
+        SVGenericDialog.Open("Error", "It failed", "OK", () => calls.Add("button"), null);
+        Back();
+        Assert.Empty(OpenDialogNames());
+        Assert.Equal(2, calls.Count);
+        run.Quit();
+    }
+
+    [Fact]
     public void BackButtonDoesNothingOverAScreenOfTheTutorialsForcedFlow()
     {
         var run = new GameRun().Start();
