@@ -30,7 +30,7 @@ public static class SVStartupManager
 		entry.owner.StartCoroutine(RunInitializer(entry, initializer, dependsOn));
 	}
 
-	public static bool IsFinished(Type type)
+	private static bool IsFinished(Type type)
 	{
 		List<Entry> registered = _entries.FindAll(e => e.type == type && e.owner != null);
 		if (registered.Count == 0)

@@ -54,7 +54,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
+        internal bool isActiveAndEnabled
         {
             get { return _enabled && gameObject.activeInHierarchy; }
         }

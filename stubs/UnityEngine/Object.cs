@@ -67,13 +67,6 @@ namespace UnityEngine
             EngineLoop.ScheduleDestroy(obj, Time.time + delay);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj))
-                return;
-            EngineLoop.DestroyNow(obj);
-        }
-
         // A copy of an object with its children and components; of a component, the copy's
         // component.
         public static Object Instantiate(Object original)
@@ -85,27 +78,12 @@ namespace UnityEngine
             return clone.components[c.gameObject.components.IndexOf(c)];
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-            // One scene is loaded for the whole run, so every object already outlives it.
-        }
-
         public static Object FindObjectOfType(Type type)
         {
             return FindObjectsOfType(type).FirstOrDefault();
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
+        private static Object[] FindObjectsOfType(Type type)
         {
             return EngineLoop.LiveComponents()
                 .Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy)
