@@ -19,7 +19,7 @@ public static class Program
         db.datas["chest"] = new ProtoInventoryItem { hardCashPrice = 5, lootTableId = "lt_chest" };
 
         // Loot tables: fixed drops always come; random drops come at their rate (0 shows in the
-        // UI only), or once in each deck of deckSize cards.
+        // UI only), or, with a deckSize, exactly once in each deckSize rolls, at a random one.
         db.datas["lt_chest"] = new ProtoLootTable
         {
             fixedDrops = new[] { Fixed("coin", 10) },

@@ -7,7 +7,7 @@ using Wellezo.Zdk;
 /// <summary>
 /// The variants of the experiments the player is in. They are fetched once the player has signed
 /// in; ExperimentsInitialized is raised when they are known. An experiment the service does not
-/// name is at variant 0.
+/// name is at the defaultValue of its ProtoExperiment record, or 0 without one.
 /// </summary>
 public class ExperimentManager : SVSingletonBehaviour<ExperimentManager>
 {
@@ -18,7 +18,12 @@ public class ExperimentManager : SVSingletonBehaviour<ExperimentManager>
 	public static int GetExperimentVariant(string experimentName)
 	{
 		int variant;
-		return _variants.TryGetValue(experimentName, out variant) ? variant : 0;
+		if (_variants.TryGetValue(experimentName, out variant))
+		{
+			return variant;
+		}
+		ProtoExperiment record = SVProtoDatabase.GetDataByTypeAndId<ProtoExperiment>(experimentName);
+		return record != null ? record.defaultValue : 0;
 	}
 
 	private void Awake()

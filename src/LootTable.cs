@@ -24,7 +24,7 @@ public class LootTable
 		{
 			if (drop.deckSize > 0)
 			{
-				_algorithms[drop] = new DeckOfCards(drop.deckSize);
+				_algorithms[drop] = new DeckOfCards(drop.deckSize, true);
 			}
 		}
 	}
@@ -108,7 +108,7 @@ public class LootTable
 
 	/// <summary>
 	/// The chance that an item comes on a roll: 1 for a fixed drop, else the rates of its random
-	/// drops added up.
+	/// drops added up, a deck drop's rate being one in its deckSize.
 	/// </summary>
 	public float GetDropRate(string itemName, ILootParameters lparams)
 	{
@@ -120,7 +120,7 @@ public class LootTable
 		{
 			return 1f;
 		}
-		return _data.randomDrops.Where(d => d.item == itemName).Sum(d => d.DropRate);
+		return _data.randomDrops.Where(d => d.item == itemName).Sum(d => d.deckSize > 0 ? 1f / d.deckSize : d.DropRate);
 	}
 
 	public ILootAlgorithm GetAlgorithm(string itemName)

@@ -74,6 +74,9 @@ public class ProtoExpression
 	{
 		private readonly List<string> _tokens = new List<string>();
 		private int _position;
+		// Above 0 while a side that the other side of && or || has decided is read: it is parsed
+		// but not evaluated, and calls no function.
+		private int _skipping;
 
 		public Parser(string text)
 		{
@@ -147,8 +150,9 @@ public class ProtoExpression
 			object left = ParseAnd();
 			while (Accept("||"))
 			{
-				object right = ParseAnd();
-				left = ToBool(left) || ToBool(right);
+				bool decided = ToBool(left);
+				object right = ParseSkipped(decided, ParseAnd);
+				left = decided || ToBool(right);
 			}
 			return left;
 		}
@@ -158,10 +162,19 @@ public class ProtoExpression
 			object left = ParseComparison();
 			while (Accept("&&"))
 			{
-				object right = ParseComparison();
-				left = ToBool(left) && ToBool(right);
+				bool decided = !ToBool(left);
+				object right = ParseSkipped(decided, ParseComparison);
+				left = !decided && ToBool(right);
 			}
 			return left;
+		}
+
+		private object ParseSkipped(bool skip, Func<object> parse)
+		{
+			_skipping += skip ? 1 : 0;
+			object value = parse();
+			_skipping -= skip ? 1 : 0;
+			return value;
 		}
 
 		private object ParseComparison()
@@ -262,6 +275,10 @@ public class ProtoExpression
 				Expect(")");
 			}
 			ProtoExpressionFunction function;
+			if (_skipping > 0)
+			{
+				return false;
+			}
 			if (!_functions.TryGetValue(token, out function))
 			{
 				throw new ProtoExpressionException("unknown function " + token);
@@ -274,8 +291,12 @@ public class ProtoExpression
 			return value is double || value is int || value is long || value is float;
 		}
 
-		private static double ToDouble(object value)
+		private double ToDouble(object value)
 		{
+			if (_skipping > 0)
+			{
+				return 0;
+			}
 			if (!IsNumber(value))
 			{
 				throw new ProtoExpressionException("'" + value + "' is not a number");
@@ -283,7 +304,7 @@ public class ProtoExpression
 			return Convert.ToDouble(value, CultureInfo.InvariantCulture);
 		}
 
-		private static bool ToBool(object value)
+		private bool ToBool(object value)
 		{
 			if (value is bool)
 			{

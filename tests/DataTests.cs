@@ -6,7 +6,7 @@ using Xunit;
 public class DataTests
 {
     // A data file written as the data tool writes it, handed to the game as a downloaded one.
-    private static GameRun StartWithData(ProtoDatabase db, GameRun run = null)
+    internal static GameRun StartWithData(ProtoDatabase db, GameRun run = null)
     {
         run = run ?? new GameRun();
         string path = Path.Combine(run.DataPath, "ProtoDB.bytes");
@@ -41,7 +41,21 @@ public class DataTests
             techniqueData = new ProtoLootDropNTechniqueData { lootTables = new[] { "t1", "t2" }, dropCount = 2 },
         };
         db.datas["bigger_totems"] = new ProtoDataOverride { experimentName = "totem_size", protoObjectId = "totem_b", overrideFieldIndex = "2", overrideValues = "4,8" };
+        db.datas["castle_size"] = new ProtoExperiment { defaultValue = 2 };
         return db;
+    }
+
+    [Fact]
+    public void AnExperimentTheServiceDoesNotNameIsAtItsRecordsDefault()
+    {
+        var run = StartWithData(Records());
+        Assert.Equal(2, ExperimentManager.GetExperimentVariant("castle_size"));
+        Assert.Equal(0, ExperimentManager.GetExperimentVariant("no_such_experiment"));
+        run.Quit();
+
+        run = StartWithData(Records(), new GameRun().Service("experiments.json", "{\"castle_size\": 1}"));
+        Assert.Equal(1, ExperimentManager.GetExperimentVariant("castle_size"));
+        run.Quit();
     }
 
     [Fact]

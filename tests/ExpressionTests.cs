@@ -31,6 +31,18 @@ public class ExpressionTests
     }
 
     [Fact]
+    public void TheRightSideIsNotEvaluatedWhereTheLeftOneDecides()
+    {
+        var run = new GameRun().Start();
+        GameInventoryManager.Instance.SetFlag("set_flag", 1);
+        Assert.False(Eval("isFlagSet('never_set') && noSuchFn()", true));
+        Assert.True(Eval("isFlagSet('set_flag') || noSuchFn() + 1 > 'a'", false));
+        Assert.True(Eval("isFlagSet('set_flag') && (isFlagSet('never_set') || getFlag('set_flag') == 1)", false));
+        Assert.Equal(-1, run.IndexOf("noSuchFn"));
+        run.Quit();
+    }
+
+    [Fact]
     public void NullOrEmptyExpressionGivesTheDefault()
     {
         ProtoExpression none = null;

@@ -53,13 +53,19 @@ public class LootTests
     }
 
     [Fact]
-    public void ADeckDropComesWithinItsDeck()
+    public void ADeckDropComesOnceInEachDeckWithEveryTechniqueAtTheRateReported()
     {
-        var run = new GameRun().Start();
-        for (int deck = 0; deck < 5; deck++)
+        var db = new ProtoDatabase();
+        db.datas["EntityLoadBalance"] = new ProtoSetting { value = "1" };
+        db.datas["lt_deck"] = new ProtoLootTable { randomDrops = new[] { new ProtoRandomLootInfo { item = "potion", amount = 1, deckSize = 5 } } };
+        db.datas["ltt_deck_one"] = new ProtoLootTableTechnique { techniqueType = LootTechniqueType.DropN, techniqueData = new ProtoLootDropNTechniqueData { lootTables = new[] { "lt_deck" }, dropCount = 1 } };
+        db.datas["ltt_deck_all"] = new ProtoLootTableTechnique { techniqueType = LootTechniqueType.Standard, techniqueData = new ProtoLootStandardTechniqueData { lootTables = new[] { "lt_deck" } } };
+        var run = DataTests.StartWithData(db);
+        foreach (string table in new[] { "lt_deck", "ltt_deck_one", "ltt_deck_all" })
         {
-            int potions = Enumerable.Range(0, 4).Count(i => Loot.RollDoobers("lt_chest", null).ContainsKey("potion"));
-            Assert.InRange(potions, 1, 4);
+            Assert.Equal(0.2f, Loot.GetDropRate(table, "potion", null), 3);
+            for (int deck = 0; deck < 4; deck++)
+                Assert.Equal(1, Enumerable.Range(0, 5).Count(i => Loot.RollDoobers(table, null).ContainsKey("potion")));
         }
         run.Quit();
     }
