@@ -48,6 +48,44 @@ public static class Program
         Technique(db, "ltt_egg_hatch", LootTechniqueType.CollectionHatch, new ProtoLootCollectionHatchTechniqueData { lootTables = new[] { "lt_egg_red", "lt_egg_blue" } });
         Technique(db, "ltt_random_table", LootTechniqueType.RandomTable, new ProtoLootRandomTableTechniqueData { lootTables = new[] { "lt_wood", "lt_stone" } });
 
+        // A timed event of two modules, one after the other: a quest module, then a collection
+        // module. Its assets ship with the game (the bundle "events"); it sells its items once over.
+        db.datas["events"] = new ProtoDLCBundleData { bundleName = "events", location = DLCBundleLocation.Bundled, version = 1 };
+        db.datas["winter_fest_lantern"] = new ProtoInventoryItem { sellPrice = 2, icon = "icon_winter_fest_lantern" };
+        db.datas["QST_WINTER_FEST_1"] = new ProtoQuest
+        {
+            tasks = new[] { new ProtoQuestTask { taskId = "lanterns", condition = new ProtoExpression { expression = "getFlag('winter_fest_lanterns_lit') >= 3" } } },
+        };
+        db.datas["lt_winter_fest_m1"] = new ProtoLootTable { fixedDrops = new[] { Fixed("gem", 5), Fixed("winter_fest_lantern", 2) } };
+        db.datas["winter_fest"] = new ProtoGameEvent
+        {
+            startTimestamp = 2000000000,
+            DLCBundleAndVersion = "events,1",
+            introDialog = "UIPrefabFolder/EventIntro",
+            endingDialog = "UIPrefabFolder/WinterFestEnding",
+            endedSellItems = true,
+            showHud = true,
+            hudPrefab = "UI/EventHud",
+            modules = new ProtoGameEventModule[]
+            {
+                new ProtoGameEventQuestModule
+                {
+                    moduleId = "winter_fest_m1", lengthInSeconds = 3 * 86400, quests = "QST_WINTER_FEST_1",
+                    introDialog = "UIPrefabFolder/EventModuleIntro", endingDialog = "UIPrefabFolder/EventModuleEnding",
+                    rewards = new[] { new ProtoGameEventReward { lootTableId = "lt_winter_fest_m1" } },
+                },
+                new ProtoGameEventCollectionModule { moduleId = "winter_fest_m2", lengthInSeconds = 3 * 86400, collectionItems = "winter_fest_snowglobe" },
+            },
+        };
+        // An event whose requirement does not hold never starts.
+        db.datas["locked_fest"] = new ProtoGameEvent
+        {
+            startTimestamp = 2000000000,
+            DLCBundleAndVersion = "events,1",
+            requirementsExpression = new ProtoExpression { expression = "isFlagSet('locked_fest_unlocked')" },
+            modules = new ProtoGameEventModule[] { new ProtoGameEventQuestModule { moduleId = "locked_fest_m1", lengthInSeconds = 86400, quests = "QST_WINTER_FEST_1" } },
+        };
+
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "Game.slnx")))
             root = Path.GetDirectoryName(root);

@@ -9,6 +9,14 @@ public class FTUEManager : SVSingletonBehaviour<FTUEManager>
 		return GameInventoryManager.Instance != null && GameInventoryManager.Instance.GetFlag("FTUEComplete") > 0;
 	}
 
+	/// <summary>
+	/// The stage of the tutorial of a feature: 0 while the tutorial is active, -1 otherwise.
+	/// </summary>
+	public int CurrentFTUEStage(string feature)
+	{
+		return IsFTUEActive() ? 0 : -1;
+	}
+
 	public static bool IsFTUEActive()
 	{
 		return SVSingletonBehaviour<SVGameStateManager>.Instance.CurrentState() is ForcedQuestFlowState;

@@ -510,7 +510,7 @@ public class GameEvent
 		{
 			foreach (GameEventModule module in Modules)
 			{
-				sum += module.GetProgress();
+				sum += GameEventModule.GetProgress(GameEventModule.GetModuleData(_eventData, module.Name));
 			}
 			// An event with no modules reports progress zero rather than dividing by zero.
 			sum /= this.Modules.Count;
@@ -524,7 +524,7 @@ public class GameEvent
 		if (Rewards != null)
 		{
 			// Only the first reward entry is granted; any further entries are ignored here.
-			SVSingletonBehaviour<GameEventManager>.Instance.GiveRewards(this.Rewards[0], this.EventName);
+			SVSingletonBehaviour<GameEventManager>.Instance.GiveRewards(this.Rewards[0], this.EventName, string.Empty, null);
 			SetRewarded();
 		}
 	}

@@ -128,7 +128,7 @@ public class GameEventManager : SVSingletonBehaviour<GameEventManager>, IUserBlo
 		// clear events, so they don't get restored a second time
 		this.eventsToRestore.Clear();
 			
-		List<string> restoredEvents = System.Collections.Generic.ZyngaUtil.GetList<string>(membersAndValues, "activeEvents");
+		List<string> restoredEvents = WellezoUtil.GetList<string>(membersAndValues, "activeEvents");
 				
 		if (restoredEvents != null)
 		{
@@ -147,7 +147,7 @@ public class GameEventManager : SVSingletonBehaviour<GameEventManager>, IUserBlo
 			}
 		}
 		
-		int timestampOverride = System.Collections.Generic.ZyngaUtil.GetOrDefault(
+		int timestampOverride = WellezoUtil.GetOrDefault(
 			membersAndValues, 
 			"timestampOverride", 
 			0
@@ -225,7 +225,7 @@ public class GameEventManager : SVSingletonBehaviour<GameEventManager>, IUserBlo
 				GameEventManager.OVERRIDE_TIMESTAMP_EXPERIMENT_NAME
 			) == 2)
 		{
-			string overrideString = System.Collections.Generic.ZyngaUtil.GetOrDefault(SVZRuntime.Values, "TimestampOverride", "0");
+			string overrideString = WellezoUtil.GetOrDefault(SVZRuntime.Values, "TimestampOverride", "0");
 			DebugFakeTimestamp(Convert.ToInt64(overrideString));
 		}
 	}

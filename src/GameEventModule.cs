@@ -331,7 +331,7 @@ public class GameEventModule
     {
         if (Rewards != null)
         {
-            SVSingletonBehaviour<GameEventManager>.Instance.GiveRewards(Rewards[0], this._gameEvent.EventName, Name);
+            SVSingletonBehaviour<GameEventManager>.Instance.GiveRewards(Rewards[0], this._gameEvent.EventName, Name, null);
             SetRewarded();
         }
     }

@@ -263,6 +263,23 @@ public class GameInventoryManager : SVInventoryManager
 		}
 	}
 
+	/// <summary>
+	/// A copy of what an inventory holds, by item.
+	/// </summary>
+	public Dictionary<string, int> GetInventoryList(string inventoryName)
+	{
+		Dictionary<string, int> items = new Dictionary<string, int>();
+		SVInventory inventory;
+		if (InventoryList.TryGetValue(inventoryName, out inventory))
+		{
+			foreach (KeyValuePair<string, int> item in inventory.Items)
+			{
+				items[item.Key] = item.Value;
+			}
+		}
+		return items;
+	}
+
 	public IEnumerable<string> GetInventoryNames()
 	{
 		return InventoryList.Keys;

@@ -1,6 +1,16 @@
+using UnityEngine;
+
 /// <summary>
-/// Added at the start by CastleMobileStartup; nothing in the game calls on it yet.
+/// The game's heroes.
 /// </summary>
 public class HeroManager : SVSingletonBehaviour<HeroManager>
 {
+	/// <summary>
+	/// The prefab that shows a hero on screens (Resources/Heroes/visualUI), or null where there
+	/// is none.
+	/// </summary>
+	public GameObject LoadHeroUIPrefab(string visualUI)
+	{
+		return SVAssetManager.Load<GameObject>("Heroes/" + visualUI);
+	}
 }

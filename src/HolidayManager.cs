@@ -1,6 +1,34 @@
 /// <summary>
-/// Added at the start by CastleMobileStartup; nothing in the game calls on it yet.
+/// The holidays: the timed events of the data as the holiday screens see them. A holiday that has
+/// ended sells off its items, and is then finished.
 /// </summary>
 public class HolidayManager : SVSingletonBehaviour<HolidayManager>
 {
+	public static bool IsHolidayPopupUp { get; set; }
+
+	public T GetData<T>(string holidayName) where T : class
+	{
+		return SVProtoDatabase.GetDataByTypeAndId<T>(holidayName);
+	}
+
+	/// <summary>
+	/// The soft currency that selling the holiday's items gives; with testOnly nothing is sold.
+	/// </summary>
+	public int SellTimedEventItems(string holidayName, string statName, bool testOnly)
+	{
+		ProtoGameEvent data = GameEvent.GetData(holidayName);
+		if (data == null)
+		{
+			return 0;
+		}
+		GameEvent ev = new GameEvent(data);
+		int earned = ev.SellEventItems(statName, testOnly);
+		ev.OnDestroy();
+		return earned;
+	}
+
+	public void SetFinished(string holidayName)
+	{
+		GameEvent.SetSold(holidayName);
+	}
 }

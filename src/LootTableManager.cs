@@ -72,6 +72,11 @@ public class LootTableManager : SVSingletonBehaviour<LootTableManager>, IUserBlo
 		return technique == null ? new Dictionary<string, int>() : technique.GetPotentialRewards(lootTableName, lparams);
 	}
 
+	public Dictionary<string, int> GetFixedLoot(ProtoLootTable lootTable)
+	{
+		return GetFixedLoot(lootTable.id);
+	}
+
 	public Dictionary<string, int> GetFixedLoot(string lootTableName)
 	{
 		LootTableTechnique technique = GetTechnique(lootTableName);

@@ -1,6 +1,5 @@
 // Temporary: the start adds these components, whose own files are not in the build yet. Each
 // class leaves this file when its issue brings its file in.
-public class GameEventManager : SVSingletonBehaviour<GameEventManager> { }
 public class FacebookRequestManager : SVSingletonBehaviour<FacebookRequestManager> { }
 public class SpeedSpellManager : SVSingletonBehaviour<SpeedSpellManager> { }
 public class BoostManager : SVSingletonBehaviour<BoostManager> { }

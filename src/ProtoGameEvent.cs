@@ -6,7 +6,7 @@ using ProtoBuf;
 /// unchanged, or saved databases deserialize into the wrong class.
 /// </summary>
 [ProtoContract][ProtoDerivedFromData(250)]
-public class ProtoGameEvent : ProtoData
+public class ProtoGameEvent : ProtoData, ProtoHolidayData
 {
 	[ProtoMember(4, IsRequired = false)]
 	public bool showHud{get;set;}

@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 public static class SVDebugLog
 {
+	public static void SplunkLog(string message, string category, string parameters)
+	{
+		DelayedSplunkLog(message, category, parameters);
+	}
+
 	public static void DelayedSplunkLog(string message, string category, string parameters)
 	{
 		Debug.Log("SplunkLog [" + category + "] " + message + " " + parameters);

@@ -37,11 +37,46 @@ public static class SVEngineNotifications
 		}
 	}
 
+	/// <summary>Raised when a quest starts or completes.</summary>
+	public static event Action<string, SVQuestEventType> QuestEvent;
+
+	public static void RaiseQuestEvent(string questId, SVQuestEventType eventType)
+	{
+		if (QuestEvent != null)
+		{
+			QuestEvent(questId, eventType);
+		}
+	}
+
+	/// <summary>Raised when an entity of the land is sold, with the id of its record.</summary>
+	public static event Action<string> EntitySell;
+
+	public static void RaiseEntitySell(string protoInstanceName)
+	{
+		if (EntitySell != null)
+		{
+			EntitySell(protoInstanceName);
+		}
+	}
+
+	/// <summary>
+	/// A handler that fails is logged; the others and the rest of the load go on.
+	/// </summary>
 	public static void RaiseGameDidLoad()
 	{
 		if (GameDidLoad != null)
 		{
-			GameDidLoad();
+			foreach (Action handler in GameDidLoad.GetInvocationList())
+			{
+				try
+				{
+					handler();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
 		}
 	}
 }

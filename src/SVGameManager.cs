@@ -40,6 +40,11 @@ public class SVGameManager : SVSingletonBehaviour<SVGameManager>
 		_blobComponents.Remove(component);
 	}
 
+	private void Awake()
+	{
+		SVEntityChunkManager.AllEntitiesLoaded = false;
+	}
+
 	public IEnumerator StartupInitializer()
 	{
 		_loadedBlob = UserBlobService.Load(PlayerID);
@@ -53,6 +58,7 @@ public class SVGameManager : SVSingletonBehaviour<SVGameManager>
 			Restore(component);
 		}
 		Debug.Log("Game loaded for player " + PlayerID);
+		SVEntityChunkManager.RaiseLoadAddedEntitiesComplete();
 		SVEngineNotifications.RaiseGameDidLoad();
 		yield break;
 	}
@@ -77,6 +83,11 @@ public class SVGameManager : SVSingletonBehaviour<SVGameManager>
 	public static void SaveGameProgress()
 	{
 		Instance.Save();
+	}
+
+	public void ImmediatelySaveUserBlobAndStartSync()
+	{
+		Save();
 	}
 
 	private void Save()

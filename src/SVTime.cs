@@ -21,6 +21,26 @@ public static class SVTime
 		return CurrentUnix() + OverrideTimestampDelta;
 	}
 
+	/// <summary>
+	/// A span of seconds as its largest units, at most parts of them: 93784 seconds in 3 parts is
+	/// "1d 2h 3m".
+	/// </summary>
+	public static string SecondsAsFormattedString(int seconds, int parts)
+	{
+		int[] sizes = { 86400, 3600, 60, 1 };
+		string[] units = { "d", "h", "m", "s" };
+		System.Collections.Generic.List<string> text = new System.Collections.Generic.List<string>();
+		for (int i = 0; i < sizes.Length && text.Count < parts; i++)
+		{
+			if (seconds >= sizes[i] || text.Count > 0 || i == sizes.Length - 1)
+			{
+				text.Add(seconds / sizes[i] + units[i]);
+				seconds %= sizes[i];
+			}
+		}
+		return string.Join(" ", text.ToArray());
+	}
+
 	public static DateTime ToLocalDateTime(long unixTimestamp)
 	{
 		return UnixEpoch.AddSeconds(unixTimestamp).ToLocalTime();

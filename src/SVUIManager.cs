@@ -10,7 +10,27 @@ public class SVUIManager : SVSingletonBehaviour<SVUIManager>
 {
 	private const string DialogFolder = "Dialogs/";
 
+	private const string HudPrefab = "UI/HUD";
+
 	private readonly List<SVDialog> _openDialogs = new List<SVDialog>();
+	private SVHud _currentHud;
+
+	/// <summary>
+	/// The HUD over the game, loaded from its prefab when first asked for.
+	/// </summary>
+	public SVHud CurrentHud
+	{
+		get
+		{
+			if (_currentHud == null)
+			{
+				GameObject hud = (GameObject)Instantiate(SVAssetManager.Load<GameObject>(HudPrefab));
+				hud.transform.parent = transform;
+				_currentHud = hud.GetComponent<SVHud>();
+			}
+			return _currentHud;
+		}
+	}
 
 	public bool UseDynamicDoobers { get; set; }
 
@@ -32,6 +52,24 @@ public class SVUIManager : SVSingletonBehaviour<SVUIManager>
 		SVDialog svDialog = dialog.GetComponent<SVDialog>() ?? dialog.AddComponent<SVDialog>();
 		_openDialogs.Add(svDialog);
 		return dialog;
+	}
+
+	public GameObject OpenDialog(SVDialog prefab)
+	{
+		return OpenDialog(prefab.gameObject);
+	}
+
+	/// <summary>
+	/// A doober of amount of a resource, at position; the player gets the resource with it.
+	/// </summary>
+	public GameObject CreateDooberForResource(string resource, int amount, Vector3 position)
+	{
+		GameObject doober = new GameObject("Doober_" + resource);
+		doober.transform.parent = transform;
+		doober.transform.position = position;
+		doober.AddComponent<SVDoober>();
+		SVInventoryManager.Instance.Credit(resource, amount, "doober/" + resource);
+		return doober;
 	}
 
 	public T OpenCustomDialog<T>() where T : Component

@@ -28,6 +28,9 @@ namespace UnityEngine
                 : null;
             if (file != null && file.EndsWith(".prefab") && typeof(T).IsAssignableFrom(typeof(GameObject)))
                 return (T)(Object)Prefab.Load(path, file);
+            // A component type gives that component of the prefab's root object.
+            if (file != null && file.EndsWith(".prefab") && typeof(Component).IsAssignableFrom(typeof(T)))
+                return (T)(Object)Prefab.Load(path, file).GetComponent(typeof(T));
             if (file == null || !typeof(T).IsAssignableFrom(typeof(TextAsset)))
                 return null;
             return (T)(Object)new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };

@@ -15,6 +15,8 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
+        public Vector3 position { get; set; }
+
         public int childCount
         {
             get { return children.Count; }

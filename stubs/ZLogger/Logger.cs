@@ -23,5 +23,11 @@ namespace ZLogger
         {
             Debug.LogError("[" + _name + "] " + message);
         }
+
+        // A message of a group of the class's messages.
+        public void Error(string group, string message)
+        {
+            Debug.LogError("[" + _name + "/" + group + "] " + message);
+        }
     }
 }

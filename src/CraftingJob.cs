@@ -1,0 +1,7 @@
+/// <summary>
+/// A job of the crafting manager: what it makes.
+/// </summary>
+public class CraftingJob
+{
+	public string RewardName { get; set; }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A level the player can reach.
+/// </summary>
+public class ProtoLevel : ProtoData
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A message of the day of the data.
+/// </summary>
+public class ProtoMotd : ProtoData
+{
+}

@@ -1,0 +1,21 @@
+using ProtoBuf;
+
+/// <summary>
+/// A quest of the data: it starts once its requirements hold and is complete once all its tasks
+/// are done. runtimeState and completionCount are the player's, kept by SVQuestManager in the
+/// save.
+/// </summary>
+[ProtoContract]
+[ProtoDerivedFromData(202, typeof(ProtoData))]
+public class ProtoQuest : ProtoData
+{
+	[ProtoMember(2, IsRequired = false)]
+	public ProtoExpression requirements { get; set; }
+
+	[ProtoMember(3, IsRequired = false)]
+	public ProtoQuestTask[] tasks { get; set; }
+
+	public ProtoQuestState runtimeState { get; set; }
+
+	public int completionCount { get; set; }
+}

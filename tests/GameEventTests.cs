@@ -1,0 +1,82 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameEventTests
+{
+    private const long EventStart = 2000000000;
+    private const long Day = 86400;
+
+    // The holiday clock set through the runtime setting, as the game's operators move it.
+    private static GameRun At(GameRun run, long timestamp)
+    {
+        return run.Service("experiments.json", "{\"castlem_override_holiday_timestamps\": 2}")
+            .Service("zrt.json", "{\"TimestampOverride\": \"" + timestamp + "\"}");
+    }
+
+    private static bool Holds(string expression)
+    {
+        return new ProtoExpression { expression = expression }.EvaluateOrDefault(false);
+    }
+
+    private static T Open<T>() where T : Component
+    {
+        return SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<T>()).FirstOrDefault(c => c != null);
+    }
+
+    private static int Count(string item)
+    {
+        return GameInventoryManager.Instance.GetCount(GameInventoryManager.Currency, item);
+    }
+
+    [Fact]
+    public void ATimedEventRunsItsModulesGivesItsRewardsAndSellsItsItemsOnceOver()
+    {
+        SVTime.OverrideTimestampDelta = 0;
+        var run = new GameRun().Start(200);
+        Assert.False(Holds("IsEventActive('winter_fest')"));
+        run.Quit();
+
+        At(run, EventStart + 60).Start(200);
+        Assert.True(Holds("IsEventActive('winter_fest') && IsModuleActive('winter_fest', 'winter_fest_m1')"));
+        Assert.False(Holds("IsEventActive('locked_fest')"));
+        Assert.True(Holds("GetEventEndTime('winter_fest') == " + (EventStart + 6 * Day)));
+        EventIntroDialog intro = Open<EventIntroDialog>();
+        Assert.Equal("The winter festival has begun!", intro.TitleLabel.text);
+        Assert.True(GameObject.Find("winter_fest").activeSelf);
+        SVUIManager.Instance.CloseDialog(intro.gameObject);
+        EngineLoop.RunFrames(2);
+        SVUIManager.Instance.CloseDialog(Open<EventModuleIntroDialog>().gameObject);
+
+        GameInventoryManager.Instance.SetFlag("winter_fest_lanterns_lit", 3);
+        EngineLoop.RunFrames(60);
+        Assert.True(Holds("IsModuleComplete('winter_fest', 'winter_fest_m1')"));
+        Assert.Equal("5 gem, 2 winter_fest_lantern", Open<GameEventProgressCompletionDialog>().RewardLabel.text);
+        Assert.Equal((5, 2), (Count("gem"), Count("winter_fest_lantern")));
+        run.Quit();
+
+        // The first module's time over, the next one starts.
+        At(run, EventStart + 3 * Day + 60).Start(200);
+        Assert.True(Holds("IsModuleActive('winter_fest', 'winter_fest_m2') && IsModuleComplete('winter_fest', 'winter_fest_m1')"));
+        Assert.NotNull(Open<EventModuleEndingDialog>());
+        run.Quit();
+
+        // The event over, its ending sells off its items.
+        At(run, EventStart + 6 * Day + 60).Start(200);
+        Assert.False(Holds("IsEventActive('winter_fest')"));
+        HolidayExpiration ending = Open<HolidayExpiration>();
+        Assert.NotNull(ending.GetComponent<EventEndingDialog>());
+        ending.GetRewardsButton.OnActivate();
+        EngineLoop.RunFrames(100);
+        Assert.Null(Open<HolidayExpiration>());
+        Assert.Equal((0, 4), (Count("winter_fest_lantern"), Count("coin")));
+        run.Quit();
+
+        run.Start(200);
+        Assert.True(GameEvent.IsAlreadyEnded("winter_fest") && GameEvent.IsAlreadySold("winter_fest"));
+        Assert.Null(Open<HolidayExpiration>());
+        Assert.Equal(4, Count("coin"));
+        run.Quit();
+        SVTime.OverrideTimestampDelta = 0;
+    }
+}
