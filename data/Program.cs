@@ -86,6 +86,13 @@ public static class Program
             modules = new ProtoGameEventModule[] { new ProtoGameEventQuestModule { moduleId = "locked_fest_m1", lengthInSeconds = 86400, quests = "QST_WINTER_FEST_1" } },
         };
 
+        // A mercenary: a hero hired for an hour, paid in premium currency.
+        db.datas["merc_tri_jack"] = new ProtoConsumableItem
+        {
+            itemName = "tri_jack", durationSeconds = 3600, maxUses = -1, gameboardAnchorName = "MercenaryAnchor",
+            purchaseCosts = new[] { new System.Collections.Generic.KeyValuePair<string, int>("gem", 10) },
+        };
+
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "Game.slnx")))
             root = Path.GetDirectoryName(root);

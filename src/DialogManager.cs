@@ -4,11 +4,26 @@ using UnityEngine;
 
 /// <summary>
 /// Opens the game's screens, at once or in turn: queued screens open one at a time, each once no
-/// screen is open.
+/// screen is open. A purchase short of premium currency opens the out-of-currency dialog.
 /// </summary>
 public class DialogManager : SVSingletonBehaviour<DialogManager>
 {
 	private readonly Queue<Action> _queue = new Queue<Action>();
+
+	private void Awake()
+	{
+		SVEngineNotifications.NeedMorePremiumCurrency += OnNeedMorePremiumCurrency;
+	}
+
+	private void OnDestroy()
+	{
+		SVEngineNotifications.NeedMorePremiumCurrency -= OnNeedMorePremiumCurrency;
+	}
+
+	private void OnNeedMorePremiumCurrency(string itemName, string source)
+	{
+		OutOfCurrencyDialog.Open(source, itemName, null);
+	}
 
 	public GameObject OpenDialogByName(string dialogName)
 	{

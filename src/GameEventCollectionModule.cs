@@ -7,6 +7,9 @@ using System.Linq;
 /// </summary>
 public class GameEventCollectionModule : GameEventModule
 {
+	/// <summary>Raised when the player receives an item of a collection module.</summary>
+	public static event Action<GameEvent, GameEventModule, string> OnCollectionItemReceived;
+
 	public GameEventCollectionModule(GameEvent ev, ProtoGameEventCollectionModule module) : base(ev, module)
 	{
 	}

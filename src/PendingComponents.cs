@@ -4,6 +4,5 @@ public class FacebookRequestManager : SVSingletonBehaviour<FacebookRequestManage
 public class SpeedSpellManager : SVSingletonBehaviour<SpeedSpellManager> { }
 public class BoostManager : SVSingletonBehaviour<BoostManager> { }
 public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager> { }
-public class MercenaryManager : SVSingletonBehaviour<MercenaryManager> { }
 public class LeaderboardManager : SVSingletonBehaviour<LeaderboardManager> { }
 public class Spring2014Manager : SVSingletonBehaviour<Spring2014Manager> { }

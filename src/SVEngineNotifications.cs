@@ -48,6 +48,29 @@ public static class SVEngineNotifications
 		}
 	}
 
+	/// <summary>Raised when a task of a quest is done.</summary>
+	public static event Action<ProtoQuest, ProtoQuestTask> QuestTaskCompleteEvent;
+
+	public static void RaiseQuestTaskComplete(ProtoQuest quest, ProtoQuestTask task)
+	{
+		if (QuestTaskCompleteEvent != null)
+		{
+			QuestTaskCompleteEvent(quest, task);
+		}
+	}
+
+	/// <summary>Raised when the player lacks premium currency for something, with what it was
+	/// for and where it was bought.</summary>
+	public static event Action<string, string> NeedMorePremiumCurrency;
+
+	public static void RaiseNeedMorePremiumCurrency(string itemName, string source)
+	{
+		if (NeedMorePremiumCurrency != null)
+		{
+			NeedMorePremiumCurrency(itemName, source);
+		}
+	}
+
 	/// <summary>Raised when an entity of the land is sold, with the id of its record.</summary>
 	public static event Action<string> EntitySell;
 

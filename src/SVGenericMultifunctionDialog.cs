@@ -13,10 +13,21 @@ public class SVGenericMultifunctionDialog : SVDialog
 	public UILabel BodyLabel;
 	public SVButtonCallDelegate[] Buttons;
 	public UILabel[] ButtonLabels;
+	public SVButtonCallDelegate CloseButton;
 
 	private Action[] _callbacks = new Action[0];
 
 	public int HardwareBackButtonIndex { get; set; }
+
+	/// <summary>Whether a button closes the dialog after its callback; it does unless set off.</summary>
+	public bool DismissOnAnyButton { get; set; }
+
+	/// <summary>Whether the dialog shows its close button; it does not unless set on.</summary>
+	public bool ShowCloseButton
+	{
+		get { return CloseButton.gameObject.activeSelf; }
+		set { CloseButton.gameObject.SetActive(value); }
+	}
 
 	public static SVGenericMultifunctionDialog OpenLocalized(string titleKey, string bodyKey, string[] buttonKeys)
 	{
@@ -39,6 +50,9 @@ public class SVGenericMultifunctionDialog : SVDialog
 	private void Awake()
 	{
 		HardwareBackButtonIndex = -1;
+		DismissOnAnyButton = true;
+		CloseButton.gameObject.SetActive(false);
+		CloseButton.Clicked += button => Close();
 		for (int i = 0; i < Buttons.Length; i++)
 		{
 			int index = i;
@@ -57,7 +71,10 @@ public class SVGenericMultifunctionDialog : SVDialog
 		{
 			_callbacks[index]();
 		}
-		Close();
+		if (DismissOnAnyButton)
+		{
+			Close();
+		}
 	}
 
 	public override void OnBackButton()

@@ -6,9 +6,9 @@ using UnityEngine;
 
 /// <summary>
 /// The player's quests. Once a second each quest not complete is brought up to date: it starts
-/// when its requirements hold, each task is done once its condition holds, and with all of them
-/// done the quest completes (QuestEvent). The quests' states, counts and done tasks are kept in
-/// the save.
+/// when its requirements hold, each task is done once its condition holds (QuestTaskCompleteEvent),
+/// and with all of them done the quest completes (QuestEvent). The quests' states, counts and done
+/// tasks are kept in the save.
 /// </summary>
 public class SVQuestManager : SVSingletonBehaviour<SVQuestManager>, IUserBlobCallbacks2
 {
@@ -92,6 +92,7 @@ public class SVQuestManager : SVSingletonBehaviour<SVQuestManager>, IUserBlobCal
 				if (!_doneTasks.Contains(TaskKey(quest, task)) && task.condition.EvaluateOrDefault(false))
 				{
 					_doneTasks.Add(TaskKey(quest, task));
+					SVEngineNotifications.RaiseQuestTaskComplete(quest, task);
 				}
 			}
 			if (GetProgress(quest.id) == 1f)

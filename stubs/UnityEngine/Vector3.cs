@@ -14,6 +14,11 @@ namespace UnityEngine
             this.z = z;
         }
 
+        public static Vector3 zero
+        {
+            get { return new Vector3(0, 0, 0); }
+        }
+
         public static Vector3 operator +(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);

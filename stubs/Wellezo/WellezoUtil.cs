@@ -20,6 +20,13 @@ public static class WellezoUtil
         return dict != null && dict.TryGetValue(key, out value) ? value : defaultValue;
     }
 
+    // The dictionary under key, or null where there is none.
+    public static Dictionary<string, object> GetDictionary(this Dictionary<string, object> dict, string key)
+    {
+        object value;
+        return dict != null && dict.TryGetValue(key, out value) ? value as Dictionary<string, object> : null;
+    }
+
     // The list under key, its elements converted to T; an empty list where there is none.
     public static List<T> GetList<T>(this Dictionary<string, object> dict, string key)
     {

@@ -8,6 +8,11 @@ using UnityEngine;
 
 namespace Wellezo.Zdk.ZLocalization
 {
+    // A text that is localised when it is shown (its ToString).
+    public interface ILocalizerToken
+    {
+    }
+
     public static class ZLoc
     {
         private static readonly Dictionary<string, Dictionary<string, object>> _files = new Dictionary<string, Dictionary<string, object>>();
@@ -24,6 +29,40 @@ namespace Wellezo.Zdk.ZLocalization
             }
             object text;
             return strings.TryGetValue(key, out text) && text is string ? (string)text : key;
+        }
+
+        // The text with its {name} parameters filled from placeholders.
+        public static string T(string file, string key, Dictionary<string, object> placeholders)
+        {
+            string text = T(file, key);
+            foreach (KeyValuePair<string, object> placeholder in placeholders)
+                text = text.Replace("{" + placeholder.Key + "}", System.Convert.ToString(placeholder.Value, System.Globalization.CultureInfo.InvariantCulture));
+            return text;
+        }
+
+        // A text to be localised where it is shown, for count of a thing ({count} in its text).
+        public static ILocalizerToken TK(string file, string key, string defaultText, int count)
+        {
+            return new LocalizerToken(file, key, count);
+        }
+
+        private sealed class LocalizerToken : ILocalizerToken
+        {
+            private readonly string _file;
+            private readonly string _key;
+            private readonly int _count;
+
+            public LocalizerToken(string file, string key, int count)
+            {
+                _file = file;
+                _key = key;
+                _count = count;
+            }
+
+            public override string ToString()
+            {
+                return T2(_file, _key, "count", _count);
+            }
         }
 
         public static string T2(string file, string key, params object[] args)
