@@ -12,6 +12,14 @@ public static class Program
         Setting(db, "EntityLoadBalance", "10");
         Setting(db, "HardCostCurrency", "gem");
         Setting(db, "SoftCostCurrency", "coin");
+        // Gifts, boosts and speed spells open up at these levels.
+        Setting(db, "GiftingLevelGate", "2");
+        Setting(db, "BoostLevelGate", "2");
+        Setting(db, "SpeedSpellCurrency", "SpeedSpell_01");
+        Setting(db, "SpeedSpellLapsedTime", "172800");
+        // Levels, by the experience (xp) they take.
+        for (int level = 1; level <= 5; level++)
+            db.datas["level_" + level] = new ProtoLevel { level = level, xpRequired = (level - 1) * 100 };
 
         // Items.
         foreach (string item in new[] { "coin", "gem", "crown", "potion", "banner", "wood", "stone", "red_dragon", "blue_dragon" })

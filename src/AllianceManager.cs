@@ -1,6 +1,7 @@
 /// <summary>
-/// Added at the start by CastleMobileStartup; nothing in the game calls on it yet.
+/// The alliance the player is in; none (null) until the player joins one.
 /// </summary>
 public class AllianceManager : SVSingletonBehaviour<AllianceManager>
 {
+	public static AllianceInfo CurrentAlliance { get; set; }
 }

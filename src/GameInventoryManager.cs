@@ -264,6 +264,14 @@ public class GameInventoryManager : SVInventoryManager
 	}
 
 	/// <summary>
+	/// Takes count of a currency from the player, where the player has it.
+	/// </summary>
+	public bool Debit(string currency, int count, string reason)
+	{
+		return BeginTransaction(reason).Debit(currency, count).Commit();
+	}
+
+	/// <summary>
 	/// A copy of what an inventory holds, by item.
 	/// </summary>
 	public Dictionary<string, int> GetInventoryList(string inventoryName)

@@ -12,4 +12,12 @@ public class ProtoData
 
 	[ProtoMember(1, IsRequired = false)]
 	public int sortKey { get; set; }
+
+	/// <summary>
+	/// The record's name as the player reads it, for count of it.
+	/// </summary>
+	public string GetItemNameToken(int count)
+	{
+		return Wellezo.Zdk.ZLocalization.ZLoc.T2("Items", id, "count", count);
+	}
 }

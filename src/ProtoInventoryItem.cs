@@ -1,5 +1,4 @@
 using ProtoBuf;
-using Wellezo.Zdk.ZLocalization;
 
 /// <summary>
 /// An item the player can hold: its price in premium currency, what it sells for, and the loot
@@ -22,10 +21,8 @@ public class ProtoInventoryItem : ProtoData
 	public string icon { get; set; }
 
 	/// <summary>
-	/// The item's name as the player reads it, for count of it.
+	/// The level at which the player may have the item.
 	/// </summary>
-	public string GetItemNameToken(int count)
-	{
-		return ZLoc.T2("Items", id, "count", count);
-	}
+	[ProtoMember(6, IsRequired = false)]
+	public int levelUnlock { get; set; }
 }

@@ -5,4 +5,11 @@ using System.Collections.Generic;
 /// </summary>
 public class SODictionary<T> : Dictionary<string, T>
 {
+	/// <summary>
+	/// The values, in the order of their keys.
+	/// </summary>
+	public new List<T> Values
+	{
+		get { return new List<T>(base.Values); }
+	}
 }

@@ -5,6 +5,14 @@ using UnityEngine;
 /// </summary>
 public static class SVDebugLog
 {
+	/// <summary>
+	/// A report that the log server keeps only a sample of.
+	/// </summary>
+	public static void SplunkLogSampled(string message, string category, string parameters)
+	{
+		DelayedSplunkLog(message, category, parameters);
+	}
+
 	public static void SplunkLog(string message, string category, string parameters)
 	{
 		DelayedSplunkLog(message, category, parameters);

@@ -48,6 +48,43 @@ public static class SVEngineNotifications
 		}
 	}
 
+	/// <summary>Raised when the friends' data has come in from the social network, or failed to.</summary>
+	public static event Action<bool, int, string> FriendsDataUpdated;
+
+	/// <summary>Raised when the player uses a speed spell, with the time that was left and the
+	/// spells left.</summary>
+	public static event Action<string, int, int> SpeedSpell;
+
+	public static void RaiseSpeedSpell(string itemId, int timeRemainingBeforeUse, int speedSpellInventoryCount)
+	{
+		if (SpeedSpell != null)
+		{
+			SpeedSpell(itemId, timeRemainingBeforeUse, speedSpellInventoryCount);
+		}
+	}
+
+	/// <summary>Raised when a quest shows in, or leaves, the player's quest list.</summary>
+	public static event Action<string, bool> QuestVisible;
+
+	public static void RaiseQuestVisible(string questId, bool visible)
+	{
+		if (QuestVisible != null)
+		{
+			QuestVisible(questId, visible);
+		}
+	}
+
+	/// <summary>Raised when the player uses a boost item.</summary>
+	public static event Action<string> BoostUsed;
+
+	public static void RaiseBoostUsed(string itemId)
+	{
+		if (BoostUsed != null)
+		{
+			BoostUsed(itemId);
+		}
+	}
+
 	/// <summary>Raised when a task of a quest is done.</summary>
 	public static event Action<ProtoQuest, ProtoQuestTask> QuestTaskCompleteEvent;
 

@@ -9,7 +9,7 @@ using Wellezo.Zdk;
 /// that registers gives its state to every save under its type's name, and gets it back when the
 /// game loads: at the start for those registered by then, at once for those that register later.
 /// Nothing is saved before the game has loaded, so that a start never overwrites the save with
-/// fresh state.
+/// fresh state, nor a component's state before it has got its own back.
 /// </summary>
 public class SVGameManager : SVSingletonBehaviour<SVGameManager>
 {
@@ -20,6 +20,9 @@ public class SVGameManager : SVSingletonBehaviour<SVGameManager>
 	public GameArtSwap ArtSwap { get; set; }
 
 	private readonly List<IUserBlobCallbacks2> _blobComponents = new List<IUserBlobCallbacks2>();
+	// The components that have got their state back; a save made while the others are still
+	// being restored keeps what the save holds for them.
+	private readonly List<IUserBlobCallbacks2> _restoredComponents = new List<IUserBlobCallbacks2>();
 	private Dictionary<string, object> _loadedBlob;
 
 	public void RegisterComponentForUserBlob(IUserBlobCallbacks2 component)
@@ -38,6 +41,7 @@ public class SVGameManager : SVSingletonBehaviour<SVGameManager>
 	public void UnregisterComponentFromUserBlob(IUserBlobCallbacks2 component)
 	{
 		_blobComponents.Remove(component);
+		_restoredComponents.Remove(component);
 	}
 
 	private void Awake()
@@ -65,6 +69,7 @@ public class SVGameManager : SVSingletonBehaviour<SVGameManager>
 
 	private void Restore(IUserBlobCallbacks2 component)
 	{
+		_restoredComponents.Add(component);
 		object data;
 		if (!_loadedBlob.TryGetValue(component.GetType().Name, out data) || !(data is Dictionary<string, object>))
 		{
@@ -96,7 +101,7 @@ public class SVGameManager : SVSingletonBehaviour<SVGameManager>
 		{
 			return;
 		}
-		foreach (IUserBlobCallbacks2 component in _blobComponents)
+		foreach (IUserBlobCallbacks2 component in _restoredComponents)
 		{
 			_loadedBlob[component.GetType().Name] = component.GetBlobDataToSave();
 		}

@@ -16,6 +16,81 @@ public static class SVGameNotifications
 
 	public static event Action<bool> EnableGameBoard;
 
+	/// <summary>
+	/// What a veto event is about, and whether a handler vetoed it.
+	/// </summary>
+	public class VetoEventArgs<T>
+	{
+		public T vetoData;
+		public bool Vetoed;
+	}
+
+	/// <summary>Raised before a gift of the item is received; a handler may veto it.</summary>
+	public static event Action<VetoEventArgs<string>> VetoReceivedGift;
+
+	public static event Action<string> GiftReceived;
+
+	public static event Action<string, int> FriendGiftAccepted;
+
+	public static event Action<string> GiftingLimitReached;
+
+	public static event Action<string> FriendSuccessfulInstall;
+
+	public delegate void LowMemoryWarningReceivedHandler();
+
+	/// <summary>Raised when the device runs low on memory.</summary>
+	public static event LowMemoryWarningReceivedHandler LowMemoryWarningReceived;
+
+	public static bool RaiseVetoReceivedGift(string itemId)
+	{
+		VetoEventArgs<string> args = new VetoEventArgs<string> { vetoData = itemId };
+		if (VetoReceivedGift != null)
+		{
+			VetoReceivedGift(args);
+		}
+		return args.Vetoed;
+	}
+
+	public static void RaiseGiftReceived(string itemId)
+	{
+		if (GiftReceived != null)
+		{
+			GiftReceived(itemId);
+		}
+	}
+
+	public static void RaiseFriendGiftAccepted(string itemId, int count)
+	{
+		if (FriendGiftAccepted != null)
+		{
+			FriendGiftAccepted(itemId, count);
+		}
+	}
+
+	public static void RaiseGiftingLimitReached(string itemId)
+	{
+		if (GiftingLimitReached != null)
+		{
+			GiftingLimitReached(itemId);
+		}
+	}
+
+	public static void RaiseFriendSuccessfulInstall(string source)
+	{
+		if (FriendSuccessfulInstall != null)
+		{
+			FriendSuccessfulInstall(source);
+		}
+	}
+
+	public static void RaiseLowMemoryWarningReceived()
+	{
+		if (LowMemoryWarningReceived != null)
+		{
+			LowMemoryWarningReceived();
+		}
+	}
+
 	public static void RaiseMarketBuyComplete(string itemId, IProtoMarketItem item, string category)
 	{
 		if (MarketBuyComplete != null)

@@ -9,6 +9,11 @@ public class SVLocLabel : MonoBehaviour
 {
 	public string LocKey;
 
+	public UILabel label
+	{
+		get { return GetComponent<UILabel>(); }
+	}
+
 	private void Awake()
 	{
 		Localize();

@@ -8,7 +8,8 @@ using UnityEngine;
 /// The player's quests. Once a second each quest not complete is brought up to date: it starts
 /// when its requirements hold, each task is done once its condition holds (QuestTaskCompleteEvent),
 /// and with all of them done the quest completes (QuestEvent). The quests' states, counts and done
-/// tasks are kept in the save.
+/// tasks are kept in the save. A quest shows in the player's list (QuestVisible) from its start
+/// to its completion.
 /// </summary>
 public class SVQuestManager : SVSingletonBehaviour<SVQuestManager>, IUserBlobCallbacks2
 {
@@ -44,6 +45,17 @@ public class SVQuestManager : SVSingletonBehaviour<SVQuestManager>, IUserBlobCal
 	public ProtoQuest GetQuest(string questId)
 	{
 		return SVProtoDatabase.GetDataByTypeAndId<ProtoQuest>(questId);
+	}
+
+	/// <summary>
+	/// Shows the quest to the player: its title and what it asks (the Quests strings).
+	/// </summary>
+	public void ShowDialog(ProtoQuest quest)
+	{
+		if (quest != null)
+		{
+			SVGenericDialog.OpenLocalized(quest.id + "_title", quest.id + "_description", "OK", null, null);
+		}
 	}
 
 	public static int getQuestCompleteCount(string questId)
@@ -86,6 +98,7 @@ public class SVQuestManager : SVSingletonBehaviour<SVQuestManager>, IUserBlobCal
 				}
 				quest.runtimeState = ProtoQuestState.ACTIVE;
 				SVEngineNotifications.RaiseQuestEvent(quest.id, SVQuestEventType.Started);
+				SVEngineNotifications.RaiseQuestVisible(quest.id, true);
 			}
 			foreach (ProtoQuestTask task in quest.tasks ?? new ProtoQuestTask[0])
 			{
@@ -101,6 +114,7 @@ public class SVQuestManager : SVSingletonBehaviour<SVQuestManager>, IUserBlobCal
 				quest.completionCount++;
 				SVGameManager.SaveGameProgress();
 				SVEngineNotifications.RaiseQuestEvent(quest.id, SVQuestEventType.Completed);
+				SVEngineNotifications.RaiseQuestVisible(quest.id, false);
 			}
 		}
 	}

@@ -25,7 +25,7 @@ public static class SVTime
 	/// A span of seconds as its largest units, at most parts of them: 93784 seconds in 3 parts is
 	/// "1d 2h 3m".
 	/// </summary>
-	public static string SecondsAsFormattedString(int seconds, int parts)
+	public static string SecondsAsFormattedString(int seconds, int parts = 3)
 	{
 		int[] sizes = { 86400, 3600, 60, 1 };
 		string[] units = { "d", "h", "m", "s" };
@@ -39,6 +39,20 @@ public static class SVTime
 			}
 		}
 		return string.Join(" ", text.ToArray());
+	}
+
+	/// <summary>
+	/// A time as the social network writes it (ISO 8601, "2026-12-01T10:00:00+0000") in Unix
+	/// seconds; 0 for none.
+	/// </summary>
+	public static long FromFacebookTime(string time)
+	{
+		DateTimeOffset parsed;
+		if (string.IsNullOrEmpty(time) || !DateTimeOffset.TryParseExact(time, "yyyy-MM-ddTHH:mm:sszzz", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out parsed))
+		{
+			return 0;
+		}
+		return parsed.ToUnixTimeSeconds();
 	}
 
 	public static DateTime ToLocalDateTime(long unixTimestamp)

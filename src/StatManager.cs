@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -13,5 +14,23 @@ public class StatManager : SVSingletonBehaviour<StatManager>
 	public void TrackEconomy(params object[] fields)
 	{
 		Debug.Log("Stat economy: " + string.Join("/", fields));
+	}
+
+	/// <summary>
+	/// A message between players: to whom, its kind and its fields.
+	/// </summary>
+	public void TrackMessage(params object[] fields)
+	{
+		Debug.Log("Stat message: " + string.Join("/", fields));
+	}
+
+	public void TrackMessageSendkey(string sendkey, string result, Dictionary<string, object> fields)
+	{
+		Debug.Log("Stat message sent: " + sendkey + "/" + result);
+	}
+
+	public void TrackMessageClickSendkey(string sendkey, Dictionary<string, object> fields)
+	{
+		Debug.Log("Stat message opened: " + sendkey);
 	}
 }

@@ -10,4 +10,9 @@ public static class NGUITools
         child.transform.SetParent(parent.transform, false);
         return child;
     }
+
+    public static void Destroy(Object obj)
+    {
+        Object.Destroy(obj);
+    }
 }

@@ -11,4 +11,10 @@ public class UISprite : UIWidget
         get { return mSpriteName; }
         set { mSpriteName = value; }
     }
+
+    // Shows another sprite, keeping the widget's size.
+    public void SetSpriteWithoutResizing(string name)
+    {
+        spriteName = name;
+    }
 }

@@ -71,6 +71,20 @@ namespace UnityEngine
         }
 
 
+        // The coroutine that the method of that name returns, which StopCoroutine(name) stops.
+        public Coroutine StartCoroutine(string methodName)
+        {
+            IEnumerator routine = (IEnumerator)EngineLoop.Invoke(this, methodName, null);
+            Coroutine c = EngineLoop.StartCoroutine(this, routine);
+            c.methodName = methodName;
+            return c;
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            EngineLoop.StopCoroutines(this, c => c.methodName == methodName);
+        }
+
         public void StopCoroutine(IEnumerator routine)
         {
             EngineLoop.StopCoroutines(this, c => c.routine == routine);

@@ -17,6 +17,8 @@ namespace UnityEngine
 
         public Vector3 position { get; set; }
 
+        public Vector3 localEulerAngles { get; set; }
+
         public int childCount
         {
             get { return children.Count; }
@@ -57,6 +59,12 @@ namespace UnityEngine
                     return null;
             }
             return current;
+        }
+
+        // The engine's older name of Find.
+        public Transform FindChild(string name)
+        {
+            return Find(name);
         }
 
         internal IEnumerable<Transform> SelfAndDescendants()

@@ -27,6 +27,27 @@ public static class WellezoUtil
         return dict != null && dict.TryGetValue(key, out value) ? value as Dictionary<string, object> : null;
     }
 
+    public static TValue GetOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dict, TKey key)
+    {
+        return dict.GetOrDefault(key, default(TValue));
+    }
+
+    // The value under key converted to T; throws where there is none.
+    public static T GetOrThrow<T>(this Dictionary<string, object> dict, string key)
+    {
+        object value;
+        if (dict == null || !dict.TryGetValue(key, out value))
+            throw new KeyNotFoundException(key);
+        return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
+    }
+
+    // Calls the action where there is one.
+    public static void InvokeSafe(this Action action)
+    {
+        if (action != null)
+            action();
+    }
+
     // The list under key, its elements converted to T; an empty list where there is none.
     public static List<T> GetList<T>(this Dictionary<string, object> dict, string key)
     {

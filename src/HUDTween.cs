@@ -1,0 +1,25 @@
+using System;
+
+/// <summary>
+/// Asks the HUD to move out of the way of a screen (RaiseTween) and back (RaiseReset).
+/// </summary>
+public static class HUDTween
+{
+	public static event Action<HUDTweenType, bool> Tween;
+
+	public static void RaiseTween(HUDTweenType type)
+	{
+		if (Tween != null)
+		{
+			Tween(type, true);
+		}
+	}
+
+	public static void RaiseReset(HUDTweenType type)
+	{
+		if (Tween != null)
+		{
+			Tween(type, false);
+		}
+	}
+}
