@@ -94,6 +94,17 @@ public static class Program
             modules = new ProtoGameEventModule[] { new ProtoGameEventQuestModule { moduleId = "locked_fest_m1", lengthInSeconds = 86400, quests = "QST_WINTER_FEST_1" } },
         };
 
+        // Gifts between friends: how many of an item the inbox holds, for how long, how often one
+        // may send it to the same friend (hours), and whether accepting it sends one back.
+        db.datas["SpeedSpell_01"] = new ProtoInventoryItem { icon = "icon_speedspell", levelUnlock = 2 };
+        db.datas["Boost_POI_Speedup"] = new ProtoInventoryItem { icon = "icon_speedup", levelUnlock = 2 };
+        db.datas["gift_potion"] = new ProtoGift { giftMaxStorage = 3, giftExpirationHours = 72, giftSendCooldown = 24, isThankable = true, giftInboxDesc = "GiftInbox_Inbox_Desc_Potion" };
+        db.datas["gift_SpeedSpell_01"] = new ProtoGift { giftMaxStorage = 5, giftSendCooldown = 24, isThankable = true };
+        db.datas["gift_Boost_POI_Speedup"] = new ProtoGift { giftMaxStorage = 5, giftSendCooldown = 24 };
+        db.datas["gift_crown"] = new ProtoGift { giftMaxStorage = 50, giftLifetimeLimit = 100 };
+        // A boost: its item, granted once the player may have it.
+        db.datas["boost_Boost_POI_Speedup"] = new ProtoBoost { initialGrant = 3 };
+
         // A mercenary: a hero hired for an hour, paid in premium currency.
         db.datas["merc_tri_jack"] = new ProtoConsumableItem
         {

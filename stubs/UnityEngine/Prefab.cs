@@ -4,7 +4,7 @@
 //     "components": { "MDSDialog": { "TitleLabel": "Title", "ItemLabels": ["gold", "gems"] } },
 //     "children": [ { "name": "Title", "components": { "UILabel": {} } } ] }
 // A field naming an object or component takes the object at that path below the component's
-// own ("." is the object itself, "/path" starts at the prefab's root, "@path" is another
+// own ("." is the object itself, "/" the prefab's root, "/path" starts at the root, "@path" another
 // prefab); any other field takes the value as it is. Components are
 // found by their class name, as the engine finds a scene's scripts. Instantiate clones an object
 // with its children, components and the fields the engine keeps (public or [SerializeField], not
@@ -105,6 +105,7 @@ namespace UnityEngine
                 string path = value.GetString();
                 GameObject o = path.StartsWith("@") ? Resources.Load<GameObject>(path.Substring(1))
                     : path == "." ? owner
+                    : path == "/" ? root
                     : path.StartsWith("/") ? root.transform.Find(path.Substring(1))?.gameObject
                     : owner.transform.Find(path)?.gameObject;
                 if (o == null)
