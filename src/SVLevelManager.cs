@@ -30,24 +30,17 @@ public class SVLevelManager : SVSingletonBehaviour<SVLevelManager>
 		return SVProtoDatabase.GetSODictionaryByType<ProtoLevel>(true).Values.Where(l => l.xpRequired <= xp).OrderBy(l => l.level).LastOrDefault();
 	}
 
-	private void Awake()
-	{
-		SVEngineNotifications.GameDidLoad += OnGameDidLoad;
-	}
-
-	private void OnDestroy()
-	{
-		SVEngineNotifications.GameDidLoad -= OnGameDidLoad;
-	}
-
-	private void OnGameDidLoad()
-	{
-		_knownLevel = Level;
-	}
-
 	private void Update()
 	{
-		if (_knownLevel == 0 || Level <= _knownLevel)
+		if (!SVEntityChunkManager.AllEntitiesLoaded)
+		{
+			return;
+		}
+		if (_knownLevel == 0)
+		{
+			_knownLevel = Level;
+		}
+		if (Level <= _knownLevel)
 		{
 			return;
 		}

@@ -55,6 +55,11 @@ public class SpeedSpellManager : SVSingletonBehaviour<SpeedSpellManager>, IUserB
 		return false;
 	}
 
+	[ProtoExpressionMethodTableSetup]
+	static void ProtoExpressionInit() {
+		ProtoExpression.RegisterFunction("shouldSpawnQuickSpellFTUE", "", shouldSpawnQuickSpellFTUE);
+	}
+
 	public bool HasLapsedInUseOfSpeedSpell {
 		get {
 			// True when the seconds since the last recorded use reach the SpeedSpellLapsedTime
