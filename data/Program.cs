@@ -105,6 +105,29 @@ public static class Program
         // A boost: its item, granted once the player may have it.
         db.datas["boost_Boost_POI_Speedup"] = new ProtoBoost { initialGrant = 3 };
 
+        // A leaderboard for December 2026: wood gathered scores a point each; the top tenth of
+        // its tier gets the top reward, the rest the other.
+        Setting(db, "LeaderboardLevelGate", "2");
+        db.datas["lt_leaderboard_top"] = new ProtoLootTable { fixedDrops = new[] { Fixed("gem", 20) } };
+        db.datas["lt_leaderboard_rest"] = new ProtoLootTable { fixedDrops = new[] { Fixed("gem", 2) } };
+        db.datas["lb_wood_2026_12"] = new ProtoLeaderboard
+        {
+            leaderboardStartTimeStamp = 1796083200, leaderboardDuration = 31 * 86400, leaderboardMOTDText = "Leaderboard_Wood_MOTD",
+            leaderboardTasks = new[] { new ProtoLeaderboardTask { leaderboardTaskType = "Collect", leaderboardSParam = "wood", leaderboardIParam = 1 } },
+            leaderboardRewards = new[]
+            {
+                new ProtoLeaderboardReward
+                {
+                    leaderboardTier = "1",
+                    leaderboardTierRewards = new[]
+                    {
+                        new ProtoLeaderboardTierReward { leaderboardRewardLoot = "lt_leaderboard_top", leaderboardRankPercentile = 0.1f },
+                        new ProtoLeaderboardTierReward { leaderboardRewardLoot = "lt_leaderboard_rest", leaderboardRankPercentile = 0.9f },
+                    },
+                },
+            },
+        };
+
         // A mercenary: a hero hired for an hour, paid in premium currency.
         db.datas["merc_tri_jack"] = new ProtoConsumableItem
         {

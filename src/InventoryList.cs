@@ -22,7 +22,7 @@ public static class InventoryList
 		SVInventory inventory;
 		if (!_inventories.TryGetValue(inventoryName, out inventory))
 		{
-			inventory = new SVInventory();
+			inventory = new SVInventory(inventoryName);
 			_inventories[inventoryName] = inventory;
 		}
 		return inventory;

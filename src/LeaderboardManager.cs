@@ -1046,7 +1046,7 @@ public class LeaderboardManager : SVSingletonBehaviour<LeaderboardManager>, IUse
 
 #region Challenges Support
 
-    [ProtoKit.ProtoExpressionMethodTableSetup]
+    [ProtoExpressionMethodTableSetup]
     private static void ProtoExpressionInit() {
         // Leaderboard functions
         ProtoExpression.RegisterFunction("IsLeaderboardActive", "'leaderbaordName'",

@@ -1,4 +1,3 @@
 // Temporary: the start adds these components, whose own files are not in the build yet. Each
 // class leaves this file when its issue brings its file in.
-public class LeaderboardManager : SVSingletonBehaviour<LeaderboardManager> { }
 public class Spring2014Manager : SVSingletonBehaviour<Spring2014Manager> { }

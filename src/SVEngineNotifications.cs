@@ -37,6 +37,20 @@ public static class SVEngineNotifications
 		}
 	}
 
+	public delegate void ResourceChangedHandler(string inventoryName, string itemName, int amount, int delta);
+
+	/// <summary>Raised when the count of an item of an inventory changes, with its new count and
+	/// the change.</summary>
+	public static event ResourceChangedHandler ResourceChanged;
+
+	public static void RaiseResourceChanged(string inventoryName, string itemName, int amount, int delta)
+	{
+		if (ResourceChanged != null)
+		{
+			ResourceChanged(inventoryName, itemName, amount, delta);
+		}
+	}
+
 	/// <summary>Raised when a quest starts or completes.</summary>
 	public static event Action<string, SVQuestEventType> QuestEvent;
 

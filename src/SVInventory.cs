@@ -3,11 +3,18 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// One named inventory of the player (currency, items, flags, ...): a count per item.
+/// One named inventory of the player (currency, items, flags, ...): a count per item. Adding and
+/// removing raise ResourceChanged; the untracked item (GetItem) changes without it.
 /// </summary>
 public class SVInventory
 {
 	private readonly Dictionary<string, SVInventoryItem> _items = new Dictionary<string, SVInventoryItem>();
+	private readonly string _name;
+
+	public SVInventory(string name)
+	{
+		_name = name;
+	}
 
 	public IEnumerable<KeyValuePair<string, int>> Items
 	{
@@ -40,6 +47,7 @@ public class SVInventory
 	{
 		GetItem(itemName).Add(count);
 		Debug.Log("Inventory: +" + count + " " + itemName + " (" + reason + ")");
+		SVEngineNotifications.RaiseResourceChanged(_name, itemName, GetCount(itemName), count);
 	}
 
 	/// <summary>
@@ -53,6 +61,7 @@ public class SVInventory
 		}
 		GetItem(itemName).Remove(count);
 		Debug.Log("Inventory: -" + count + " " + itemName + " (" + reason + ")");
+		SVEngineNotifications.RaiseResourceChanged(_name, itemName, GetCount(itemName), -count);
 		return true;
 	}
 }

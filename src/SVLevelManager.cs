@@ -1,6 +1,8 @@
 using System.Linq;
 using UnityEngine;
 
+public delegate void LevelUpHandler(SVLevelManager levelManager, ProtoLevel protoLevel);
+
 /// <summary>
 /// The player's level: the highest level of the data whose experience the player has (the xp
 /// currency), 1 without one. Once the game has loaded, LevelUp is raised each time it rises.
@@ -8,8 +10,6 @@ using UnityEngine;
 public class SVLevelManager : SVSingletonBehaviour<SVLevelManager>
 {
 	public const string ExperienceCurrency = "xp";
-
-	public delegate void LevelUpHandler(SVLevelManager levelManager, ProtoLevel protoLevel);
 
 	public static event LevelUpHandler LevelUp;
 

@@ -123,6 +123,14 @@ public class SocialManager : SVSingletonBehaviour<SocialManager>, IUserBlobCallb
 		}
 	}
 
+	/// <summary>
+	/// The name the player shows to players who are not friends: the first name alone.
+	/// </summary>
+	public string AnonymousPlayerName
+	{
+		get { return PlayerName == null ? null : PlayerName.Split(' ')[0]; }
+	}
+
 	private void Awake()
 	{
 		SVGameManager.Instance.RegisterComponentForUserBlob(this);

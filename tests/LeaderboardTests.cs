@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class LeaderboardTests
+{
+    private const string Board = "leaderboards.json";
+
+    private static LeaderboardManager Leaderboards
+    {
+        get { return SVSingletonBehaviour<LeaderboardManager>.Instance; }
+    }
+
+    // The shipped data, with its leaderboard running from startsAgo seconds ago for 1000 seconds.
+    private static GameRun StartWithLeaderboard(GameRun run, long startsAgo)
+    {
+        ProtoDatabase db;
+        using (FileStream file = File.OpenRead(Path.Combine(AppContext.BaseDirectory, "Resources", "ProtoDB", "ProtoDB.bytes")))
+            db = (ProtoDatabase)SVProtoSerializer2.CreateRuntimeModel().Deserialize(file, null, typeof(ProtoDatabase));
+        var leaderboard = (ProtoLeaderboard)db.datas["lb_wood_2026_12"];
+        leaderboard.leaderboardStartTimeStamp = SVTime.CurrentUnix() - startsAgo;
+        leaderboard.leaderboardDuration = 1000;
+        return DataTests.StartWithData(db, run.Service("zrt.json", "{\"LeaderboardEnabled\": true}"));
+    }
+
+    private static bool Active()
+    {
+        return new ProtoExpression { expression = "IsLeaderboardActive('lb_wood_2026_12')" }.EvaluateOrDefault(false);
+    }
+
+    [Fact]
+    public void TheScoreRisesWithTheResourceItCountsAndTheRanksTierIsRewardedOnce()
+    {
+        GameRun run = GiftTests.GiftingPlayer().Service(Board, "{\"5x6---lb_wood_2026_12/1-1\": {\"2001\": {\"score\": 50}, \"2002\": {\"score\": 5}}}");
+        StartWithLeaderboard(run, 100);
+        Assert.True(Active());
+        LeaderboardMOTD motd = SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<LeaderboardMOTD>()).Single(m => m != null);
+        Assert.Equal("Gather wood this month to climb the leaderboard!", motd.TextLabel.text);
+        SVInventoryManager.Instance.Credit("wood", 30, "test");
+        Assert.Equal(30, Leaderboards.CurrentScore);
+        Assert.Contains("\"score\":30", File.ReadAllText(Path.Combine(run.DataPath, "server", Board)));
+        Assert.Equal(3, Leaderboards.CurrentScoreboard.Count);
+        Assert.Equal(1, Leaderboards.CurrentRank);
+        run.Quit();
+
+        // Over, the second of three gets the second tier's reward, once.
+        StartWithLeaderboard(run, 2000);
+        Assert.False(Active());
+        Assert.Equal(LeaderboardManager.State.HasRewardsToShow, Leaderboards.CurrentState);
+        Leaderboards.RewardPlayerAndFinishLeaderboard();
+        Assert.Equal(2, GameInventoryManager.Instance.GetCount("currency", "gem"));
+        run.Quit();
+
+        StartWithLeaderboard(run, 2000);
+        Assert.Equal(LeaderboardManager.State.Over, Leaderboards.CurrentState);
+        Assert.Equal(2, GameInventoryManager.Instance.GetCount("currency", "gem"));
+        run.Quit();
+    }
+
+    [Fact]
+    public void BelowTheLevelGateNoLeaderboardIsActive()
+    {
+        var run = StartWithLeaderboard(new GameRun(), 100);
+        Assert.False(Active());
+        SVInventoryManager.Instance.Credit("wood", 30, "test");
+        Assert.Equal(0, Leaderboards.CurrentScore);
+        run.Quit();
+    }
+}
