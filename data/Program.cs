@@ -128,6 +128,26 @@ public static class Program
             },
         };
 
+        // A collection event of two weeks: each week's recipe of ingredients hatches a dragon of
+        // the collection the player lacks (and the week's bonus); with both, the winter knight.
+        foreach (string item in new[] { "snowflake", "pinecone" })
+            db.datas[item] = new ProtoInventoryItem { hardCashPrice = item == "snowflake" ? 2 : 3, icon = "icon_" + item };
+        for (int week = 1; week <= 2; week++)
+            db.datas["winter_collection_recipe_w" + week] = new ProtoInventoryItem
+            {
+                purchaseCosts = new[] { new System.Collections.Generic.KeyValuePair<string, int>("snowflake", 2 * week), new System.Collections.Generic.KeyValuePair<string, int>("pinecone", week) },
+            };
+        db.datas["royal_winter_knight"] = new ProtoRoyal { hero = "winter_knight", icon = "icon_winter_knight" };
+        db.datas["winter_collection"] = new ProtoCollectionEventData
+        {
+            startTimestamp = 2100000000, numberOfWeeks = 2, weekLengthSeconds = 7 * 86400,
+            weeklyRecipes = new[] { "winter_collection_recipe_w1", "winter_collection_recipe_w2" },
+            weeklyBonusItems = new[] { "crown", "crown" }, weeklyBonusAmount = 5,
+            collectionItems = new[] { "red_dragon", "blue_dragon" }, hatchLootTable = "ltt_egg_hatch",
+            rewardName = "royal_winter_knight", dialogPrefab = "CollectionEventDialog", hero = "winter_knight",
+        };
+        db.datas["motd_winter_collection"] = new ProtoMotd { prefabName = "UIPrefabFolder/WinterCollectionMOTD", startTimestamp = 2100000000, endTimestamp = 2100000000 + 14 * 86400 };
+
         // A mercenary: a hero hired for an hour, paid in premium currency.
         db.datas["merc_tri_jack"] = new ProtoConsumableItem
         {

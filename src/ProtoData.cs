@@ -14,6 +14,14 @@ public class ProtoData
 	public int sortKey { get; set; }
 
 	/// <summary>
+	/// The record's name as the player reads it.
+	/// </summary>
+	public string GetItemName()
+	{
+		return Wellezo.Zdk.ZLocalization.ZLoc.T("Items", id);
+	}
+
+	/// <summary>
 	/// The record's name as the player reads it, for count of it.
 	/// </summary>
 	public string GetItemNameToken(int count)

@@ -18,4 +18,12 @@ public class ProtoQuest : ProtoData
 	public ProtoQuestState runtimeState { get; set; }
 
 	public int completionCount { get; set; }
+
+	/// <summary>
+	/// Whether the quest shows in the player's list: from its start to its completion.
+	/// </summary>
+	public bool visible
+	{
+		get { return runtimeState == ProtoQuestState.ACTIVE; }
+	}
 }

@@ -16,6 +16,19 @@ public static class SVGameNotifications
 
 	public static event Action<bool> EnableGameBoard;
 
+	public delegate void SpinCompleteHandler(string featureName, string itemWon, int bucket);
+
+	/// <summary>Raised when a feature's spin (a hatch) has given its item.</summary>
+	public static event SpinCompleteHandler SpinComplete;
+
+	public static void RaiseSpinComplete(string featureName, string itemWon, int bucket)
+	{
+		if (SpinComplete != null)
+		{
+			SpinComplete(featureName, itemWon, bucket);
+		}
+	}
+
 	/// <summary>
 	/// What a veto event is about, and whether a handler vetoed it.
 	/// </summary>

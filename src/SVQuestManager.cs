@@ -50,11 +50,11 @@ public class SVQuestManager : SVSingletonBehaviour<SVQuestManager>, IUserBlobCal
 	/// <summary>
 	/// Shows the quest to the player: its title and what it asks (the Quests strings).
 	/// </summary>
-	public void ShowDialog(ProtoQuest quest)
+	public void ShowDialog(ProtoQuest quest, Action onClose = null)
 	{
 		if (quest != null)
 		{
-			SVGenericDialog.OpenLocalized(quest.id + "_title", quest.id + "_description", "OK", null, null);
+			SVGenericDialog.OpenLocalized(quest.id + "_title", quest.id + "_description", "OK", null, onClose);
 		}
 	}
 

@@ -7,6 +7,11 @@ public class SVTooltip : MonoBehaviour
 {
 	public UILabel Label;
 
+	public void Hide()
+	{
+		Destroy(gameObject);
+	}
+
 	public static SVTooltip AddTooltip(GameObject anchor, GameObject prefab, string text)
 	{
 		GameObject tooltip = (GameObject)Instantiate(prefab);

@@ -9,11 +9,21 @@ public class SVTransaction
 	private readonly SVInventoryManager _manager;
 	private readonly string _reason;
 	private readonly List<KeyValuePair<string, KeyValuePair<string, int>>> _removals = new List<KeyValuePair<string, KeyValuePair<string, int>>>();
+	private readonly List<KeyValuePair<string, KeyValuePair<string, int>>> _additions = new List<KeyValuePair<string, KeyValuePair<string, int>>>();
 
 	public SVTransaction(SVInventoryManager manager, string reason)
 	{
 		_manager = manager;
 		_reason = reason;
+	}
+
+	/// <summary>
+	/// Gives count of an item, once the removals can be made.
+	/// </summary>
+	public SVTransaction Add(string inventoryName, string itemName, int count)
+	{
+		_additions.Add(new KeyValuePair<string, KeyValuePair<string, int>>(inventoryName, new KeyValuePair<string, int>(itemName, count)));
+		return this;
 	}
 
 	public SVTransaction RemoveAll(string inventoryName, Dictionary<string, int> items)
@@ -54,6 +64,10 @@ public class SVTransaction
 		foreach (var removal in _removals)
 		{
 			InventoryList.GetOrCreate(removal.Key).Remove(removal.Value.Key, removal.Value.Value, _reason);
+		}
+		foreach (var addition in _additions)
+		{
+			InventoryList.GetOrCreate(addition.Key).Add(addition.Value.Key, addition.Value.Value, _reason);
 		}
 		return true;
 	}

@@ -72,6 +72,25 @@ public class SVUIManager : SVSingletonBehaviour<SVUIManager>
 		return doober;
 	}
 
+	/// <summary>
+	/// The atlas that holds a sprite; the game's art is not here, so there is none.
+	/// </summary>
+	public UIAtlas GetAtlasForSpriteName(string spriteName)
+	{
+		return null;
+	}
+
+	/// <summary>
+	/// Calls the method of that name on each open screen that has it.
+	/// </summary>
+	public void SendMessageToUIScreens(string methodName, object value = null)
+	{
+		foreach (SVDialog dialog in GetOpenDialogs())
+		{
+			dialog.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
 	public T OpenCustomDialog<T>() where T : Component
 	{
 		GameObject dialog = OpenDialogByName(typeof(T).Name);

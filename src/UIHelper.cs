@@ -20,6 +20,16 @@ public static class UIHelper
 		return null;
 	}
 
+	public static void RemoveAllChildren(GameObject go)
+	{
+		while (go.transform.childCount > 0)
+		{
+			Transform child = go.transform.GetChild(0);
+			child.parent = null;
+			Object.Destroy(child.gameObject);
+		}
+	}
+
 	public static void SetIcon(string icon, UISprite sprite)
 	{
 		sprite.spriteName = icon;

@@ -6,6 +6,8 @@ public class UISprite : UIWidget
     [SerializeField]
     private string mSpriteName = string.Empty;
 
+    public UIAtlas atlas { get; set; }
+
     public string spriteName
     {
         get { return mSpriteName; }

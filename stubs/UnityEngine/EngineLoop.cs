@@ -1,7 +1,7 @@
 // Not Unity's: the engine's frame loop, which the engine runs itself and which the host and the
 // tests drive here. Begin lays a fresh scene, Frame runs one frame (Start, Update, Invoke,
-// coroutines, LateUpdate, then the destroys that are due), Pause and Quit do what the engine does
-// when the application is paused or closed.
+// coroutines, LateUpdate, then the destroys that are due), Click and PressKey are the player's
+// taps and keys, Pause and Quit do what the engine does when the application is paused or closed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -56,6 +56,12 @@ namespace UnityEngine
         }
 
         // The device's key goes down in the next frame, and up after it.
+        // The player taps the object: the engine sends its scripts OnMouseUpAsButton.
+        public static void Click(GameObject target)
+        {
+            target.SendMessage("OnMouseUpAsButton", null, SendMessageOptions.DontRequireReceiver);
+        }
+
         public static void PressKey(KeyCode key)
         {
             pressedNextFrame.Add(key);

@@ -13,6 +13,11 @@ namespace UnityEngine
             return a > b ? a : b;
         }
 
+        public static int FloorToInt(float value)
+        {
+            return (int)System.Math.Floor(value);
+        }
+
         public static int Clamp(int value, int min, int max)
         {
             return value < min ? min : value > max ? max : value;

@@ -1,0 +1,6 @@
+/// <summary>
+/// A tap of the player.
+/// </summary>
+public class SVTapEvent : SVGestureEvent
+{
+}
