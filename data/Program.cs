@@ -148,6 +148,48 @@ public static class Program
         };
         db.datas["motd_winter_collection"] = new ProtoMotd { prefabName = "UIPrefabFolder/WinterCollectionMOTD", startTimestamp = 2100000000, endTimestamp = 2100000000 + 14 * 86400 };
 
+        // The spring event: five weeks, a recipe a week; the first hatch gives a mill, the next
+        // ones roll the player's bucket table (the bucket moves with the hatches per week).
+        Setting(db, "BucketHatchCounts", "3,6,10");
+        Setting(db, "BucketBaseline", "0");
+        Setting(db, "RebucketTimespan", "604800");
+        Setting(db, "RebucketTotalTime", "3024000");
+        var springWeeks = new ProtoGameEventModule[5];
+        for (int week = 1; week <= 5; week++)
+        {
+            springWeeks[week - 1] = new ProtoGameEventModule { moduleId = "Spring2014_w" + week, lengthInSeconds = 604800 };
+            db.datas["SPRING2014_Recipe_Week" + week] = new ProtoInventoryItem
+            {
+                purchaseCosts = new[] { new System.Collections.Generic.KeyValuePair<string, int>("wood", week) },
+            };
+        }
+        db.datas["Spring2014"] = new ProtoGameEvent
+        {
+            startTimestamp = 2200000000, DLCBundleAndVersion = "events,1", showHud = true, hudPrefab = "UI/Spring2014Hud", modules = springWeeks,
+        };
+        for (int mill = 1; mill <= 2; mill++)
+            db.datas["spring_mill_" + mill] = new ProtoMill
+            {
+                icon = "icon_spring_mill_" + mill, groupName = "spring_mills", groupLimit = 2,
+                visibleExpression = new ProtoExpression { expression = "getFlag('spring_mills') >= " + mill },
+            };
+        db.datas["HouseBabyPurpleDragon_01"] = new ProtoRoyal
+        {
+            hero = "HouseBabyPurpleDragon", icon = "icon_purple_dragon",
+            visibleExpression = new ProtoExpression { expression = "getFlag('spring_mills') >= 2" },
+            buyableExpression = new ProtoExpression { expression = "getFlag('spring_mills') >= 2" },
+        };
+        db.datas["Spring2014_First_Hatch_loot"] = new ProtoLootTable { fixedDrops = new[] { Fixed("spring_mill_1", 1) } };
+        for (int bucket = 0; bucket <= 1; bucket++)
+            db.datas["Spring2014_Bucket_0" + bucket + "_Table"] = new ProtoLootTable
+            {
+                randomDrops = new[]
+                {
+                    new ProtoRandomLootInfo { item = "wood", amount = 5 * (bucket + 1), DropRate = 0.5f },
+                    new ProtoRandomLootInfo { item = "stone", amount = 3 * (bucket + 1), DropRate = 0.5f },
+                },
+            };
+
         // A mercenary: a hero hired for an hour, paid in premium currency.
         db.datas["merc_tri_jack"] = new ProtoConsumableItem
         {

@@ -13,7 +13,7 @@ public class EventHud : MonoBehaviour
 		gameObject.SetActive(visible);
 	}
 
-	public void Setup(GameEvent ev)
+	public virtual void Setup(GameEvent ev)
 	{
 		if (TimeLabel != null)
 		{

@@ -6,6 +6,28 @@ public class HolidayManager : SVSingletonBehaviour<HolidayManager>
 {
 	public static bool IsHolidayPopupUp { get; set; }
 
+	public long GetCurrentTime()
+	{
+		return SVTime.OverriddenCurrentUnix();
+	}
+
+	public long GetEventStartTime(string holidayName)
+	{
+		return GameEvent.GetStartTime(holidayName);
+	}
+
+	/// <summary>
+	/// Shows the holiday's intro screen again.
+	/// </summary>
+	public void ShowIntroDialog(string holidayName)
+	{
+		ProtoGameEvent data = GameEvent.GetData(holidayName);
+		if (data != null && !string.IsNullOrEmpty(data.introDialog))
+		{
+			SVSingletonBehaviour<DialogManager>.Instance.QueueDialogByName(data.introDialog, null);
+		}
+	}
+
 	public T GetData<T>(string holidayName) where T : class
 	{
 		return SVProtoDatabase.GetDataByTypeAndId<T>(holidayName);

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A screen that SVUIManager opened. The device's back button closes it, unless the screen
-/// handles the button itself.
+/// handles the button itself (by overriding OnBackButton, or with an IHardwareBackButtonHandler
+/// that keeps it open).
 /// </summary>
 public class SVDialog : MonoBehaviour
 {
@@ -11,6 +12,15 @@ public class SVDialog : MonoBehaviour
 
 	public virtual void OnBackButton()
 	{
-		SVUIManager.Instance.CloseDialog(gameObject);
+		BackButtonFlags flags = new BackButtonFlags { BackButtonEnabled = true, CloseDialogInEngine = true };
+		IHardwareBackButtonHandler handler = GetComponent<IHardwareBackButtonHandler>();
+		if (handler != null)
+		{
+			handler.OnHardwareBackButtonPressed(ref flags);
+		}
+		if (flags.BackButtonEnabled && flags.CloseDialogInEngine)
+		{
+			SVUIManager.Instance.CloseDialog(gameObject);
+		}
 	}
 }

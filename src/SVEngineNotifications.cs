@@ -51,6 +51,17 @@ public static class SVEngineNotifications
 		}
 	}
 
+	/// <summary>Raised to play a sound of the game, once or looping.</summary>
+	public static event Action<string, bool> Sound;
+
+	public static void RaiseSound(string soundName, bool loop = false)
+	{
+		if (Sound != null)
+		{
+			Sound(soundName, loop);
+		}
+	}
+
 	/// <summary>Raised when a quest starts or completes.</summary>
 	public static event Action<string, SVQuestEventType> QuestEvent;
 

@@ -18,6 +18,14 @@ public class SVTransaction
 	}
 
 	/// <summary>
+	/// Gives amount of a currency, once the removals can be made.
+	/// </summary>
+	public SVTransaction Credit(string currency, int amount)
+	{
+		return Add(_manager.CurrencyInventoryName, currency, amount);
+	}
+
+	/// <summary>
 	/// Gives count of an item, once the removals can be made.
 	/// </summary>
 	public SVTransaction Add(string inventoryName, string itemName, int count)

@@ -14,6 +14,13 @@ public class UISprite : UIWidget
         set { mSpriteName = value; }
     }
 
+    public Color color { get; set; }
+
+    // Sizes the widget to its sprite; there is no art here to size it to.
+    public void MakePixelPerfect()
+    {
+    }
+
     // Shows another sprite, keeping the widget's size.
     public void SetSpriteWithoutResizing(string name)
     {

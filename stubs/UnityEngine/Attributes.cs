@@ -15,6 +15,11 @@ namespace UnityEngine
         }
     }
 
+    // A public field the editor does not show; it changes nothing at run time.
+    public sealed class HideInInspector : Attribute
+    {
+    }
+
     // A private field that prefabs set and Instantiate copies.
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute

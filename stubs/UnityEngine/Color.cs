@@ -8,6 +8,11 @@ namespace UnityEngine
         public float b;
         public float a;
 
+        public static Color black
+        {
+            get { return new Color(0f, 0f, 0f); }
+        }
+
         public Color(float r, float g, float b, float a = 1f)
         {
             this.r = r;

@@ -95,6 +95,17 @@ namespace UnityEngine
         // A prefab loaded by Resources: not part of the scene until it is instantiated.
         internal bool isPrefabAsset;
 
+        // The engine's shortcuts to an object's animation and renderer.
+        public Animation animation
+        {
+            get { return GetComponent<Animation>(); }
+        }
+
+        public Renderer renderer
+        {
+            get { return GetComponent<Renderer>(); }
+        }
+
         public T GetComponent<T>()
         {
             return (T)(object)GetComponent(typeof(T));

@@ -13,6 +13,11 @@ namespace UnityEngine
             return a > b ? a : b;
         }
 
+        public static int CeilToInt(float value)
+        {
+            return (int)System.Math.Ceiling(value);
+        }
+
         public static int FloorToInt(float value)
         {
             return (int)System.Math.Floor(value);

@@ -5,10 +5,11 @@
 //     "children": [ { "name": "Title", "components": { "UILabel": {} } } ] }
 // A field naming an object or component takes the object at that path below the component's
 // own ("." is the object itself, "/" the prefab's root, "/path" starts at the root, "@path" another
-// prefab); any other field takes the value as it is. Components are
-// found by their class name, as the engine finds a scene's scripts. Instantiate clones an object
-// with its children, components and the fields the engine keeps (public or [SerializeField], not
-// delegates), pointing references inside the object at their clones.
+// prefab); a JSON object fills a [Serializable] class of the script's, whose fields resolve alike;
+// any other field takes the value as it is. Components are found by their class name, as the
+// engine finds a scene's scripts. Instantiate clones an object with its children, components and
+// the fields the engine keeps (public or [SerializeField], not delegates), pointing references
+// inside the object (and inside its [Serializable] classes) at their clones.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -112,6 +113,14 @@ namespace UnityEngine
                     throw new InvalidOperationException("No object " + path + " for " + root.name);
                 return type == typeof(GameObject) ? o : (object)o.GetComponent(type);
             }
+            if (value.ValueKind == JsonValueKind.Object)
+            {
+                // A [Serializable] class of the script's, kept inside the component.
+                object nested = Activator.CreateInstance(type);
+                foreach (JsonProperty field in value.EnumerateObject())
+                    SetMember(nested, field.Name, Resolve(root, owner, field.Value, MemberType(nested, field.Name)));
+                return nested;
+            }
             if (value.ValueKind == JsonValueKind.String)
                 return type.IsEnum ? Enum.Parse(type, value.GetString()) : Convert.ChangeType(value.GetString(), type, CultureInfo.InvariantCulture);
             return Convert.ChangeType(value.ValueKind == JsonValueKind.Number ? (object)value.GetDouble() : value.GetBoolean(), type, CultureInfo.InvariantCulture);
@@ -158,12 +167,26 @@ namespace UnityEngine
                         yield return f;
         }
 
+        private static bool IsSerializableClass(object value)
+        {
+            Type type = value as Type ?? value?.GetType();
+            return type != null && type.IsClass && !typeof(Object).IsAssignableFrom(type) && !type.IsArray
+                && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(string).Assembly;
+        }
+
         private static object Remap(object value, Dictionary<Object, Object> map)
         {
             Object mapped;
             if (value is Object o)
                 return map.TryGetValue(o, out mapped) ? mapped : o;
-            if (value is Array array && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
+            if (IsSerializableClass(value))
+            {
+                object copy = Activator.CreateInstance(value.GetType());
+                foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+                    field.SetValue(copy, Remap(field.GetValue(value), map));
+                return copy;
+            }
+            if (value is Array array && (typeof(Object).IsAssignableFrom(array.GetType().GetElementType()) || IsSerializableClass(array.GetType().GetElementType())))
             {
                 Array copy = (Array)array.Clone();
                 for (int i = 0; i < copy.Length; i++)

@@ -19,6 +19,10 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles { get; set; }
 
+        public Vector3 localPosition { get; set; }
+
+        public Vector3 localScale { get; set; } = Vector3.one;
+
         public int childCount
         {
             get { return children.Count; }

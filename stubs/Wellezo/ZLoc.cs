@@ -40,6 +40,13 @@ namespace Wellezo.Zdk.ZLocalization
             return text;
         }
 
+        // The text of "File.key" with its {name} parameters filled from placeholders.
+        public static string T(string fileAndKey, Dictionary<string, object> placeholders)
+        {
+            int dot = fileAndKey.IndexOf('.');
+            return T(fileAndKey.Substring(0, dot), fileAndKey.Substring(dot + 1), placeholders);
+        }
+
         // A text to be localised where it is shown, for count of a thing ({count} in its text).
         public static ILocalizerToken TK(string file, string key, string defaultText, int count)
         {

@@ -1,0 +1,71 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class Spring2014Tests
+{
+    private const long EventStart = 2200000000;
+
+    private static T Open<T>() where T : Component
+    {
+        return SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<T>()).FirstOrDefault(c => c != null);
+    }
+
+    private static int Count(string item)
+    {
+        return GameInventoryManager.Instance.GetCount(GameInventoryManager.Currency, item);
+    }
+
+    // A tap on the event's HUD bar opens its screen; its egg hatches with three taps.
+    private static Spring2014ProgressCompletionDialog HatchFromTheHud(Spring2014Hud hud)
+    {
+        hud.gameObject.SendMessage("OnClick", null, SendMessageOptions.RequireReceiver);
+        EngineLoop.RunFrames(1);
+        Open<Spring2014CollectionDialog>().OnHatchClick();
+        EngineLoop.RunFrames(1);
+        Spring2014EggHatch egg = Open<Spring2014EggHatch>();
+        for (int tap = 0; tap < 3; tap++)
+            egg.OnTap();
+        EngineLoop.RunFrames(100);
+        return Open<Spring2014ProgressCompletionDialog>();
+    }
+
+    [Fact]
+    public void InWeekTwoTheFirstHatchGivesAMillAndTheNextOnesRollTheBucketTable()
+    {
+        SVTime.OverrideTimestampDelta = 0;
+        var run = new GameRun().Service("experiments.json", "{\"castlem_override_holiday_timestamps\": 2}")
+            .Service("zrt.json", "{\"TimestampOverride\": \"" + (EventStart + 604800 + 60) + "\"}").Start(200);
+        Assert.Equal(2, Spring2014Manager.Instance.GetCurrentWeek());
+        Assert.Equal("SPRING2014_Recipe_Week2", Spring2014Manager.Instance.GetCurrentWeekRecipe().id);
+        Spring2014Hud hud = GameObject.Find("Spring2014").GetComponent<Spring2014Hud>();
+        Assert.False(hud.progressIcons[0].FillObj.activeSelf);
+        new GameObject("BunnyNest").AddComponent<SVDataScript>().ProtoInstanceName = "BunnyNest_01";
+        SVInventoryManager.Instance.Credit("wood", 10, "test");
+        EngineLoop.RunFrames(1);
+
+        Spring2014ProgressCompletionDialog done = HatchFromTheHud(hud);
+        Assert.Equal("A new mill: Bunny Mill!", done.CompletionLabel.text);
+        Assert.Equal((1, 8), (GameInventoryManager.Instance.GetFlag("spring_mills"), Count("wood")));
+        Assert.True(hud.progressIcons[0].FillObj.activeSelf);
+        done.gameObject.SendMessage("OnContinueButtonClick", null, SendMessageOptions.RequireReceiver);
+        Assert.Null(Open<Spring2014CollectionDialog>());
+        // A new mill leads to the market's mills.
+        Assert.Equal("Mills", Open<Market>().CategoryId);
+        SVUIManager.Instance.CloseDialog(Open<Market>().gameObject);
+
+        done = HatchFromTheHud(hud);
+        Assert.Equal("x", done.RewardIcon.AmountLabel.text.Substring(0, 1));
+        Assert.True(Count("wood") == 11 || (Count("wood") == 6 && Count("stone") == 3));
+        run.Quit();
+
+        run.Start(200);
+        int wood = Count("wood"), stone = Count("stone");
+        SODictionary<int> loot = Spring2014Manager.Instance.PerformHatch();
+        Assert.Equal(1, GameInventoryManager.Instance.GetFlag("spring_mills"));
+        Assert.True(loot.SequenceEqual(new[] { new System.Collections.Generic.KeyValuePair<string, int>("wood", 5) })
+            ? Count("wood") == wood + 3 : Count("stone") == stone + 3 && Count("wood") == wood - 2);
+        run.Quit();
+        SVTime.OverrideTimestampDelta = 0;
+    }
+}
