@@ -15,11 +15,23 @@ public static class HUDTween
 		}
 	}
 
-	public static void RaiseReset(HUDTweenType type)
+	public static void RaiseReset(HUDTweenType type, Action onComplete = null)
 	{
 		if (Tween != null)
 		{
 			Tween(type, false);
 		}
+		if (onComplete != null)
+		{
+			onComplete();
+		}
+	}
+
+	/// <summary>
+	/// Moves the HUD out of the way at once.
+	/// </summary>
+	public static void DisperseHudInstantly()
+	{
+		RaiseTween(HUDTweenType.disperse);
 	}
 }

@@ -935,7 +935,7 @@ public class HallOfHeroes : MonoBehaviour, IGestureListener
 					int count = GameInventoryManager.Instance.GetCount( GameInventoryManager.Currency, fragment.requiredItem );
 					if ( count > 0 )
 					{
-						GameInventoryManager.Instance.Remove( GameInventoryManager.Currency, fragment.requiredItem, count, "HUD_adjustment", true );
+						GameInventoryManager.Instance.Debit( fragment.requiredItem, count, "HUD_adjustment" );
 					}
 				}
 			}
@@ -944,7 +944,7 @@ public class HallOfHeroes : MonoBehaviour, IGestureListener
 				int count = GameInventoryManager.Instance.GetCount( GameInventoryManager.Currency, book.earlyAccessItem );
 				if ( count > 0 )
 				{
-					GameInventoryManager.Instance.Remove( GameInventoryManager.Currency, book.earlyAccessItem, count, "HUD_adjustment", true );
+					GameInventoryManager.Instance.Debit( book.earlyAccessItem, count, "HUD_adjustment" );
 				}
 			}
 		}

@@ -17,6 +17,35 @@ public class HeroManager : SVSingletonBehaviour<HeroManager>
 		return SVAssetManager.Load<GameObject>("Heroes/" + visualUI);
 	}
 
+	/// <summary>
+	/// The ruin of the land a hero explores, by its id.
+	/// </summary>
+	public RuinBehavior GetRuin(string locationId)
+	{
+		foreach (RuinBehavior ruin in Object.FindObjectsOfType<RuinBehavior>())
+		{
+			if (ruin.LocationId == locationId)
+			{
+				return ruin;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Takes the hero of that id off the game board.
+	/// </summary>
+	public void DestroyHero(string uniqueId)
+	{
+		foreach (HeroBehavior hero in Object.FindObjectsOfType<HeroBehavior>())
+		{
+			if (hero.UniqueId == uniqueId)
+			{
+				Object.Destroy(hero.gameObject);
+			}
+		}
+	}
+
 	public HeroBehavior GetHero(string heroName)
 	{
 		HeroBehavior hero;

@@ -42,6 +42,12 @@ public class ProtoInventoryItem : ProtoData, IProtoItem, IProtoMarketItem
 	[ProtoMember(9, IsRequired = false)]
 	public ProtoExpression buyableExpression { get; set; }
 
+	/// <summary>
+	/// The group of items the item belongs to (the fragments of one story window share one).
+	/// </summary>
+	[ProtoMember(10, IsRequired = false)]
+	public string groupName { get; set; }
+
 	public string marketIcon
 	{
 		get { return icon; }

@@ -2,22 +2,31 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A button of a screen: a click (the toolkit's OnClick) raises Clicked.
+/// A button of a screen: a click (the toolkit's OnClick) raises Clicked, then calls
+/// OnActivateMethod where one is set.
 /// </summary>
 public class SVButtonCallDelegate : MonoBehaviour
 {
-	public event Action<SVButtonCallDelegate> Clicked;
+	public delegate void OnActivate(SVButtonCallDelegate dispatchingComponent);
+
+	public event OnActivate Clicked;
+
+	public OnActivate OnActivateMethod;
 
 	private void OnClick()
 	{
-		OnActivate();
+		Activate();
 	}
 
-	public void OnActivate()
+	public void Activate()
 	{
 		if (Clicked != null)
 		{
 			Clicked(this);
+		}
+		if (OnActivateMethod != null)
+		{
+			OnActivateMethod(this);
 		}
 	}
 }

@@ -10,6 +10,16 @@ public class SVDialog : MonoBehaviour
 	/// <summary>Called when SVUIManager closes the screen.</summary>
 	public System.Action CloseDelegate;
 
+	/// <summary>Whether the screen animates as it opens and closes; nothing is drawn here.</summary>
+	public bool AnimateOnOpen { get; set; }
+
+	public bool AnimateOnClose { get; set; }
+
+	public void CloseDialog(bool animate, bool immediate)
+	{
+		SVUIManager.Instance.CloseDialog(gameObject, animate);
+	}
+
 	public virtual void OnBackButton()
 	{
 		BackButtonFlags flags = new BackButtonFlags { BackButtonEnabled = true, CloseDialogInEngine = true };

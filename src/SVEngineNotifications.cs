@@ -51,6 +51,27 @@ public static class SVEngineNotifications
 		}
 	}
 
+	/// <summary>Raised when a screen opens, and when it closes, with its name.</summary>
+	public static event Action<string> UIOpenDialog;
+
+	public static event Action<string> UICloseDialog;
+
+	public static void RaiseUIOpenDialog(string dialogName)
+	{
+		if (UIOpenDialog != null)
+		{
+			UIOpenDialog(dialogName);
+		}
+	}
+
+	public static void RaiseUICloseDialog(string dialogName)
+	{
+		if (UICloseDialog != null)
+		{
+			UICloseDialog(dialogName);
+		}
+	}
+
 	/// <summary>Raised to play a sound of the game, once or looping.</summary>
 	public static event Action<string, bool> Sound;
 

@@ -16,6 +16,17 @@ public static class SVGameNotifications
 
 	public static event Action<bool> EnableGameBoard;
 
+	/// <summary>Raised when a flag of the Hall of Heroes is set: its story, fragment and name.</summary>
+	public static event Action<string, string, string> OnHallOfHeroesEvent;
+
+	public static void RaiseOnHallOfHeroesEvent(string story, string fragment, string name)
+	{
+		if (OnHallOfHeroesEvent != null)
+		{
+			OnHallOfHeroesEvent(story, fragment, name);
+		}
+	}
+
 	public delegate void SpinCompleteHandler(string featureName, string itemWon, int bucket);
 
 	/// <summary>Raised when a feature's spin (a hatch) has given its item.</summary>

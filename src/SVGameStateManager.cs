@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The stack of the game's states; the current one is on top.
+/// The stack of the game's states; the current one is on top. A state is set up when pushed; the
+/// one on top is entered and the one it covers or replaces is left.
 /// </summary>
 public class SVGameStateManager : SVSingletonBehaviour<SVGameStateManager>
 {
@@ -14,14 +15,31 @@ public class SVGameStateManager : SVSingletonBehaviour<SVGameStateManager>
 
 	public void PushGameState(SVGameState state)
 	{
+		if (CurrentState() != null)
+		{
+			CurrentState().OnExitState();
+		}
 		_states.Add(state);
+		if (state != null)
+		{
+			state.Setup();
+			state.OnEnterState();
+		}
 	}
 
 	public void PopGameState()
 	{
 		if (_states.Count > 0)
 		{
+			if (CurrentState() != null)
+			{
+				CurrentState().OnExitState();
+			}
 			_states.RemoveAt(_states.Count - 1);
+			if (CurrentState() != null)
+			{
+				CurrentState().OnEnterState();
+			}
 		}
 	}
 }

@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 public class SVLabelFit : MonoBehaviour
 {
+	public UILabel label
+	{
+		get { return GetComponent<UILabel>(); }
+	}
+
 	public void refresh()
 	{
 	}

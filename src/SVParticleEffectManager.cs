@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// The game's particle effects. They are loaded once the game has loaded, and OnParticlesLoaded
@@ -26,6 +27,14 @@ public class SVParticleEffectManager : SVSingletonBehaviour<SVParticleEffectMana
 		{
 			OnParticlesLoaded();
 		}
+	}
+
+	/// <summary>
+	/// The prefab of a particle effect (Resources/Particles/name), or null where there is none.
+	/// </summary>
+	public GameObject GetPrefab(string effectName)
+	{
+		return SVAssetManager.Load<GameObject>("Particles/" + effectName);
 	}
 
 	public bool GetDayNightParticleEnabled()

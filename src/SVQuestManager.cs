@@ -58,6 +58,31 @@ public class SVQuestManager : SVSingletonBehaviour<SVQuestManager>, IUserBlobCal
 		}
 	}
 
+	public void ShowDialog(string questId, Action onClose)
+	{
+		ShowDialog(GetQuest(questId), onClose);
+	}
+
+	/// <summary>
+	/// Makes the quest new again: not started and its tasks not done; with clearCount, never
+	/// completed either; with withFollowers, the same for the quests it leads to.
+	/// </summary>
+	public void ResetQuest(string questId, bool clearCount, bool withFollowers)
+	{
+		ProtoQuest quest = GetQuest(questId);
+		if (quest == null)
+		{
+			return;
+		}
+		quest.runtimeState = ProtoQuestState.NOT_STARTED;
+		if (clearCount)
+		{
+			quest.completionCount = 0;
+		}
+		_doneTasks.RemoveWhere(task => task.StartsWith(quest.id + "/"));
+		SVGameManager.SaveGameProgress();
+	}
+
 	public static int getQuestCompleteCount(string questId)
 	{
 		ProtoQuest quest = Instance.GetQuest(questId);

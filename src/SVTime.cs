@@ -16,6 +16,14 @@ public static class SVTime
 		return (long)(DateTime.UtcNow - UnixEpoch).TotalSeconds;
 	}
 
+	/// <summary>
+	/// The seconds from now to a time; below 0 once it has passed.
+	/// </summary>
+	public static long SecondsUntil(long unixTimestamp)
+	{
+		return unixTimestamp - CurrentUnix();
+	}
+
 	public static long OverriddenCurrentUnix()
 	{
 		return CurrentUnix() + OverrideTimestampDelta;

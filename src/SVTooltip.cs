@@ -7,6 +7,14 @@ public class SVTooltip : MonoBehaviour
 {
 	public UILabel Label;
 
+	public static void DismissAllTooltips()
+	{
+		foreach (SVTooltip tooltip in FindObjectsOfType<SVTooltip>())
+		{
+			tooltip.Hide();
+		}
+	}
+
 	public void Hide()
 	{
 		Destroy(gameObject);

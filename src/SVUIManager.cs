@@ -14,6 +14,25 @@ public class SVUIManager : SVSingletonBehaviour<SVUIManager>
 
 	private readonly List<SVDialog> _openDialogs = new List<SVDialog>();
 	private SVHud _currentHud;
+	private Camera _hudCamera;
+
+	/// <summary>
+	/// The camera of the screens and the HUD.
+	/// </summary>
+	public Camera HudCamera
+	{
+		get
+		{
+			if (_hudCamera == null)
+			{
+				GameObject camera = new GameObject("UI Camera");
+				camera.transform.parent = transform;
+				_hudCamera = camera.AddComponent<Camera>();
+				camera.AddComponent<UICamera>();
+			}
+			return _hudCamera;
+		}
+	}
 
 	/// <summary>
 	/// The HUD over the game, loaded from its prefab when first asked for.
@@ -51,6 +70,7 @@ public class SVUIManager : SVSingletonBehaviour<SVUIManager>
 		dialog.transform.parent = transform;
 		SVDialog svDialog = dialog.GetComponent<SVDialog>() ?? dialog.AddComponent<SVDialog>();
 		_openDialogs.Add(svDialog);
+		SVEngineNotifications.RaiseUIOpenDialog(prefab.name);
 		return dialog;
 	}
 
@@ -102,6 +122,7 @@ public class SVUIManager : SVSingletonBehaviour<SVUIManager>
 		SVDialog svDialog = _openDialogs.Find(d => d != null && d.gameObject == dialog);
 		_openDialogs.RemoveAll(d => d == null || d.gameObject == dialog);
 		Destroy(dialog);
+		SVEngineNotifications.RaiseUICloseDialog(dialog.name);
 		if (svDialog != null && svDialog.CloseDelegate != null)
 		{
 			svDialog.CloseDelegate();

@@ -38,7 +38,7 @@ public class CollectionEventTests
         // The message of the day leads into the event.
         CollectionEventMOTD motd = Open<CollectionEventMOTD>();
         Assert.NotNull(motd);
-        motd.CTAButton.OnActivate();
+        motd.CTAButton.Activate();
         EngineLoop.RunFrames(2);
         CollectionEventDialog fromMotd = Open<CollectionEventDialog>();
         Assert.NotNull(fromMotd);

@@ -66,7 +66,7 @@ public class GameEventTests
         Assert.False(Holds("IsEventActive('winter_fest')"));
         HolidayExpiration ending = Open<HolidayExpiration>();
         Assert.NotNull(ending.GetComponent<EventEndingDialog>());
-        ending.GetRewardsButton.OnActivate();
+        ending.GetRewardsButton.Activate();
         EngineLoop.RunFrames(100);
         Assert.Null(Open<HolidayExpiration>());
         Assert.Equal((0, 4), (Count("winter_fest_lantern"), Count("coin")));

@@ -52,7 +52,7 @@ public class GiftTests
         Assert.Equal(new[] { "Ann", "Bob" }, cells.Select(c => c.NameLabel.text));
         Assert.Equal("2 Potion from your friends", dialog.lblinboxTop.text);
 
-        cells[0].AcceptButton.GetComponent<SVButtonCallDelegate>().OnActivate();
+        cells[0].AcceptButton.GetComponent<SVButtonCallDelegate>().Activate();
         Assert.True(cells[0].AcceptedState.activeSelf);
         Assert.Equal((1, 1), (Count("potion"), Inbox.CountGifts("potion")));
         // Accepting thanks the sender with the same gift.

@@ -28,7 +28,7 @@ public class MercenaryTests
         Mercenaries.ConfirmHeroHire("tri_jack");
         SVGenericMultifunctionDialog confirm = Open<SVGenericMultifunctionDialog>();
         Assert.Equal("Hire Tri-Jack for 10 gems?", confirm.BodyLabel.text);
-        confirm.Buttons[0].OnActivate();
+        confirm.Buttons[0].Activate();
         Assert.True(Hired());
         Assert.Equal(2, SVInventoryManager.Instance.GetCount("currency", "gem"));
         Assert.Equal(1L, new ProtoExpression { expression = "GetMercenaryHireCount('merc_tri_jack')" }.EvaluateOrDefault(0L));

@@ -95,7 +95,7 @@ public class ScreenTests
         dialog = UI.OpenCustomDialog<MDSDialog>();
         dialog.Setup(null, answers.Add);
         Assert.Equal(new[] { "0", "0", "0" }, dialog.ItemLabels.Select(l => l.text));
-        dialog.NoButton.OnActivate();
+        dialog.NoButton.Activate();
         Assert.Equal(new[] { true, false }, answers);
         Assert.False(UI.AnyOpenDialogs());
         run.Quit();
@@ -121,7 +121,7 @@ public class ScreenTests
         Assert.True(run.IndexOf("return to the home screen") < 0);
 
         Back();
-        UI.GetOpenDialogs().Single().GetComponent<SVGenericMultifunctionDialog>().Buttons[0].OnActivate();
+        UI.GetOpenDialogs().Single().GetComponent<SVGenericMultifunctionDialog>().Buttons[0].Activate();
         Assert.True(run.IndexOf("return to the home screen") >= 0);
         EngineLoop.RunFrames(1);
         Assert.Empty(OpenDialogNames());
@@ -135,7 +135,7 @@ public class ScreenTests
         var calls = new List<string>();
         SVGenericMultifunctionDialog message = SVGenericDialog.OpenLocalized("ExitGameConfirmationTitle", "ExitGameConfirmationBody", "OK", () => calls.Add("button"), () => calls.Add("close"));
         Assert.Equal(("Leave the game?", "OK"), (message.TitleLabel.text, message.ButtonLabels[0].text));
-        message.Buttons[0].OnActivate();
+        message.Buttons[0].Activate();
         Assert.Equal(new[] { "button", "close" }, calls);
 
         SVGenericDialog.Open("Error", "It failed", "OK", () => calls.Add("button"), null);

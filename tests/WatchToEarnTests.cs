@@ -22,12 +22,12 @@ public class WatchToEarnTests
         Assert.Equal(new[] { "icon_crownx5" }, Cells());
         Assert.False(Dialog.CollectButton.gameObject.activeSelf);
 
-        Dialog.WatchButton.OnActivate();
+        Dialog.WatchButton.Activate();
         Assert.True(run.IndexOf("AdColony: ad watched") >= 0);
         Assert.True(Dialog.CollectButton.gameObject.activeSelf);
         Assert.Equal(0, GameInventoryManager.Instance.GetCount(GameInventoryManager.Currency, "crown"));
 
-        Dialog.CollectButton.OnActivate();
+        Dialog.CollectButton.Activate();
         Assert.Equal(5, GameInventoryManager.Instance.GetCount(GameInventoryManager.Currency, "crown"));
         Assert.True(Dialog.WatchButton.gameObject.activeSelf);
         run.Quit();
@@ -39,14 +39,14 @@ public class WatchToEarnTests
         var run = new GameRun().Service("experiments.json", "{\"mar2015_watch2earn_onoff\": 1, \"mar2015_watch2earn_loottables_onoff\": 1}").Start();
         GameInventoryManager.Instance.SetFlag("FTUEComplete", 1);
         WatchToEarnManager.Instance.ShowAdDialog(WatchToEarnManager.Zone.MAGNUS_HOUSE);
-        Dialog.WatchButton.OnActivate();
+        Dialog.WatchButton.Activate();
         run.Quit();
 
         run.Start();
         WatchToEarnManager.Instance.ShowAdDialog(WatchToEarnManager.Zone.MAGNUS_HOUSE);
         Assert.True(Dialog.CollectButton.gameObject.activeSelf);
         Assert.Equal(new[] { "icon_crownx5" }, Cells());
-        Dialog.CollectButton.OnActivate();
+        Dialog.CollectButton.Activate();
         Assert.Equal(new[] { "icon_crownx1", "icon_gemx1" }, Cells());
         run.Quit();
     }

@@ -11,6 +11,14 @@ public static class NGUITools
         return child;
     }
 
+    // A new widget of type T on a child of parent.
+    public static T AddWidget<T>(GameObject parent) where T : UIWidget
+    {
+        GameObject child = new GameObject(typeof(T).Name);
+        child.transform.SetParent(parent.transform, false);
+        return child.AddComponent<T>();
+    }
+
     public static void Destroy(Object obj)
     {
         Object.Destroy(obj);

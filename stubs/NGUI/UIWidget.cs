@@ -3,4 +3,5 @@ using UnityEngine;
 
 public class UIWidget : MonoBehaviour
 {
+    public float alpha { get; set; } = 1f;
 }

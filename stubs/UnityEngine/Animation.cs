@@ -11,11 +11,41 @@ namespace UnityEngine
     {
     }
 
+    // A clip of an animation, and where it is.
+    public class AnimationState
+    {
+        public float normalizedTime { get; set; }
+    }
+
     public class Animation : Behaviour
     {
+        private readonly System.Collections.Generic.Dictionary<string, AnimationState> _states = new System.Collections.Generic.Dictionary<string, AnimationState>();
+
         public AnimationClip clip { get; set; }
 
         public bool isPlaying { get; private set; }
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                AnimationState state;
+                if (!_states.TryGetValue(name, out state))
+                    state = _states[name] = new AnimationState();
+                return state;
+            }
+        }
+
+        public bool Play()
+        {
+            isPlaying = true;
+            return true;
+        }
+
+        public bool Play(string animation)
+        {
+            return Play(animation, PlayMode.StopSameLayer);
+        }
 
         public bool Play(string animation, PlayMode mode)
         {

@@ -15,6 +15,19 @@ namespace UnityEngine
         }
     }
 
+    // A script that runs in the editor too; it changes nothing at run time.
+    public sealed class ExecuteInEditMode : Attribute
+    {
+    }
+
+    // Where the editor's menu lists a script; it changes nothing at run time.
+    public sealed class AddComponentMenu : Attribute
+    {
+        public AddComponentMenu(string menuName)
+        {
+        }
+    }
+
     // A public field the editor does not show; it changes nothing at run time.
     public sealed class HideInInspector : Attribute
     {

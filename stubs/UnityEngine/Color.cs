@@ -13,6 +13,12 @@ namespace UnityEngine
             get { return new Color(0f, 0f, 0f); }
         }
 
+        public static Color Lerp(Color a, Color b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+        }
+
         public Color(float r, float g, float b, float a = 1f)
         {
             this.r = r;

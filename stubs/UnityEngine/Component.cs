@@ -15,6 +15,22 @@ namespace UnityEngine
             get { return gameObject.transform; }
         }
 
+        // The engine's shortcuts to the object's camera, renderer and animation.
+        public Camera camera
+        {
+            get { return GetComponent<Camera>(); }
+        }
+
+        public Renderer renderer
+        {
+            get { return GetComponent<Renderer>(); }
+        }
+
+        public Animation animation
+        {
+            get { return GetComponent<Animation>(); }
+        }
+
         public override string name
         {
             get { return gameObject.name; }

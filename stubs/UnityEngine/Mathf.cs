@@ -3,6 +3,38 @@ namespace UnityEngine
 {
     public static class Mathf
     {
+        public const float PI = (float)System.Math.PI;
+
+        public static float Sin(float f)
+        {
+            return (float)System.Math.Sin(f);
+        }
+
+        public static float Cos(float f)
+        {
+            return (float)System.Math.Cos(f);
+        }
+
+        public static float Clamp01(float value)
+        {
+            return value < 0 ? 0 : value > 1 ? 1 : value;
+        }
+
+        public static float Lerp(float a, float b, float t)
+        {
+            return a + (b - a) * Clamp01(t);
+        }
+
+        public static float Min(float a, float b)
+        {
+            return a < b ? a : b;
+        }
+
+        public static float Max(float a, float b)
+        {
+            return a > b ? a : b;
+        }
+
         public static int Min(int a, int b)
         {
             return a < b ? a : b;

@@ -78,6 +78,21 @@ namespace UnityEngine
             return clone.components[c.gameObject.components.IndexOf(c)];
         }
 
+        // A copy placed at a position and rotation.
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            Object copy = Instantiate(original);
+            Transform t = copy is GameObject o ? o.transform : ((Component)copy).transform;
+            t.position = position;
+            t.localRotation = rotation;
+            return copy;
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+        }
+
         public static Object FindObjectOfType(Type type)
         {
             return FindObjectsOfType(type).FirstOrDefault();

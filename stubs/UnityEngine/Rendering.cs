@@ -1,37 +1,310 @@
-// Stand-in for the engine's rendering: textures, materials, renderers and particle systems keep
-// their values and draw nothing.
+// Stand-in for the engine's rendering: cameras, lights, shaders, textures, materials, renderers,
+// meshes and particle systems keep their values and draw nothing; the screen is 1024 by 768; the
+// physics has no colliders, so a ray hits nothing.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum HideFlags
+    {
+        None,
+        HideAndDontSave
+    }
+
+    [Flags]
+    public enum DepthTextureMode
+    {
+        None = 0,
+        Depth = 1
+    }
+
+    public enum ScaleMode
+    {
+        StretchToFill,
+        ScaleAndCrop,
+        ScaleToFit
+    }
+
+    public static class Screen
+    {
+        public static int width
+        {
+            get { return 1024; }
+        }
+
+        public static int height
+        {
+            get { return 768; }
+        }
+    }
+
+    public struct Rect
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
+    }
+
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 size;
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin;
+        public Vector3 direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            this.direction = direction;
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider;
+    }
+
+    public class Collider : Component
+    {
+    }
+
+    public static class Physics
+    {
+        public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
+        {
+            hit = new RaycastHit();
+            return false;
+        }
+    }
+
     public class Texture : Object
     {
     }
 
+    public class Texture2D : Texture
+    {
+        private readonly Color[] _pixels;
+        private readonly int _width;
+
+        public Texture2D(int width, int height)
+        {
+            _width = width;
+            _pixels = new Color[width * height];
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            _pixels[y * _width + x] = color;
+        }
+
+        public Color GetPixel(int x, int y)
+        {
+            return _pixels[y * _width + x];
+        }
+
+        public void Apply()
+        {
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public int width { get; private set; }
+
+        public int height { get; private set; }
+
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
+        {
+            return new RenderTexture { width = width, height = height };
+        }
+
+        public static void ReleaseTemporary(RenderTexture texture)
+        {
+        }
+    }
+
+    public class Shader : Object
+    {
+        public bool isSupported
+        {
+            get { return true; }
+        }
+
+        public static Shader Find(string name)
+        {
+            return new Shader { name = name };
+        }
+    }
+
     public class Material : Object
     {
-        private readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
+        private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
+
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+        }
+
+        public Material() : this(null)
+        {
+        }
+
+        public Shader shader { get; set; }
+
+        public HideFlags hideFlags { get; set; }
+
+        public Texture mainTexture
+        {
+            get { return GetTexture("_MainTex"); }
+            set { SetTexture("_MainTex", value); }
+        }
+
+        public bool HasProperty(string propertyName)
+        {
+            return _properties.ContainsKey(propertyName);
+        }
+
+        private T Get<T>(string propertyName)
+        {
+            object value;
+            return _properties.TryGetValue(propertyName, out value) && value is T ? (T)value : default(T);
+        }
 
         public void SetTexture(string propertyName, Texture texture)
         {
-            _textures[propertyName] = texture;
+            _properties[propertyName] = texture;
         }
 
         public Texture GetTexture(string propertyName)
         {
-            Texture texture;
-            return _textures.TryGetValue(propertyName, out texture) ? texture : null;
+            return Get<Texture>(propertyName);
+        }
+
+        public void SetVector(string propertyName, Vector4 vector)
+        {
+            _properties[propertyName] = vector;
+        }
+
+        public Vector4 GetVector(string propertyName)
+        {
+            return Get<Vector4>(propertyName);
+        }
+
+        public void SetColor(string propertyName, Color color)
+        {
+            _properties[propertyName] = (Vector4)color;
+        }
+
+        public Color GetColor(string propertyName)
+        {
+            return Get<Vector4>(propertyName);
+        }
+
+        public void SetFloat(string propertyName, float value)
+        {
+            _properties[propertyName] = value;
+        }
+    }
+
+    public static class Graphics
+    {
+        public static void Blit(Texture source, RenderTexture destination, Material material, int pass)
+        {
+        }
+
+        public static void BlitMultiTap(Texture source, RenderTexture destination, Material material, params Vector2[] offsets)
+        {
         }
     }
 
     public class Renderer : Component
     {
-        private Material _material;
+        private Material[] _materials;
 
         public Material material
         {
-            get { return _material ?? (_material = new Material()); }
-            set { _material = value; }
+            get { return materials[0]; }
+            set { materials[0] = value; }
+        }
+
+        public Material[] materials
+        {
+            get { return _materials ?? (_materials = new[] { new Material() }); }
+            set { _materials = value; }
+        }
+
+        public Bounds bounds { get; set; }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+    }
+
+    public class MeshFilter : Component
+    {
+    }
+
+    public class Light : Behaviour
+    {
+        public float intensity { get; set; } = 1f;
+    }
+
+    public class Animator : Behaviour
+    {
+        public float speed { get; set; } = 1f;
+    }
+
+    public class Camera : Behaviour
+    {
+        public float nearClipPlane { get; set; } = 0.3f;
+
+        public float farClipPlane { get; set; } = 1000f;
+
+        public int cullingMask { get; set; } = -1;
+
+        public DepthTextureMode depthTextureMode { get; set; }
+
+        // The camera tagged as the main one: the first one named "Main Camera".
+        public static Camera main
+        {
+            get
+            {
+                GameObject o = GameObject.Find("Main Camera");
+                return o == null ? null : o.GetComponent<Camera>();
+            }
+        }
+
+        public Vector3 ScreenToViewportPoint(Vector3 position)
+        {
+            return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
+        }
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            return new Ray(position, Vector3.forward);
         }
     }
 
@@ -43,6 +316,11 @@ namespace UnityEngine
         {
             isPlaying = true;
         }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
     }
 
     public static class Random
@@ -53,6 +331,26 @@ namespace UnityEngine
         public static float Range(float min, float max)
         {
             return min + (float)_random.NextDouble() * (max - min);
+        }
+    }
+
+    public class GUIStyleState
+    {
+        public Texture2D background;
+    }
+
+    public class GUIStyle
+    {
+        public GUIStyleState normal = new GUIStyleState();
+    }
+
+    // The engine's immediate-mode GUI: what is drawn is not shown anywhere.
+    public static class GUI
+    {
+        public static int depth { get; set; }
+
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
+        {
         }
     }
 }

@@ -21,6 +21,16 @@ namespace UnityEngine
 
         public Vector3 localPosition { get; set; }
 
+        public Quaternion localRotation { get; set; }
+
+        // Turns the object by the Euler angles given.
+        public void Rotate(Vector3 eulerAngles)
+        {
+            Quaternion rotation = localRotation;
+            rotation.eulerAngles = rotation.eulerAngles + eulerAngles;
+            localRotation = rotation;
+        }
+
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public int childCount

@@ -40,6 +40,18 @@ namespace Wellezo.Zdk.ZLocalization
             return text;
         }
 
+        // Whether the file has a text for the key.
+        public static bool Exists(string file, string key)
+        {
+            return T(file, key) != key;
+        }
+
+        // A player's name, put in a text as it is.
+        public static string TN(string name)
+        {
+            return name;
+        }
+
         // The text of "File.key" with its {name} parameters filled from placeholders.
         public static string T(string fileAndKey, Dictionary<string, object> placeholders)
         {
