@@ -190,6 +190,28 @@ public static class Program
                 },
             };
 
+        // The Hall of Heroes: two story windows; Rafael's is open, its two fragments found as
+        // shards, and gives its reward once complete; Yvette's stays locked until unlocked.
+        Setting(db, "HallOfHeroesEligibilityLevel", "2");
+        foreach (string shard in new[] { "shard_rafael_1", "shard_rafael_2", "shard_yvette_1" })
+            db.datas[shard] = new ProtoInventoryItem { icon = "icon_" + shard, groupName = shard.Substring(0, shard.Length - 2).ToUpper() + "_WINDOW" };
+        db.datas["lt_story_rafael"] = new ProtoLootTable { fixedDrops = new[] { Fixed("gem", 10), Fixed("crown", 2) } };
+        db.datas["story_rafael"] = new ProtoStoryBook
+        {
+            sortKey = 1, basePrefab = "HallOfHeroes/StoryBase", shape = "Rectangle", lootTableId = "lt_story_rafael",
+            fragments = new[]
+            {
+                new ProtoStoryBookFragment { name = "f1", bookId = "story_rafael", prefab = "HallOfHeroes/Fragment1", requiredItem = "shard_rafael_1" },
+                new ProtoStoryBookFragment { name = "f2", bookId = "story_rafael", prefab = "HallOfHeroes/Fragment2", requiredItem = "shard_rafael_2" },
+            },
+        };
+        db.datas["story_yvette"] = new ProtoStoryBook
+        {
+            sortKey = 2, basePrefab = "HallOfHeroes/StoryBase", shape = "Rectangle", lootTableId = "lt_story_rafael",
+            unlockedExpression = new ProtoExpression { expression = "isFlagSet('yvette_unlocked')" },
+            fragments = new[] { new ProtoStoryBookFragment { name = "f1", bookId = "story_yvette", prefab = "HallOfHeroes/Fragment3", requiredItem = "shard_yvette_1" } },
+        };
+
         // A mercenary: a hero hired for an hour, paid in premium currency.
         db.datas["merc_tri_jack"] = new ProtoConsumableItem
         {

@@ -9,9 +9,12 @@ using UnityEngine;
 public class DialogManager : SVSingletonBehaviour<DialogManager>
 {
 	private readonly Queue<Action> _queue = new Queue<Action>();
+	private SVUIManager _ui;
 
 	private void Awake()
 	{
+		// The screens, and their camera, are there from the start of the game.
+		_ui = SVUIManager.Instance;
 		SVEngineNotifications.NeedMorePremiumCurrency += OnNeedMorePremiumCurrency;
 	}
 
@@ -27,12 +30,12 @@ public class DialogManager : SVSingletonBehaviour<DialogManager>
 
 	public GameObject OpenDialogByName(string dialogName)
 	{
-		return SVUIManager.Instance.OpenDialogByName(dialogName);
+		return _ui.OpenDialogByName(dialogName);
 	}
 
 	public T OpenCustomDialog<T>() where T : Component
 	{
-		return SVUIManager.Instance.OpenCustomDialog<T>();
+		return _ui.OpenCustomDialog<T>();
 	}
 
 	/// <summary>
@@ -65,7 +68,7 @@ public class DialogManager : SVSingletonBehaviour<DialogManager>
 
 	private void Update()
 	{
-		if (_queue.Count > 0 && !SVUIManager.Instance.AnyOpenDialogs())
+		if (_queue.Count > 0 && !_ui.AnyOpenDialogs())
 		{
 			_queue.Dequeue()();
 		}

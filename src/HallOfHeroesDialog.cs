@@ -4,8 +4,9 @@ using Wellezo.Zdk.ZLocalization;
 
 /// <summary>
 /// The screen of the Hall of Heroes: it sets up the hall (HallPrefab) with a wall window for each
-/// story the player sees, and the index of the stories, each with its title and status; a tap on
-/// an entry goes to its window, where the fragments the player holds wait to be placed.
+/// story the player sees, and the index of the stories, each with its title and status; an entry
+/// is where its window stands on the wall, and a tap on it goes to the window, where the
+/// fragments the player holds wait to be placed.
 /// </summary>
 public class HallOfHeroesDialog : SVDialog
 {
@@ -24,6 +25,8 @@ public class HallOfHeroesDialog : SVDialog
 	{
 		Hall = ((GameObject)Instantiate(HallPrefab)).GetComponent<HallOfHeroes>();
 		Hall.Dialog = this;
+		// The windows are set up on the wall in view; GotoWindow then shows what is asked for.
+		Hall.State = HallOfHeroes.ViewState.Hall;
 		int index = 0;
 		foreach (ProtoStoryBook story in SVSingletonBehaviour<HallOfHeroesManager>.Instance.Stories)
 		{
@@ -49,7 +52,6 @@ public class HallOfHeroesDialog : SVDialog
 	/// </summary>
 	public void ShowIndex(bool animate)
 	{
-		IndexEntries.SetActive(true);
 		foreach (ProtoStoryBook story in SVSingletonBehaviour<HallOfHeroesManager>.Instance.Stories)
 		{
 			GameObject entry = _entries[story.id];
@@ -71,7 +73,6 @@ public class HallOfHeroesDialog : SVDialog
 		}
 		Hall.FadeToState(HallOfHeroes.ViewState.Hall, () =>
 		{
-			IndexEntries.SetActive(false);
 			HallOfHeroesCard card = Hall.GetSegment(entry).GetComponentInChildren<HallOfHeroesCard>();
 			card.StageUnplacedFragments();
 			card.HighlightStories();

@@ -21,17 +21,7 @@ public class SVUIManager : SVSingletonBehaviour<SVUIManager>
 	/// </summary>
 	public Camera HudCamera
 	{
-		get
-		{
-			if (_hudCamera == null)
-			{
-				GameObject camera = new GameObject("UI Camera");
-				camera.transform.parent = transform;
-				_hudCamera = camera.AddComponent<Camera>();
-				camera.AddComponent<UICamera>();
-			}
-			return _hudCamera;
-		}
+		get { return _hudCamera; }
 	}
 
 	/// <summary>
@@ -52,6 +42,14 @@ public class SVUIManager : SVSingletonBehaviour<SVUIManager>
 	}
 
 	public bool UseDynamicDoobers { get; set; }
+
+	private void Awake()
+	{
+		GameObject camera = new GameObject("UI Camera");
+		camera.transform.parent = transform;
+		_hudCamera = camera.AddComponent<Camera>();
+		camera.AddComponent<UICamera>();
+	}
 
 	public GameObject OpenDialogByName(string dialogName, bool animate = true)
 	{

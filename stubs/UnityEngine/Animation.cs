@@ -1,4 +1,5 @@
-// Stand-in for the engine's UnityEngine.Animation: keeps which clip plays; nothing is drawn.
+// Stand-in for the engine's UnityEngine.Animation: keeps which clip plays; nothing is drawn, and a
+// clip, having no art, lasts the frame it is played in.
 namespace UnityEngine
 {
     public enum PlayMode
@@ -23,7 +24,12 @@ namespace UnityEngine
 
         public AnimationClip clip { get; set; }
 
-        public bool isPlaying { get; private set; }
+        private int _playedFrame = -1;
+
+        public bool isPlaying
+        {
+            get { return _playedFrame == Time.frameCount; }
+        }
 
         public AnimationState this[string name]
         {
@@ -38,7 +44,7 @@ namespace UnityEngine
 
         public bool Play()
         {
-            isPlaying = true;
+            _playedFrame = Time.frameCount;
             return true;
         }
 
@@ -49,7 +55,7 @@ namespace UnityEngine
 
         public bool Play(string animation, PlayMode mode)
         {
-            isPlaying = true;
+            _playedFrame = Time.frameCount;
             return true;
         }
 
@@ -63,7 +69,7 @@ namespace UnityEngine
 
         public void Stop()
         {
-            isPlaying = false;
+            _playedFrame = -1;
         }
     }
 }
