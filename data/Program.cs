@@ -212,6 +212,44 @@ public static class Program
             fragments = new[] { new ProtoStoryBookFragment { name = "f1", bookId = "story_yvette", prefab = "HallOfHeroes/Fragment3", requiredItem = "shard_yvette_1" } },
         };
 
+        // The land: squares of 4 by 4 tiles of 4; one square beside the first, where the complex
+        // merchant stands.
+        Setting(db, "tileSize", "4");
+        Setting(db, "tilesPerExpansion", "4");
+        db.datas["le_1_0"] = new ProtoLandExpansion { x = 1, y = 0 };
+        // The complex merchant: single orders (the runtime settings' ComplexMerchantZRTOrders
+        // first) and match-ups of items by difficulty; its bonus meter's tiers and their rewards.
+        db.datas["complex_merchant"] = new ProtoComplexMerchant
+        {
+            zrtItems = new[]
+            {
+                new ProtoComplexMerchantZRTItem { item = "potion", count = 1 }, new ProtoComplexMerchantZRTItem { item = "banner", count = 2 },
+                new ProtoComplexMerchantZRTItem { item = "chest", count = 1 },
+            },
+            matchupItems = new[]
+            {
+                new ProtoComplexMerchantMatchupItem { item = "wood", count = 10, difficulty = ComplexMerchantItemDifficulty.Easy },
+                new ProtoComplexMerchantMatchupItem { item = "stone", count = 6, difficulty = ComplexMerchantItemDifficulty.Easy },
+                new ProtoComplexMerchantMatchupItem { item = "banner", count = 3, difficulty = ComplexMerchantItemDifficulty.Medium },
+            },
+            matchupLevels = new[] { new ProtoComplexMerchantMatchupLevel { level = 1, easyWeight = 1, mediumWeight = 1, plusAmount = 0.5f } },
+        };
+        db.datas["lt_merchant_bonus_1"] = new ProtoLootTable
+        {
+            fixedDrops = new[] { Fixed("gem", 1) },
+            randomDrops = new[] { new ProtoRandomLootInfo { item = "crown", amount = 2, DropRate = 0.5f } },
+        };
+        db.datas["lt_merchant_bonus_2"] = new ProtoLootTable { fixedDrops = new[] { Fixed("gem", 3) } };
+        db.datas["merchant_bonus"] = new ProtoMerchantBonus
+        {
+            bonusExpirationTime = 86400,
+            tiers = new[]
+            {
+                new ProtoMerchantBonusTier { tier = 0, lootTableId = "lt_merchant_bonus_1", meterLength = 2 },
+                new ProtoMerchantBonusTier { tier = 1, lootTableId = "lt_merchant_bonus_2", meterLength = 3 },
+            },
+        };
+
         // A mercenary: a hero hired for an hour, paid in premium currency.
         db.datas["merc_tri_jack"] = new ProtoConsumableItem
         {

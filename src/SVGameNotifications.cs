@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// Events of the game's own rules.
@@ -24,6 +25,17 @@ public static class SVGameNotifications
 		if (OnHallOfHeroesEvent != null)
 		{
 			OnHallOfHeroesEvent(story, fragment, name);
+		}
+	}
+
+	/// <summary>Raised when the gloom leaves pieces of land, with their ids.</summary>
+	public static event Action<HashSet<string>> LandExpansionDegloom;
+
+	public static void RaiseLandExpansionDegloom(HashSet<string> landExpansionIds)
+	{
+		if (LandExpansionDegloom != null)
+		{
+			LandExpansionDegloom(landExpansionIds);
 		}
 	}
 

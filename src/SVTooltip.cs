@@ -7,6 +7,11 @@ public class SVTooltip : MonoBehaviour
 {
 	public UILabel Label;
 
+	/// <summary>
+	/// Seconds after which the tooltip goes by itself.
+	/// </summary>
+	public float AutoDismissInterval = 3f;
+
 	public static void DismissAllTooltips()
 	{
 		foreach (SVTooltip tooltip in FindObjectsOfType<SVTooltip>())

@@ -13,6 +13,21 @@ namespace UnityEngine
             get { return new Color(0f, 0f, 0f); }
         }
 
+        public static Color red
+        {
+            get { return new Color(1f, 0f, 0f); }
+        }
+
+        public static Color green
+        {
+            get { return new Color(0f, 1f, 0f); }
+        }
+
+        public static Color yellow
+        {
+            get { return new Color(1f, 0.92156863f, 0.015686275f); }
+        }
+
         public static Color Lerp(Color a, Color b, float t)
         {
             t = Mathf.Clamp01(t);
