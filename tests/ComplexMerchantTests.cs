@@ -30,6 +30,10 @@ public class ComplexMerchantTests
         Assert.Contains(merchant.ZRTOrders, o => o.ItemId == "wood" && o.Count == 5);
         Assert.Contains(merchant.ZRTOrders, o => o.ItemId == "stone" && o.Count == 3);
         Assert.Equal(2, merchant.MatchupOrders.Count);
+        // Its introduction shows once, a while after.
+        EngineLoop.RunFrames(310);
+        ComplexMerchantIntro intro = SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<ComplexMerchantIntro>()).Single(d => d != null);
+        SVUIManager.Instance.CloseDialog(intro.gameObject);
 
         EngineLoop.Click(merchant.gameObject);
         ComplexMerchantDialog dialog = SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<ComplexMerchantDialog>()).Single(d => d != null);
