@@ -257,6 +257,19 @@ public static class Program
             purchaseCosts = new[] { new System.Collections.Generic.KeyValuePair<string, int>("gem", 10) },
         };
 
+        // On the board: a crown tree that grows an hour and gives 2 crowns, 3 times; a totem that
+        // buffs the mills within 10 of it, an hour apart, ending each buff with a treasure chest;
+        // an old barn that takes a second to wreck.
+        Setting(db, "CrownTreeCollections", "3");
+        db.datas["crown_tree"] = new ProtoHarvestable { waitTime = 3600, harvestItem = "crown", harvestAmount = 2 };
+        db.datas["totem_aoe_totem"] = new ProtoAOETotem
+        {
+            totemRadius = 10, totemCoolDownMinutes = 60, totemMinutesPerCrown = 10, totemType = "MillQuantityEnhancer",
+            totemIParam = 2, totemLootTableId = "lt_totem_chest", totemIsSellable = true,
+        };
+        db.datas["lt_totem_chest"] = new ProtoLootTable { fixedDrops = new[] { Fixed("coin", 25) } };
+        db.datas["old_barn"] = new ProtoBuilding { constructionTimeSeconds = 1 };
+
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "Game.slnx")))
             root = Path.GetDirectoryName(root);

@@ -41,8 +41,6 @@ public class CrownTree : MonoBehaviour, IUserBlobCallbacks2
 
 	public void Awake()
 	{
-		SVSingletonBehaviour<SVGameManager>.Instance.RegisterComponentForUserBlob(this);
-
 		SVDataScript data = gameObject.GetComponent<SVDataScript>();
 
 		_expirationMonitor = null;
@@ -85,8 +83,9 @@ public class CrownTree : MonoBehaviour, IUserBlobCallbacks2
 		}
 
         // This runs before any saved blob is restored; RestoreFromBlobData checks again with the
-        // saved values.
+        // saved values, which registering restores where the game has loaded.
         CheckExpiration();
+		SVSingletonBehaviour<SVGameManager>.Instance.RegisterComponentForUserBlob(this);
 	}
 
 	private void Start()

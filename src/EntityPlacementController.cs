@@ -1,13 +1,30 @@
 using UnityEngine;
 
 /// <summary>
-/// Places an entity on the player's land: SelectedEntity is the one being placed, and
-/// PlacementDone ends its placement, raising SVEngineNotifications.PlacementDone with whether it
-/// was placed.
+/// Places an entity on the player's land: SelectedEntity is the one being placed (a change of it
+/// raises SVEngineNotifications.EntitySelect), and PlacementDone ends its placement, raising
+/// SVEngineNotifications.PlacementDone with whether it was placed. SlamAnimationObject is the
+/// object that plays the placement's landing.
 /// </summary>
 public class EntityPlacementController : SVSingletonBehaviour<EntityPlacementController>
 {
-	public GameObject SelectedEntity { get; set; }
+	private GameObject _selectedEntity;
+
+	public GameObject SelectedEntity
+	{
+		get { return _selectedEntity; }
+		set
+		{
+			GameObject old = _selectedEntity;
+			_selectedEntity = value;
+			if (old != value && value != null)
+			{
+				SVEngineNotifications.RaiseEntitySelect(old, value);
+			}
+		}
+	}
+
+	public GameObject SlamAnimationObject { get; set; }
 
 	public bool IsEntitySelected()
 	{
@@ -17,7 +34,7 @@ public class EntityPlacementController : SVSingletonBehaviour<EntityPlacementCon
 	public void PlacementDone(bool result)
 	{
 		GameObject entity = SelectedEntity;
-		SelectedEntity = null;
+		_selectedEntity = null;
 		if (entity != null)
 		{
 			SVEngineNotifications.RaisePlacementDone(entity, result);

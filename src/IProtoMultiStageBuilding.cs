@@ -1,6 +1,7 @@
 /// <summary>
-/// Marks a kind of record; nothing is asked of it.
+/// A record of a building that is built, or wrecked, in stages: the seconds its timed stage takes.
 /// </summary>
 public interface IProtoMultiStageBuilding
 {
+	int constructionTimeSeconds { get; }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The game's loot tables and the techniques that roll them. A name is either a technique of the
@@ -7,6 +8,8 @@ using System.Collections.Generic;
 /// </summary>
 public class LootTableManager : SVSingletonBehaviour<LootTableManager>, IUserBlobCallbacks2
 {
+	private const string TreasureChestPrefab = "Entities/TreasureChest";
+
 	private readonly Dictionary<string, LootTable> _tables = new Dictionary<string, LootTable>();
 	private readonly Dictionary<string, LootTableTechnique> _techniques = new Dictionary<string, LootTableTechnique>();
 
@@ -64,6 +67,25 @@ public class LootTableManager : SVSingletonBehaviour<LootTableManager>, IUserBlo
 	{
 		LootTableTechnique technique = GetTechnique(lootTableName);
 		return technique == null ? new Dictionary<string, int>() : technique.RollDoobers(lootTableName, lparams);
+	}
+
+	/// <summary>
+	/// A treasure chest at position that holds a roll of the loot table.
+	/// </summary>
+	public TreasureChestController SpawnTreasureChestAt(string lootTableName, Vector3 position)
+	{
+		GameObject prefab = SVAssetManager.Load<GameObject>(TreasureChestPrefab);
+		if (prefab == null)
+		{
+			return null;
+		}
+		TreasureChestController chest = (Object.Instantiate(prefab) as GameObject).GetComponent<TreasureChestController>();
+		foreach (KeyValuePair<string, int> drop in RollDoobers(lootTableName, null))
+		{
+			chest.currency[drop.Key] = drop.Value;
+		}
+		chest.PopFromLocation(position, Vector3.zero);
+		return chest;
 	}
 
 	public Dictionary<string, int> GetPotentialRewards(string lootTableName, ILootParameters lparams)

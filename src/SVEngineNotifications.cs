@@ -51,6 +51,18 @@ public static class SVEngineNotifications
 		}
 	}
 
+	/// <summary>Raised when the entity the player picks changes, with the one before and the one
+	/// now.</summary>
+	public static event Action<GameObject, GameObject> EntitySelect;
+
+	public static void RaiseEntitySelect(GameObject oldEntity, GameObject newEntity)
+	{
+		if (EntitySelect != null)
+		{
+			EntitySelect(oldEntity, newEntity);
+		}
+	}
+
 	/// <summary>Raised when a screen opens, and when it closes, with its name.</summary>
 	public static event Action<string> UIOpenDialog;
 

@@ -18,6 +18,26 @@ public class SVEntitiesManager : SVSingletonBehaviour<SVEntitiesManager>
 		return Instance._entities.TryGetValue(protoId, out entities) ? entities : new HashSet<GameObject>();
 	}
 
+	/// <summary>
+	/// A new entity of the land from prefab, at position, on the layer given.
+	/// </summary>
+	public static GameObject CreateEntity(GameObject prefab, Vector3 position, int layer)
+	{
+		GameObject entity = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		entity.transform.position = position;
+		entity.layer = layer;
+		entity.SetActive(true);
+		return entity;
+	}
+
+	/// <summary>
+	/// Lets the player move the entity: it becomes the one being placed.
+	/// </summary>
+	public void MoveEntity(GameObject entity)
+	{
+		EntityPlacementController.Instance.SelectedEntity = entity;
+	}
+
 	public void Register(string protoId, GameObject entity)
 	{
 		HashSet<GameObject> entities;

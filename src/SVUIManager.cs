@@ -91,6 +91,18 @@ public class SVUIManager : SVSingletonBehaviour<SVUIManager>
 	}
 
 	/// <summary>
+	/// Sprays count doobers at position that share amount of a resource between them; the delay
+	/// is the spray's animation.
+	/// </summary>
+	public void SprayDoobersForResource(string resource, int amount, int count, Vector3 position, float delay)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			CreateDooberForResource(resource, amount / count + (i < amount % count ? 1 : 0), position);
+		}
+	}
+
+	/// <summary>
 	/// The atlas that holds a sprite; the game's art is not here, so there is none.
 	/// </summary>
 	public UIAtlas GetAtlasForSpriteName(string spriteName)

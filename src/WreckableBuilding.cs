@@ -7,10 +7,12 @@ public class WreckableBuilding : MonoBehaviour
 
     public void StartWrecking()
     {
-        // The building is hidden at once; any existing child WreckingSite is found even though the
-        // object is inactive, since GetComponentInChildren on the object itself is not filtered by
-        // active state.
-        gameObject.SetActive(false);
+        // The building is hidden at once by its renderers; the object stays active, so its
+        // wrecking site, a child, can be tapped and timed.
+        foreach (Renderer buildingRenderer in GetComponents<Renderer>())
+        {
+            buildingRenderer.enabled = false;
+        }
 
         WreckingSite site = GetComponentInChildren<WreckingSite>();
         if (site == null)

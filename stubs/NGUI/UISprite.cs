@@ -14,7 +14,6 @@ public class UISprite : UIWidget
         set { mSpriteName = value; }
     }
 
-    public Color color { get; set; }
 
     // Sizes the widget to its sprite; there is no art here to size it to.
     public void MakePixelPerfect()

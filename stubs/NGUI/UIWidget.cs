@@ -4,4 +4,6 @@ using UnityEngine;
 public class UIWidget : MonoBehaviour
 {
     public float alpha { get; set; } = 1f;
+
+    public Color color { get; set; } = Color.white;
 }

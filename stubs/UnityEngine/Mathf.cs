@@ -15,6 +15,11 @@ namespace UnityEngine
             return (float)System.Math.Cos(f);
         }
 
+        public static float Abs(float f)
+        {
+            return System.Math.Abs(f);
+        }
+
         public static float Clamp01(float value)
         {
             return value < 0 ? 0 : value > 1 ? 1 : value;

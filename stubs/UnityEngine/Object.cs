@@ -27,6 +27,12 @@ namespace UnityEngine
             return other is Object o ? this == o : base.Equals(other);
         }
 
+        // A number that tells this object from every other.
+        public int GetInstanceID()
+        {
+            return GetHashCode();
+        }
+
         public override int GetHashCode()
         {
             return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);

@@ -5,11 +5,12 @@
 //     "children": [ { "name": "Title", "components": { "UILabel": {} } } ] }
 // A field naming an object or component takes the object at that path below the component's
 // own ("." is the object itself, "/" the prefab's root, "/path" starts at the root, "@path" another
-// prefab); a JSON object fills a [Serializable] class of the script's, whose fields resolve alike;
-// any other field takes the value as it is. Components are found by their class name, as the
-// engine finds a scene's scripts. Instantiate clones an object with its children, components and
-// the fields the engine keeps (public or [SerializeField], not delegates), pointing references
-// inside the object (and inside its [Serializable] classes) at their clones.
+// prefab); a JSON array fills an array or a list; a JSON object fills a [Serializable] class of the
+// script's, whose fields resolve alike; any other field takes the value as it is. Components are
+// found by their class name, as the engine finds a scene's scripts. Instantiate clones an object
+// with its children, components and the fields the engine keeps (public or [SerializeField], not
+// delegates), pointing references inside the object (and inside its [Serializable] classes) at
+// their clones.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -101,6 +102,8 @@ namespace UnityEngine
                     array.SetValue(Resolve(root, owner, items[i], elementType), i);
                 return array;
             }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                return Activator.CreateInstance(type, Resolve(root, owner, value, type.GetGenericArguments()[0].MakeArrayType()));
             if (typeof(Object).IsAssignableFrom(type))
             {
                 string path = value.GetString();

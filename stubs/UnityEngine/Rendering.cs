@@ -1,8 +1,9 @@
 // Stand-in for the engine's rendering: cameras, lights, shaders, textures, materials, renderers,
 // meshes and particle systems keep their values and draw nothing; the screen is 1024 by 768; the
-// physics has no colliders, so a ray hits nothing.
+// physics finds colliders by distance and casts no rays, so a ray hits nothing.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -84,6 +85,12 @@ namespace UnityEngine
 
     public static class Physics
     {
+        // The colliders whose objects stand within radius of position.
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
+        {
+            return Object.FindObjectsOfType<Collider>().Where(c => (c.transform.position - position).magnitude <= radius).ToArray();
+        }
+
         public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
         {
             hit = new RaycastHit();
@@ -248,6 +255,8 @@ namespace UnityEngine
         }
 
         public Bounds bounds { get; set; }
+
+        public bool enabled { get; set; } = true;
     }
 
     public class MeshRenderer : Renderer
@@ -256,6 +265,15 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
+        public Mesh sharedMesh { get; set; } = new Mesh();
+    }
+
+    // A mesh: its points and their colours; the art is not here, so it has no points.
+    public class Mesh : Object
+    {
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+
+        public Color[] colors { get; set; } = new Color[0];
     }
 
     public class MeshFilter : Component
@@ -310,6 +328,10 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
+        public bool loop { get; set; }
+
+        public float duration { get; set; } = 1f;
+
         public bool isPlaying { get; private set; }
 
         public void Play()

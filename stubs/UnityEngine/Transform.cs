@@ -23,6 +23,12 @@ namespace UnityEngine
 
         public Quaternion localRotation { get; set; }
 
+        // Turns the object by angle degrees about axis.
+        public void Rotate(Vector3 axis, float angle)
+        {
+            Rotate(axis * angle);
+        }
+
         // Turns the object by the Euler angles given.
         public void Rotate(Vector3 eulerAngles)
         {

@@ -76,15 +76,25 @@ public static class WellezoUtil
     // The text before the first separator, or all of it where there is none.
     public static string BeforeFirst(this string text, char separator)
     {
-        int index = text.IndexOf(separator);
+        return text.BeforeFirst(separator.ToString());
+    }
+
+    public static string BeforeFirst(this string text, string separator)
+    {
+        int index = text.IndexOf(separator, StringComparison.Ordinal);
         return index < 0 ? text : text.Substring(0, index);
     }
 
     // The text after the first separator, or an empty string where there is none.
     public static string AfterFirst(this string text, char separator)
     {
-        int index = text.IndexOf(separator);
-        return index < 0 ? string.Empty : text.Substring(index + 1);
+        return text.AfterFirst(separator.ToString());
+    }
+
+    public static string AfterFirst(this string text, string separator)
+    {
+        int index = text.IndexOf(separator, StringComparison.Ordinal);
+        return index < 0 ? string.Empty : text.Substring(index + separator.Length);
     }
 
     // Adds amount to what the dictionary holds under key.

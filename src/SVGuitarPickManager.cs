@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The picks shown over the entities of the land.
+/// </summary>
+public class SVGuitarPickManager : SVSingletonBehaviour<SVGuitarPickManager>
+{
+	private readonly List<SVGuitarPick> _picks = new List<SVGuitarPick>();
+
+	public SVGuitarPick SpawnPick(int count, long endTime, Transform target, float yOffset, string iconName, Action onTap)
+	{
+		GameObject go = new GameObject("Pick_" + iconName);
+		go.transform.parent = target;
+		go.transform.position = target.position + new Vector3(0f, yOffset, 0f);
+		go.AddComponent<UISprite>().spriteName = iconName;
+		SVGuitarPick pick = go.AddComponent<SVGuitarPick>();
+		pick.Count = count;
+		pick.EndTime = endTime;
+		pick.OnTap = onTap;
+		_picks.Add(pick);
+		return pick;
+	}
+
+	public void Remove(SVGuitarPick pick)
+	{
+		_picks.Remove(pick);
+	}
+}

@@ -1,0 +1,145 @@
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class BoardTests
+{
+    private static GameObject Place(string prefab, Vector3 position)
+    {
+        var entity = (GameObject)Object.Instantiate(Resources.Load<GameObject>(prefab));
+        entity.transform.position = position;
+        EngineLoop.RunFrames(1);
+        return entity;
+    }
+
+    // A mill of the board, which a tap collects.
+    private static GameObject Mill(Vector3 position)
+    {
+        var mill = new GameObject("spring_mill_1");
+        mill.transform.position = position;
+        mill.AddComponent<SVDataScript>().ProtoInstanceName = "spring_mill_1";
+        mill.AddComponent<Collider>();
+        mill.AddComponent<StagesManager>();
+        mill.AddComponent<ObjectTapStage>();
+        EngineLoop.RunFrames(1);
+        return mill;
+    }
+
+    private static int Count(string item)
+    {
+        return GameInventoryManager.Instance.GetCount("currency", item);
+    }
+
+    // The tree was planted an hour ago, as a save from then would have it.
+    private static GameObject TreeGrownAfterRestart(GameRun run)
+    {
+        GameInventoryManager.Instance.SetFlag("crown_tree_stage_start", (int)(SVTime.CurrentUnix() - 3600));
+        run.Quit();
+        run.Start();
+        GameObject tree = Place("Entities/CrownTree", Vector3.zero);
+        EngineLoop.RunFrames(1);
+        return tree;
+    }
+
+    [Fact]
+    public void TheCrownTreeGivesItsCrownsOnlyOnceGrownKeepsItsStateAndTurnsToAStumpAfterItsHarvests()
+    {
+        var run = new GameRun().Start();
+        GameObject tree = Place("Entities/CrownTree", Vector3.zero);
+        EngineLoop.Click(tree);
+        Assert.Equal(0, Count("crown"));
+        Assert.Equal("3 harvests left, for 1h 0m 0s", tree.GetComponentInChildren<UILabel>().text);
+
+        tree = TreeGrownAfterRestart(run);
+        EngineLoop.Click(tree);
+        Assert.Equal(2, Count("crown"));
+        // The harvest starts the next growth.
+        EngineLoop.Click(tree);
+        Assert.Equal(2, Count("crown"));
+
+        tree = TreeGrownAfterRestart(run);
+        EngineLoop.Click(tree);
+        tree = TreeGrownAfterRestart(run);
+        EngineLoop.Click(tree);
+        EngineLoop.RunFrames(1);
+        Assert.Equal(6, Count("crown"));
+        Assert.True(tree == null);
+        Assert.Single(SVEntitiesManager.GetWorldEntitiesByProtoId("crown_tree_stump"));
+        run.Quit();
+    }
+
+    [Fact]
+    public void TheTotemBuffsTheMillsInItsRangeWhoseNextCollectionGivesAChestAndItsCooldownIsKept()
+    {
+        var run = new GameRun().Start();
+        GameObject near = Mill(new Vector3(6, 0, 6));
+        GameObject far = Mill(new Vector3(30, 0, 0));
+        GameObject totem = Place("Entities/AOETotem", new Vector3(0, 5, 0));
+        Assert.True(totem.GetComponent<HoldToEdit>().SellEnabled);
+
+        EngineLoop.Click(totem);
+        Assert.NotNull(near.GetComponent<AOETotemBuffed>());
+        Assert.Null(far.GetComponent<AOETotemBuffed>());
+
+        EngineLoop.Click(near);
+        EngineLoop.RunFrames(1);
+        Assert.Null(near.GetComponent<AOETotemBuffed>());
+        TreasureChestController chest = (TreasureChestController)Object.FindObjectOfType(typeof(TreasureChestController));
+        Assert.Equal(near.transform.position, chest.transform.position);
+        EngineLoop.Click(chest.gameObject);
+        Assert.Equal(25, Count("coin"));
+
+        // Within the cooldown a tap asks to bypass it, which costs a crown for each 10 minutes left.
+        EngineLoop.Click(totem);
+        Assert.True(PickWindowManager.Instance.IsPickWindowOpen());
+        Assert.Null(far.GetComponent<AOETotemBuffed>());
+        run.Quit();
+
+        run.Start();
+        totem = Place("Entities/AOETotem", Vector3.zero);
+        Assert.False(totem.GetComponent<AOETotem>().IsReady);
+        EngineLoop.Click(totem);
+        var buyout = GameObject.Find("btn-action").GetComponent<SVButtonCallDelegate>();
+        buyout.Activate();
+        Assert.False(totem.GetComponent<AOETotem>().IsReady);
+        SVInventoryManager.Instance.Credit("gem", 7, "test");
+        buyout.Activate();
+        Assert.True(totem.GetComponent<AOETotem>().IsReady);
+        Assert.InRange(Count("gem"), 0, 1);
+        run.Quit();
+    }
+
+    [Fact]
+    public void AWreckedBuildingGoesOnceItsSitesTimedStageEndsAndSpraysItsCoins()
+    {
+        var run = new GameRun().Start();
+        GameObject barn = Place("Entities/OldBarn", new Vector3(8, 0, 8));
+        barn.GetComponent<WreckableBuilding>().StartWrecking();
+        WreckingSite site = barn.GetComponentInChildren<WreckingSite>();
+        Assert.False(barn.GetComponent<MeshRenderer>().enabled);
+        EngineLoop.Click(site.gameObject);
+        EngineLoop.RunFrames(1);
+        Assert.False(site == null);
+
+        Thread.Sleep(1100);
+        EngineLoop.RunFrames(2);
+        Assert.True(site == null && barn == null);
+        Assert.Equal(200, Count("coin"));
+        run.Quit();
+    }
+
+    [Fact]
+    public void ASpawnedTreasureChestGivesItsLootOnce()
+    {
+        var run = new GameRun().Start();
+        GameObject spawner = Place("Entities/TreasureChestSpawner", new Vector3(2, 0, 2));
+        EngineLoop.Click(spawner);
+        EngineLoop.RunFrames(1);
+        TreasureChestController chest = (TreasureChestController)Object.FindObjectOfType(typeof(TreasureChestController));
+        Assert.Equal(spawner.transform.position, chest.transform.position);
+        EngineLoop.Click(chest.gameObject);
+        EngineLoop.Click(chest.gameObject);
+        Assert.Equal((50, 1), (Count("coin"), Count("gem")));
+        run.Quit();
+    }
+}
