@@ -17,6 +17,9 @@ public static class SVGameNotifications
 
 	public static event Action<bool> EnableGameBoard;
 
+	/// <summary>Raised when an offer of the player's is bought at the seafarer's: its id.</summary>
+	public static event Action<string> SeafarerBuy;
+
 	/// <summary>Raised when a flag of the Hall of Heroes is set: its story, fragment and name.</summary>
 	public static event Action<string, string, string> OnHallOfHeroesEvent;
 

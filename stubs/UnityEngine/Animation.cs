@@ -16,6 +16,8 @@ namespace UnityEngine
     public class AnimationState
     {
         public float normalizedTime { get; set; }
+
+        public float speed { get; set; } = 1f;
     }
 
     public class Animation : Behaviour

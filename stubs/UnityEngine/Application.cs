@@ -25,6 +25,12 @@ namespace UnityEngine
             get { return true; }
         }
 
+        // Nothing is drawn, so the shot is a blank placeholder file.
+        public static void CaptureScreenshot(string filename)
+        {
+            File.WriteAllBytes(filename, new byte[0]);
+        }
+
         internal static void Begin(string dataPath)
         {
             _persistentDataPath = Path.GetFullPath(dataPath

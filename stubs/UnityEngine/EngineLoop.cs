@@ -1,6 +1,6 @@
 // Not Unity's: the engine's frame loop, which the engine runs itself and which the host and the
 // tests drive here. Begin lays a fresh scene, Frame runs one frame (Start, Update, Invoke,
-// coroutines, LateUpdate, then the destroys that are due), Click and PressKey are the player's
+// coroutines, LateUpdate, rendering's callbacks, then the destroys that are due), Click and PressKey are the player's
 // taps and keys, Pause and Quit do what the engine does when the application is paused or closed.
 using System;
 using System.Collections;
@@ -103,6 +103,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in LiveBehaviours())
                 if (b.started && b.isActiveAndEnabled && !b.destroyed)
                     Call(b, "LateUpdate");
+            Render();
             foreach (var pending in _destroys.ToList())
             {
                 if (pending.Value <= Time.time)
@@ -111,6 +112,29 @@ namespace UnityEngine
                     DestroyNow(pending.Key);
                 }
             }
+        }
+
+        // What the engine does to draw a frame, which draws nothing here: a renderer that comes into
+        // view (enabled on an active object) or goes out of it tells its object's scripts
+        // (OnBecameVisible, OnBecameInvisible, whether enabled or not); each camera hands its
+        // image to its scripts' OnRenderImage; then every script's OnGUI.
+        private static void Render()
+        {
+            foreach (Renderer r in LiveComponents().OfType<Renderer>())
+            {
+                bool visible = r.enabled && r.gameObject.activeInHierarchy;
+                if (visible == r.visible)
+                    continue;
+                r.visible = visible;
+                foreach (MonoBehaviour b in r.gameObject.GetComponents<MonoBehaviour>().Where(b => b.awoken && !b.destroyed))
+                    Call(b, visible ? "OnBecameVisible" : "OnBecameInvisible");
+            }
+            foreach (Camera camera in LiveComponents().OfType<Camera>().Where(c => c.isActiveAndEnabled))
+                foreach (MonoBehaviour b in camera.gameObject.GetComponents<MonoBehaviour>().Where(b => b.started && b.isActiveAndEnabled))
+                    Call(b, "OnRenderImage", RenderTexture.GetTemporary(Screen.width, Screen.height, 0), null);
+            foreach (MonoBehaviour b in LiveBehaviours())
+                if (b.started && b.isActiveAndEnabled && !b.destroyed)
+                    Call(b, "OnGUI");
         }
 
         // The application going to the background (true) or coming back (false).

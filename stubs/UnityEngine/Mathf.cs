@@ -64,5 +64,10 @@ namespace UnityEngine
         {
             return value < min ? min : value > max ? max : value;
         }
+
+        public static float Clamp(float value, float min, float max)
+        {
+            return value < min ? min : value > max ? max : value;
+        }
     }
 }

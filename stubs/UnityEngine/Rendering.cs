@@ -225,6 +225,16 @@ namespace UnityEngine
         {
             _properties[propertyName] = value;
         }
+
+        public void SetTextureOffset(string propertyName, Vector2 offset)
+        {
+            _properties[propertyName + "_ST"] = offset;
+        }
+
+        public Vector2 GetTextureOffset(string propertyName)
+        {
+            return Get<Vector2>(propertyName + "_ST");
+        }
     }
 
     public static class Graphics
@@ -254,9 +264,19 @@ namespace UnityEngine
             set { _materials = value; }
         }
 
+        // The renderer's first material; the stand-in keeps no separate instance of it.
+        public Material sharedMaterial
+        {
+            get { return material; }
+            set { material = value; }
+        }
+
         public Bounds bounds { get; set; }
 
         public bool enabled { get; set; } = true;
+
+        // Whether the engine has the renderer in view; it tells the object's scripts of a change.
+        internal bool visible;
     }
 
     public class MeshRenderer : Renderer

@@ -7,5 +7,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static int captureFramerate { get; set; }
     }
 }

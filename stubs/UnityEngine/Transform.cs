@@ -23,6 +23,8 @@ namespace UnityEngine
 
         public Quaternion localRotation { get; set; }
 
+        public Quaternion rotation { get; set; }
+
         // Turns the object by angle degrees about axis.
         public void Rotate(Vector3 axis, float angle)
         {

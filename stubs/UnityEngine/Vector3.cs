@@ -89,6 +89,11 @@ namespace UnityEngine
             this.y = y;
         }
 
+        public static Vector2 zero
+        {
+            get { return new Vector2(0f, 0f); }
+        }
+
         public void Set(float newX, float newY)
         {
             x = newX;
