@@ -35,9 +35,4 @@ public abstract class ObjectStage : SVTouchBehavior
 	{
 		Manager.NextStage();
 	}
-
-	public override bool OnTouch(SVGestureEvent gesture)
-	{
-		return false;
-	}
 }

@@ -122,14 +122,6 @@ public static class SVGameNotifications
 		}
 	}
 
-	public static void RaiseLowMemoryWarningReceived()
-	{
-		if (LowMemoryWarningReceived != null)
-		{
-			LowMemoryWarningReceived();
-		}
-	}
-
 	public static void RaiseMarketBuyComplete(string itemId, IProtoMarketItem item, string category)
 	{
 		if (MarketBuyComplete != null)

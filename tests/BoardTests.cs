@@ -89,7 +89,7 @@ public class BoardTests
         EngineLoop.Click(chest.gameObject);
         Assert.Equal(25, Count("coin"));
 
-        // Within the cooldown a tap asks to bypass it, which costs a crown for each 10 minutes left.
+        // Within the cooldown a tap asks to bypass it, for a gem each whole 10 minutes left, plus one.
         EngineLoop.Click(totem);
         Assert.True(PickWindowManager.Instance.IsPickWindowOpen());
         Assert.Null(far.GetComponent<AOETotemBuffed>());

@@ -102,25 +102,15 @@ namespace UnityEngine
     {
     }
 
+    // Nothing is drawn, so a texture keeps no pixels.
     public class Texture2D : Texture
     {
-        private readonly Color[] _pixels;
-        private readonly int _width;
-
         public Texture2D(int width, int height)
         {
-            _width = width;
-            _pixels = new Color[width * height];
         }
 
         public void SetPixel(int x, int y, Color color)
         {
-            _pixels[y * _width + x] = color;
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            return _pixels[y * _width + x];
         }
 
         public void Apply()
