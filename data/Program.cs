@@ -57,7 +57,8 @@ public static class Program
         Technique(db, "ltt_random_table", LootTechniqueType.RandomTable, new ProtoLootRandomTableTechniqueData { lootTables = new[] { "lt_wood", "lt_stone" } });
 
         // A timed event of two modules, one after the other: a quest module, then a collection
-        // module. Its assets ship with the game (the bundle "events"); it sells its items once over.
+        // module of two items, each with its reward, and the event's reward once both are complete. Its
+        // assets ship with the game (the bundle "events"); it sells its items once over.
         db.datas["events"] = new ProtoDLCBundleData { bundleName = "events", location = DLCBundleLocation.Bundled, version = 1 };
         db.datas["winter_fest_lantern"] = new ProtoInventoryItem { sellPrice = 2, icon = "icon_winter_fest_lantern" };
         db.datas["QST_WINTER_FEST_1"] = new ProtoQuest
@@ -65,6 +66,8 @@ public static class Program
             tasks = new[] { new ProtoQuestTask { taskId = "lanterns", condition = new ProtoExpression { expression = "getFlag('winter_fest_lanterns_lit') >= 3" } } },
         };
         db.datas["lt_winter_fest_m1"] = new ProtoLootTable { fixedDrops = new[] { Fixed("gem", 5), Fixed("winter_fest_lantern", 2) } };
+        db.datas["lt_winter_fest_m2"] = new ProtoLootTable { fixedDrops = new[] { Fixed("crown", 6) } };
+        db.datas["lt_winter_fest"] = new ProtoLootTable { fixedDrops = new[] { Fixed("gem", 10) } };
         db.datas["winter_fest"] = new ProtoGameEvent
         {
             startTimestamp = 2000000000,
@@ -82,8 +85,13 @@ public static class Program
                     introDialog = "UIPrefabFolder/EventModuleIntro", endingDialog = "UIPrefabFolder/EventModuleEnding",
                     rewards = new[] { new ProtoGameEventReward { lootTableId = "lt_winter_fest_m1" } },
                 },
-                new ProtoGameEventCollectionModule { moduleId = "winter_fest_m2", lengthInSeconds = 3 * 86400, collectionItems = "winter_fest_snowglobe" },
+                new ProtoGameEventCollectionModule
+                {
+                    moduleId = "winter_fest_m2", lengthInSeconds = 3 * 86400, collectionItems = "winter_fest_snowglobe;winter_fest_bell",
+                    rewards = new[] { new ProtoGameEventReward { lootTableId = "lt_winter_fest_m2" } },
+                },
             },
+            rewards = new[] { new ProtoGameEventReward { lootTableId = "lt_winter_fest" } },
         };
         // An event whose requirement does not hold never starts.
         db.datas["locked_fest"] = new ProtoGameEvent

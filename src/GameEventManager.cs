@@ -531,6 +531,8 @@ public class GameEventManager : SVSingletonBehaviour<GameEventManager>, IUserBlo
 							{
 								newEvent.EndEvent();
 							}
+							// Its modules follow quests and items from the start; done with, it stops.
+							newEvent.OnDestroy();
 						}
 					}
 

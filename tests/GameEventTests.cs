@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -22,6 +24,13 @@ public class GameEventTests
     private static T Open<T>() where T : Component
     {
         return SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<T>()).FirstOrDefault(c => c != null);
+    }
+
+    // Closes the screens that open, one after another, as the player would.
+    private static void CloseScreens()
+    {
+        for (EngineLoop.RunFrames(5); SVUIManager.Instance.AnyOpenDialogs(); EngineLoop.RunFrames(5))
+            SVUIManager.Instance.CloseDialog(SVUIManager.Instance.GetOpenDialogs().First().gameObject);
     }
 
     private static int Count(string item)
@@ -76,6 +85,65 @@ public class GameEventTests
         Assert.True(GameEvent.IsAlreadyEnded("winter_fest") && GameEvent.IsAlreadySold("winter_fest"));
         Assert.Null(Open<HolidayExpiration>());
         Assert.Equal(4, Count("coin"));
+        run.Quit();
+        SVTime.OverrideTimestampDelta = 0;
+    }
+
+    [Fact]
+    public void AnEndedEventsQuestPaysNothing()
+    {
+        SVTime.OverrideTimestampDelta = 0;
+        var run = At(new GameRun(), EventStart + 60).Start(200);
+        run.Quit();
+
+        // The event's leftover items not yet sold, it is ended again at each check.
+        At(run, EventStart + 6 * Day + 60).Start(400);
+        GameInventoryManager.Instance.SetFlag("winter_fest_lanterns_lit", 3);
+        EngineLoop.RunFrames(200);
+        CloseScreens();
+        Assert.Equal(0, Count("gem"));
+        run.Quit();
+        SVTime.OverrideTimestampDelta = 0;
+    }
+
+    [Fact]
+    public void ACollectionModuleFollowsItsItemsThenRewardsItselfAndTheEventOnce()
+    {
+        SVTime.OverrideTimestampDelta = 0;
+        var run = At(new GameRun(), EventStart + 60).Start(200);
+        CloseScreens();
+        GameInventoryManager.Instance.SetFlag("winter_fest_lanterns_lit", 3);
+        EngineLoop.RunFrames(60);
+        CloseScreens();
+        run.Quit();
+
+        At(run, EventStart + 3 * Day + 60).Start(200);
+        var received = new List<string>();
+        Action<GameEvent, GameEventModule, string> follow = (ev, module, item) => received.Add(module.Name + ":" + item);
+        GameEventCollectionModule.OnCollectionItemReceived += follow;
+        try
+        {
+            CloseScreens();
+            SVInventoryManager.Instance.Credit("winter_fest_snowglobe", 1, "test");
+            CloseScreens();
+            Assert.Equal((0, 5), (Count("crown"), Count("gem")));
+            SVInventoryManager.Instance.Credit("winter_fest_bell", 1, "test");
+            CloseScreens();
+        }
+        finally
+        {
+            GameEventCollectionModule.OnCollectionItemReceived -= follow;
+        }
+        Assert.Equal(new[] { "winter_fest_m2:winter_fest_snowglobe", "winter_fest_m2:winter_fest_bell" }, received);
+        Assert.Equal((6, 15), (Count("crown"), Count("gem")));
+        run.Quit();
+
+        run.Start(200);
+        CloseScreens();
+        SVInventoryManager.Instance.Credit("winter_fest_bell", 1, "test");
+        CloseScreens();
+        Assert.True(Holds("IsModuleComplete('winter_fest', 'winter_fest_m2')"));
+        Assert.Equal((6, 15), (Count("crown"), Count("gem")));
         run.Quit();
         SVTime.OverrideTimestampDelta = 0;
     }
