@@ -12,9 +12,12 @@ public class ProtoSetting : ProtoData
 	[ProtoMember(2, IsRequired = false)]
 	public string value { get; set; }
 
+	/// <summary>
+	/// A setting the data does not hold reads as null.
+	/// </summary>
 	public static explicit operator string(ProtoSetting setting)
 	{
-		return setting.value;
+		return setting == null ? null : setting.value;
 	}
 
 	public static explicit operator int(ProtoSetting setting)

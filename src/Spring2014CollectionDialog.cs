@@ -16,10 +16,17 @@ public class Spring2014CollectionDialog : SVDialog
 	}
 
 	/// <summary>
-	/// Opens the egg's hatch.
+	/// Opens the egg's hatch, where the player holds the week's recipe or the gems to buy the rest.
 	/// </summary>
 	public void OnHatchClick()
 	{
+		ProtoInventoryItem recipe = SVSingletonBehaviour<Spring2014Manager>.Instance.GetCurrentWeekRecipe();
+		string currency = (string)SVProtoDatabase.GetSetting("HardCostCurrency");
+		if (recipe != null && GameInventoryManager.Instance.GetRemainingItemsCost(recipe.purchaseCosts, GameInventoryManager.Currency) > GameInventoryManager.Instance.GetCount(GameInventoryManager.Currency, currency))
+		{
+			SVEngineNotifications.RaiseNeedMorePremiumCurrency("spring2014", "buyout");
+			return;
+		}
 		Spring2014EggHatch hatch = SVUIManager.Instance.OpenCustomDialog<Spring2014EggHatch>();
 		hatch.Setup();
 	}

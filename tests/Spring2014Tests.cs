@@ -21,11 +21,13 @@ public class Spring2014Tests
     {
         hud.gameObject.SendMessage("OnClick", null, SendMessageOptions.RequireReceiver);
         EngineLoop.RunFrames(1);
-        Open<Spring2014CollectionDialog>().OnHatchClick();
+        Open<Spring2014CollectionDialog>().transform.Find("Hatch").gameObject.SendMessage("OnClick", null, SendMessageOptions.RequireReceiver);
         EngineLoop.RunFrames(1);
         Spring2014EggHatch egg = Open<Spring2014EggHatch>();
+        if (egg == null)
+            return null;
         for (int tap = 0; tap < 3; tap++)
-            egg.OnTap();
+            egg.EggModel.SendMessage("OnClick", null, SendMessageOptions.RequireReceiver);
         EngineLoop.RunFrames(100);
         return Open<Spring2014ProgressCompletionDialog>();
     }
@@ -41,7 +43,15 @@ public class Spring2014Tests
         Spring2014Hud hud = GameObject.Find("Spring2014").GetComponent<Spring2014Hud>();
         Assert.False(hud.progressIcons[0].FillObj.activeSelf);
         new GameObject("BunnyNest").AddComponent<SVDataScript>().ProtoInstanceName = "BunnyNest_01";
-        SVInventoryManager.Instance.Credit("wood", 10, "test");
+        // With 1 of the 2 wood the week's recipe asks and no gem to buy the other, the hatch is refused.
+        SVInventoryManager.Instance.Credit("wood", 1, "test");
+        EngineLoop.RunFrames(1);
+        Assert.Null(HatchFromTheHud(hud));
+        Assert.NotNull(Open<OutOfCurrencyDialog>());
+        Assert.Equal((1, 0), (Count("wood"), GameInventoryManager.Instance.GetFlag("spring_mills")));
+        foreach (SVDialog dialog in SVUIManager.Instance.GetOpenDialogs().ToList())
+            SVUIManager.Instance.CloseDialog(dialog.gameObject);
+        SVInventoryManager.Instance.Credit("wood", 9, "test");
         EngineLoop.RunFrames(1);
 
         Spring2014ProgressCompletionDialog done = HatchFromTheHud(hud);
@@ -67,5 +77,18 @@ public class Spring2014Tests
             ? Count("wood") == wood + 3 : Count("stone") == stone + 3 && Count("wood") == wood - 2);
         run.Quit();
         SVTime.OverrideTimestampDelta = 0;
+    }
+
+    [Fact]
+    public void AStartWithoutTheBucketSettingsLogsNoException()
+    {
+        ProtoDatabase db;
+        using (var file = System.IO.File.OpenRead(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "ProtoDB", "ProtoDB.bytes")))
+            db = (ProtoDatabase)SVProtoSerializer2.CreateRuntimeModel().Deserialize(file, null, typeof(ProtoDatabase));
+        foreach (string setting in new[] { "BucketHatchCounts", "BucketBaseline", "RebucketTimespan", "RebucketTotalTime" })
+            db.datas.Remove(setting);
+        var run = DataTests.StartWithData(db);
+        Assert.DoesNotContain(run.Log, line => line.Contains("Exception"));
+        run.Quit();
     }
 }
