@@ -1,12 +1,22 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The stack of the game's states; the current one is on top. A state is set up when pushed; the
-/// one on top is entered and the one it covers or replaces is left.
+/// one on top is entered and the one it covers or replaces is left. The player's taps go to the
+/// current state.
 /// </summary>
 public class SVGameStateManager : SVSingletonBehaviour<SVGameStateManager>
 {
 	private readonly List<SVGameState> _states = new List<SVGameState>();
+
+	private void Update()
+	{
+		if (Input.GetMouseButtonUp(0) && CurrentState() != null)
+		{
+			CurrentState().HandleGesture(new SVTapEvent { Position = Input.mousePosition });
+		}
+	}
 
 	public SVGameState CurrentState()
 	{

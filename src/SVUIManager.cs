@@ -64,11 +64,13 @@ public class SVUIManager : SVSingletonBehaviour<SVUIManager>
 
 	public GameObject OpenDialog(GameObject prefab)
 	{
+		// Told before the screen is made, so what the screen itself sets up does not count it as
+		// a screen on top of it.
+		SVEngineNotifications.RaiseUIOpenDialog(prefab.name);
 		GameObject dialog = (GameObject)Instantiate(prefab);
 		dialog.transform.parent = transform;
 		SVDialog svDialog = dialog.GetComponent<SVDialog>() ?? dialog.AddComponent<SVDialog>();
 		_openDialogs.Add(svDialog);
-		SVEngineNotifications.RaiseUIOpenDialog(prefab.name);
 		return dialog;
 	}
 

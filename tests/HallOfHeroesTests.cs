@@ -14,6 +14,14 @@ public class HallOfHeroesTests
         return hall.IndexEntries.transform.Find(story).Find("Status").GetComponent<UILabel>().text;
     }
 
+    // The player taps the screen where the camera shows the object.
+    private static void TapAt(Transform target, Camera camera)
+    {
+        Vector3 offset = (target.position - camera.transform.position) * (1 / Camera.PixelSize);
+        EngineLoop.Tap(Screen.width / 2f + offset.x, Screen.height / 2f + offset.y);
+        EngineLoop.RunFrames(60);
+    }
+
     [Fact]
     public void TheHallShowsItsStoriesAndAStorysPlacedFragmentsGiveItsRewardOnce()
     {
@@ -26,15 +34,20 @@ public class HallOfHeroesTests
         HallOfHeroesDialog hall = Open<HallOfHeroesDialog>();
         Assert.Equal(HallOfHeroes.ViewState.Index, hall.Hall.State);
         Assert.Equal(("In progress", "Locked"), (Status(hall, "story_rafael"), Status(hall, "story_yvette")));
+        TapAt(GameObject.Find("BookCollider").transform, hall.Hall.Camera);
+        Assert.Equal(1, GameInventoryManager.Instance.GetFlag("HOH_TapToOpen"));
 
-        // At the story's window, each shard the player holds waits to be placed.
+        // At the story's window, each shard the player holds waits to be placed: a tap on it places
+        // it, a tap on the empty wall does not.
         HallOfHeroesCard card = hall.Hall.GetSegment(hall.IndexEntries.transform.Find("story_rafael").gameObject).GetComponent<HallOfHeroesCard>();
         for (int fragment = 0; fragment < 2; fragment++)
         {
             hall.GotoWindow("story_rafael");
             EngineLoop.RunFrames(60);
-            card.OnTapAnywhere();
+            EngineLoop.Tap(10, 10);
             EngineLoop.RunFrames(60);
+            Assert.False(HallOfHeroes.GetFlag("story_rafael", "f" + (fragment + 1), "PLACED"));
+            TapAt(card.FragmentStagingNode.GetComponentInChildren<HallOfHeroesFragment>().transform, hall.Hall.Camera);
         }
         Assert.True(HallOfHeroes.GetFlag("story_rafael", "f1", "PLACED"));
 

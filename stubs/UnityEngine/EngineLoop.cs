@@ -1,7 +1,7 @@
 // Not Unity's: the engine's frame loop, which the engine runs itself and which the host and the
 // tests drive here. Begin lays a fresh scene, Frame runs one frame (Start, Update, Invoke,
-// coroutines, LateUpdate, rendering's callbacks, then the destroys that are due), Click and PressKey are the player's
-// taps and keys, Pause and Quit do what the engine does when the application is paused or closed.
+// coroutines, LateUpdate, rendering's callbacks, then the destroys that are due), Click, Tap and PressKey are the
+// player's taps and keys, Pause and Quit do what the engine does when the application is paused or closed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,6 +43,8 @@ namespace UnityEngine
             _destroys.Clear();
             Input.pressed.Clear();
             pressedNextFrame.Clear();
+            Input.tapped = false;
+            tapNextFrame = null;
             Time.time = 0f;
             Time.deltaTime = 0f;
             Time.frameCount = 0;
@@ -67,13 +69,25 @@ namespace UnityEngine
             pressedNextFrame.Add(key);
         }
 
+        // The player taps the screen at a point (pixels from its bottom left): the tap ends in the
+        // next frame.
+        public static void Tap(float x, float y)
+        {
+            tapNextFrame = new Vector3(x, y, 0);
+        }
+
         private static readonly HashSet<KeyCode> pressedNextFrame = new HashSet<KeyCode>();
+        private static Vector3? tapNextFrame;
 
         public static void Frame()
         {
             Input.pressed.Clear();
             Input.pressed.UnionWith(pressedNextFrame);
             pressedNextFrame.Clear();
+            Input.tapped = tapNextFrame.HasValue;
+            if (tapNextFrame.HasValue)
+                Input.mousePosition = tapNextFrame.Value;
+            tapNextFrame = null;
             Time.deltaTime = FrameSeconds;
             Time.time += Time.deltaTime;
             Time.frameCount++;

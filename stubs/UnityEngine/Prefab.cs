@@ -7,7 +7,8 @@
 // own ("." is the object itself, "/" the prefab's root, "/path" starts at the root, "@path" another
 // prefab); a JSON array fills an array or a list; a JSON object fills a [Serializable] class of the
 // script's, whose fields resolve alike; any other field takes the value as it is. Components are
-// found by their class name, as the engine finds a scene's scripts. Instantiate clones an object
+// found by their class name, as the engine finds a scene's scripts; an object's place is its
+// Transform's ("Transform": { "localPosition": { "z": -10 } }). Instantiate clones an object
 // with its children, components and the fields the engine keeps (public or [SerializeField], not
 // delegates), pointing references inside the object (and inside its [Serializable] classes) at
 // their clones.
@@ -151,6 +152,7 @@ namespace UnityEngine
                 o.transform.SetParent(parent);
             map[original] = o;
             map[original.transform] = o.transform;
+            o.transform.localPosition = original.transform.localPosition;
             foreach (Component c in original.components.Skip(1).Where(c => !c.destroyed))
                 map[c] = o.Attach(c.GetType());
             foreach (Transform child in original.transform.children)

@@ -1,6 +1,9 @@
 // Stand-in for the engine's rendering: cameras, lights, shaders, textures, materials, renderers,
-// meshes and particle systems keep their values and draw nothing; the screen is 1024 by 768; the
-// physics finds colliders by distance and casts no rays, so a ray hits nothing.
+// meshes and particle systems keep their values and draw nothing; the screen is 1024 by 768. A
+// camera sees straight ahead (+z from its place; its rotation is not applied), a pixel of the
+// screen being PixelSize world units across, with the screen's centre at the camera's place. The
+// physics finds colliders by distance, and a ray meets a collider's box, one world unit on a side
+// around its object's place.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -81,6 +84,31 @@ namespace UnityEngine
 
     public class Collider : Component
     {
+        // Where along the ray it enters this collider's box, if it does within distance.
+        internal float? Meet(Ray ray, float distance)
+        {
+            float[] origin = { ray.origin.x, ray.origin.y, ray.origin.z };
+            float[] direction = { ray.direction.x, ray.direction.y, ray.direction.z };
+            Vector3 place = transform.position;
+            float[] centre = { place.x, place.y, place.z };
+            float near = 0f, far = distance;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float min = centre[axis] - 0.5f, max = centre[axis] + 0.5f;
+                if (Mathf.Abs(direction[axis]) < 1e-6f)
+                {
+                    if (origin[axis] < min || origin[axis] > max)
+                        return null;
+                    continue;
+                }
+                float enter = (min - origin[axis]) / direction[axis], leave = (max - origin[axis]) / direction[axis];
+                near = Mathf.Max(near, Mathf.Min(enter, leave));
+                far = Mathf.Min(far, Mathf.Max(enter, leave));
+                if (near > far)
+                    return null;
+            }
+            return near;
+        }
     }
 
     public static class Physics
@@ -91,10 +119,21 @@ namespace UnityEngine
             return Object.FindObjectsOfType<Collider>().Where(c => (c.transform.position - position).magnitude <= radius).ToArray();
         }
 
+        // The nearest collider, on a layer of layerMask, that the ray meets within distance.
         public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
         {
             hit = new RaycastHit();
-            return false;
+            float nearest = float.MaxValue;
+            foreach (Collider collider in Object.FindObjectsOfType<Collider>().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
+            {
+                float? met = collider.Meet(ray, distance);
+                if (met.HasValue && met.Value < nearest)
+                {
+                    nearest = met.Value;
+                    hit.collider = collider;
+                }
+            }
+            return hit.collider != null;
         }
     }
 
@@ -330,9 +369,12 @@ namespace UnityEngine
             return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
         }
 
+        public const float PixelSize = 0.01f;
+
         public Ray ScreenPointToRay(Vector3 position)
         {
-            return new Ray(position, Vector3.forward);
+            Vector3 offset = new Vector3(position.x - Screen.width / 2f, position.y - Screen.height / 2f, 0) * PixelSize;
+            return new Ray(transform.position + offset, Vector3.forward);
         }
     }
 

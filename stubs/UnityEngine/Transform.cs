@@ -1,4 +1,5 @@
-// Stand-in for the engine's UnityEngine.Transform: the parent and children of an object.
+// Stand-in for the engine's UnityEngine.Transform: the parent and children of an object, and its
+// place, which adds up along its parents (rotation and scale are not applied to it).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -15,7 +16,11 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
-        public Vector3 position { get; set; }
+        public Vector3 position
+        {
+            get { return ReferenceEquals(_parent, null) ? localPosition : _parent.position + localPosition; }
+            set { localPosition = ReferenceEquals(_parent, null) ? value : value - _parent.position; }
+        }
 
         public Vector3 localEulerAngles { get; set; }
 
@@ -54,11 +59,14 @@ namespace UnityEngine
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             bool wasActive = gameObject.activeInHierarchy;
+            Vector3 world = position;
             if (!ReferenceEquals(_parent, null))
                 _parent.children.Remove(this);
             _parent = newParent;
             if (!ReferenceEquals(newParent, null))
                 newParent.children.Add(this);
+            if (worldPositionStays)
+                position = world;
             bool isActive = gameObject.activeInHierarchy;
             if (!wasActive && isActive)
                 EngineLoop.Activate(gameObject);
