@@ -178,7 +178,7 @@ public static class Program
         for (int mill = 1; mill <= 2; mill++)
             db.datas["spring_mill_" + mill] = new ProtoMill
             {
-                icon = "icon_spring_mill_" + mill, groupName = "spring_mills", groupLimit = 2,
+                icon = "icon_spring_mill_" + mill, groupName = "spring_mills", groupLimit = 2, harvestItem = "wood", harvestAmount = 3,
                 visibleExpression = new ProtoExpression { expression = "getFlag('spring_mills') >= " + mill },
             };
         db.datas["HouseBabyPurpleDragon_01"] = new ProtoRoyal
@@ -266,8 +266,9 @@ public static class Program
         };
 
         // On the board: a crown tree that grows an hour and gives 2 crowns, 3 times; a totem that
-        // buffs the mills within 10 of it, an hour apart, ending each buff with a treasure chest;
-        // an old barn that takes a second to wreck.
+        // buffs the mills within 10 of it (a spring mill makes 3 wood a tap, 2 more while buffed),
+        // an hour apart, ending each buff with a treasure chest; an old barn that takes a second
+        // to wreck.
         Setting(db, "CrownTreeCollections", "3");
         db.datas["crown_tree"] = new ProtoHarvestable { waitTime = 3600, harvestItem = "crown", harvestAmount = 2 };
         db.datas["totem_aoe_totem"] = new ProtoAOETotem

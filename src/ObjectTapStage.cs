@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A stage in which a tap collects what the entity has made (its record's harvest, more while a
-/// totem buffs it, which the collection ends); CollectAt tells of each collection.
+/// A stage in which a tap collects what the entity has made (its record's harvest; a mill's more
+/// while a totem buffs it, which the collection ends); CollectAt tells of each collection.
 /// </summary>
 public class ObjectTapStage : ObjectStage
 {
@@ -20,11 +20,16 @@ public class ObjectTapStage : ObjectStage
 			return false;
 		}
 		ProtoHarvestable data = SVProtoDatabase.GetDataByTypeAndId<ProtoHarvestable>(ItemId);
+		ProtoMill mill = SVProtoDatabase.GetDataByTypeAndId<ProtoMill>(ItemId);
 		AOETotemBuffed buff = GetComponent<AOETotemBuffed>();
 		if (data != null)
 		{
-			int amount = data.harvestAmount + (buff == null ? 0 : buff.GetTotemValue("MillQuantityEnhancer"));
-			GameInventoryManager.Instance.Add(GameInventoryManager.Currency, data.harvestItem, amount, "harvest/" + ItemId);
+			GameInventoryManager.Instance.Add(GameInventoryManager.Currency, data.harvestItem, data.harvestAmount, "harvest/" + ItemId);
+		}
+		else if (mill != null && !string.IsNullOrEmpty(mill.harvestItem))
+		{
+			int amount = mill.harvestAmount + (buff == null ? 0 : buff.GetTotemValue("MillQuantityEnhancer"));
+			GameInventoryManager.Instance.Add(GameInventoryManager.Currency, mill.harvestItem, amount, "harvest/" + ItemId);
 		}
 		AOETotemBuffed.DoneWithTotem(gameObject);
 		if (CollectAt != null)

@@ -4,7 +4,7 @@ using ProtoBuf;
 /// <summary>
 /// A mill of the land, one of a group of mills of which the player may win groupLimit; the
 /// player's count of the group is the flag of its groupName. The market shows it when its
-/// expressions let it.
+/// expressions let it. A tap collects what it makes: harvestAmount of harvestItem.
 /// </summary>
 [ProtoContract]
 [ProtoDerivedFromData(205, typeof(ProtoData))]
@@ -35,6 +35,12 @@ public class ProtoMill : ProtoData, IProtoItem, IProtoMarketItem
 
 	[ProtoMember(8, IsRequired = false)]
 	public ProtoExpression buyableExpression { get; set; }
+
+	[ProtoMember(9, IsRequired = false)]
+	public string harvestItem { get; set; }
+
+	[ProtoMember(10, IsRequired = false)]
+	public int harvestAmount { get; set; }
 
 	public string marketIcon
 	{

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The stages of an entity of the land (its ObjectStage components, in their order), played one
 /// after another and then again from the first. Where the entity stands (its stage and when it
-/// began) is kept in the inventory's flags, by the entity's record.
+/// began) is kept in the inventory's flags, by the entity's record and place.
 /// </summary>
 public class StagesManager : MonoBehaviour
 {
@@ -18,7 +18,7 @@ public class StagesManager : MonoBehaviour
 	private string FlagName(string name)
 	{
 		SVDataScript data = GetComponent<SVDataScript>();
-		return (data == null ? gameObject.name : data.ProtoInstanceName) + "_" + name;
+		return (data == null ? gameObject.name : data.EntityKey) + "_" + name;
 	}
 
 	private void Start()

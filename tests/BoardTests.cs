@@ -12,31 +12,18 @@ public class BoardTests
         return entity;
     }
 
-    // A mill of the board, which a tap collects.
-    private static GameObject Mill(Vector3 position)
-    {
-        var mill = new GameObject("spring_mill_1");
-        mill.transform.position = position;
-        mill.AddComponent<SVDataScript>().ProtoInstanceName = "spring_mill_1";
-        mill.AddComponent<Collider>();
-        mill.AddComponent<StagesManager>();
-        mill.AddComponent<ObjectTapStage>();
-        EngineLoop.RunFrames(1);
-        return mill;
-    }
-
     private static int Count(string item)
     {
         return GameInventoryManager.Instance.GetCount("currency", item);
     }
 
     // The tree was planted an hour ago, as a save from then would have it.
-    private static GameObject TreeGrownAfterRestart(GameRun run)
+    private static GameObject TreeGrownAfterRestart(GameRun run, GameObject tree)
     {
-        GameInventoryManager.Instance.SetFlag("crown_tree_stage_start", (int)(SVTime.CurrentUnix() - 3600));
+        GameInventoryManager.Instance.SetFlag(tree.GetComponent<SVDataScript>().EntityKey + "_stage_start", (int)(SVTime.CurrentUnix() - 3600));
         run.Quit();
         run.Start();
-        GameObject tree = Place("Entities/CrownTree", Vector3.zero);
+        tree = Place("Entities/CrownTree", Vector3.zero);
         EngineLoop.RunFrames(1);
         return tree;
     }
@@ -50,16 +37,16 @@ public class BoardTests
         Assert.Equal(0, Count("crown"));
         Assert.Equal("3 harvests left, for 1h 0m 0s", tree.GetComponentInChildren<UILabel>().text);
 
-        tree = TreeGrownAfterRestart(run);
+        tree = TreeGrownAfterRestart(run, tree);
         EngineLoop.Click(tree);
         Assert.Equal(2, Count("crown"));
         // The harvest starts the next growth.
         EngineLoop.Click(tree);
         Assert.Equal(2, Count("crown"));
 
-        tree = TreeGrownAfterRestart(run);
+        tree = TreeGrownAfterRestart(run, tree);
         EngineLoop.Click(tree);
-        tree = TreeGrownAfterRestart(run);
+        tree = TreeGrownAfterRestart(run, tree);
         EngineLoop.Click(tree);
         EngineLoop.RunFrames(1);
         Assert.Equal(6, Count("crown"));
@@ -69,21 +56,53 @@ public class BoardTests
     }
 
     [Fact]
-    public void TheTotemBuffsTheMillsInItsRangeWhoseNextCollectionGivesAChestAndItsCooldownIsKept()
+    public void TwoCrownTreesAreEachRestoredToTheirOwnStage()
     {
         var run = new GameRun().Start();
-        GameObject near = Mill(new Vector3(6, 0, 6));
-        GameObject far = Mill(new Vector3(30, 0, 0));
+        GameObject grown = Place("Entities/CrownTree", Vector3.zero);
+        Place("Entities/CrownTree", new Vector3(5, 0, 0));
+        grown = TreeGrownAfterRestart(run, grown);
+        GameObject young = Place("Entities/CrownTree", new Vector3(5, 0, 0));
+        EngineLoop.Click(young);
+        Assert.Equal(0, Count("crown"));
+        EngineLoop.Click(grown);
+        Assert.Equal(2, Count("crown"));
+        run.Quit();
+
+        run.Start();
+        grown = Place("Entities/CrownTree", Vector3.zero);
+        young = Place("Entities/CrownTree", new Vector3(5, 0, 0));
+        Assert.StartsWith("2 harvests left", grown.GetComponentInChildren<UILabel>().text);
+        Assert.StartsWith("3 harvests left", young.GetComponentInChildren<UILabel>().text);
+        run.Quit();
+    }
+
+    [Fact]
+    public void TheTotemBuffsTheMillsInItsRangeWhoseNextCollectionPaysMoreAndGivesAChestAndItsCooldownIsKept()
+    {
+        var run = new GameRun().Start();
+        GameObject near = Place("Entities/SpringMill", new Vector3(6, 0, 6));
+        GameObject far = Place("Entities/SpringMill", new Vector3(30, 0, 0));
         GameObject totem = Place("Entities/AOETotem", new Vector3(0, 5, 0));
         Assert.True(totem.GetComponent<HoldToEdit>().SellEnabled);
-
         EngineLoop.Click(totem);
         Assert.NotNull(near.GetComponent<AOETotemBuffed>());
         Assert.Null(far.GetComponent<AOETotemBuffed>());
+        run.Quit();
 
+        // The buff not yet collected comes back with its mill; the collection pays the totem's 2
+        // more, once, and ends the buff with a chest.
+        run.Start();
+        near = Place("Entities/SpringMill", new Vector3(6, 0, 6));
+        far = Place("Entities/SpringMill", new Vector3(30, 0, 0));
+        totem = Place("Entities/AOETotem", new Vector3(0, 5, 0));
+        Assert.NotNull(near.GetComponent<AOETotemBuffed>());
+        Assert.Null(far.GetComponent<AOETotemBuffed>());
         EngineLoop.Click(near);
         EngineLoop.RunFrames(1);
         Assert.Null(near.GetComponent<AOETotemBuffed>());
+        EngineLoop.Click(near);
+        Assert.Equal(8, Count("wood"));
         TreasureChestController chest = (TreasureChestController)Object.FindObjectOfType(typeof(TreasureChestController));
         Assert.Equal(near.transform.position, chest.transform.position);
         EngineLoop.Click(chest.gameObject);
@@ -96,7 +115,8 @@ public class BoardTests
         run.Quit();
 
         run.Start();
-        totem = Place("Entities/AOETotem", Vector3.zero);
+        Assert.Null(Place("Entities/SpringMill", new Vector3(6, 0, 6)).GetComponent<AOETotemBuffed>());
+        totem = Place("Entities/AOETotem", new Vector3(0, 5, 0));
         Assert.False(totem.GetComponent<AOETotem>().IsReady);
         EngineLoop.Click(totem);
         var buyout = GameObject.Find("btn-action").GetComponent<SVButtonCallDelegate>();
@@ -129,17 +149,21 @@ public class BoardTests
     }
 
     [Fact]
-    public void ASpawnedTreasureChestGivesItsLootOnce()
+    public void EachSpawnedTreasureChestGivesItsOwnLootOnce()
     {
         var run = new GameRun().Start();
         GameObject spawner = Place("Entities/TreasureChestSpawner", new Vector3(2, 0, 2));
-        EngineLoop.Click(spawner);
-        EngineLoop.RunFrames(1);
-        TreasureChestController chest = (TreasureChestController)Object.FindObjectOfType(typeof(TreasureChestController));
-        Assert.Equal(spawner.transform.position, chest.transform.position);
-        EngineLoop.Click(chest.gameObject);
-        EngineLoop.Click(chest.gameObject);
-        Assert.Equal((50, 1), (Count("coin"), Count("gem")));
+        for (int spawned = 1; spawned <= 2; spawned++)
+        {
+            EngineLoop.Click(spawner);
+            EngineLoop.RunFrames(1);
+            TreasureChestController chest = (TreasureChestController)Object.FindObjectOfType(typeof(TreasureChestController));
+            Assert.Equal(spawner.transform.position, chest.transform.position);
+            EngineLoop.Click(chest.gameObject);
+            EngineLoop.Click(chest.gameObject);
+            EngineLoop.RunFrames(1);
+            Assert.Equal((50 * spawned, spawned), (Count("coin"), Count("gem")));
+        }
         run.Quit();
     }
 }

@@ -9,9 +9,9 @@
 // script's, whose fields resolve alike; any other field takes the value as it is. Components are
 // found by their class name, as the engine finds a scene's scripts; an object's place is its
 // Transform's ("Transform": { "localPosition": { "z": -10 } }). Instantiate clones an object
-// with its children, components and the fields the engine keeps (public or [SerializeField], not
-// delegates), pointing references inside the object (and inside its [Serializable] classes) at
-// their clones.
+// with its children, components and the fields the engine keeps (public or [SerializeField], of a
+// kind it serializes), each array and list a copy of its own, pointing references inside the
+// object (and inside its [Serializable] classes) at their clones.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -168,8 +168,22 @@ namespace UnityEngine
         {
             for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serialized(f.FieldType))
                         yield return f;
+        }
+
+        // What the engine keeps of a field: plain values, its own objects and structs, the
+        // script's [Serializable] classes and structs, and arrays and lists of those; not
+        // dictionaries or delegates, which a clone has as its own script makes them.
+        private static bool Serialized(Type type)
+        {
+            if (type.IsArray)
+                return Serialized(type.GetElementType());
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                return Serialized(type.GetGenericArguments()[0]);
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
+                || type.IsValueType && (type.Namespace == "UnityEngine" || type.IsDefined(typeof(SerializableAttribute), false))
+                || IsSerializableClass(type);
         }
 
         private static bool IsSerializableClass(object value)
@@ -191,11 +205,18 @@ namespace UnityEngine
                     field.SetValue(copy, Remap(field.GetValue(value), map));
                 return copy;
             }
-            if (value is Array array && (typeof(Object).IsAssignableFrom(array.GetType().GetElementType()) || IsSerializableClass(array.GetType().GetElementType())))
+            if (value is Array array)
             {
                 Array copy = (Array)array.Clone();
                 for (int i = 0; i < copy.Length; i++)
                     copy.SetValue(Remap(copy.GetValue(i), map), i);
+                return copy;
+            }
+            if (value is IList list)
+            {
+                IList copy = (IList)Activator.CreateInstance(value.GetType());
+                foreach (object item in list)
+                    copy.Add(Remap(item, map));
                 return copy;
             }
             return value;
