@@ -31,6 +31,7 @@ public class SVDataScript : MonoBehaviour
 		SVEntitiesManager.Instance.Register(ProtoInstanceName, gameObject);
 		Loaded = true;
 		SVGameManager.Instance.RestoreEntity(gameObject);
+		SVEngineNotifications.RaiseEntityDidLoad(gameObject);
 	}
 
 	private void OnDestroy()

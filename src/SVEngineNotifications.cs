@@ -15,6 +15,14 @@ public static class SVEngineNotifications
 	/// <summary>Raised when an entity of the land has loaded.</summary>
 	public static event Action<GameObject> EntityDidLoad;
 
+	public static void RaiseEntityDidLoad(GameObject entity)
+	{
+		if (EntityDidLoad != null)
+		{
+			EntityDidLoad(entity);
+		}
+	}
+
 	/// <summary>Raised when the player has signed in, and whether it was automatic.</summary>
 	public static event Action<Wellezo.Zdk.WellezoUsersession, bool> Authenticate;
 

@@ -54,6 +54,15 @@ public class SceneEffectTests
         renderer.enabled = false;
         EngineLoop.RunFrames(2);
         Assert.False(scrolling.enabled);
+        // Destroyed, it puts its material back where it was.
+        scrolling.UVAnimationThreshold = Vector2.zero;
+        renderer.enabled = true;
+        EngineLoop.RunFrames(2);
+        Material material = renderer.material;
+        Assert.NotEqual(0f, material.GetTextureOffset("_MainTex").x);
+        UnityEngine.Object.Destroy(water);
+        EngineLoop.RunFrames(1);
+        Assert.Equal(0f, material.GetTextureOffset("_MainTex").x);
 
         var camera = new GameObject("Main Camera").AddComponent<Camera>();
         ScreenFader fader = ScreenFader.Apply(camera);
@@ -97,32 +106,56 @@ public class SceneEffectTests
         var camera = new GameObject("Main Camera").AddComponent<Camera>();
         var sky = new GameObject("DayNight");
         Animation animation = new GameObject("Cycle").AddComponent<Animation>();
+        animation.clip = new AnimationClip { name = "Cycle_01", wrapMode = WrapMode.Loop };
         animation.transform.parent = sky.transform;
         DayNightCycle cycle = sky.AddComponent<DayNightCycle>();
         cycle.NightTimeWindowGlow = new Material();
-        cycle.cycleLengthMultiplier = 2f;
+        // A cycle of 10 seconds, 300 frames.
+        cycle.cycleLengthMultiplier = 0.1f;
         cycle.startLights = 0.5f;
         cycle.endLights = 0.8f;
         cycle.timeToLightUp = 0.1f;
         Func<float> glow = () => cycle.NightTimeWindowGlow.GetColor("_TintColor").a;
+        Func<float> time = () => animation["Cycle_01"].normalizedTime;
 
         EngineLoop.RunFrames(1);
         Assert.Same(camera.transform, sky.transform.parent);
-        Assert.Equal((0f, 2f), (glow(), animation["Cycle_01"].speed));
-        animation["Cycle_01"].normalizedTime = 0.6f;
-        EngineLoop.RunFrames(2);
-        Assert.InRange(glow(), 0.3f, 0.7f);
+        Assert.Equal((0f, 0.1f), (glow(), animation["Cycle_01"].speed));
+        EngineLoop.RunFrames(170);
+        Assert.InRange(time(), 0.55f, 0.6f);
         // The fade steps a frame at a time and stops at its last step within timeToLightUp.
-        EngineLoop.RunFrames(5);
         Assert.InRange(glow(), 0.6f, 1f);
-        animation["Cycle_01"].normalizedTime = 0.9f;
-        EngineLoop.RunFrames(6);
+        EngineLoop.RunFrames(90);
         Assert.InRange(glow(), 0f, 0.34f);
         // The cycle wraps round, and the next one starts dark.
-        animation["Cycle_01"].normalizedTime = 1.02f;
-        EngineLoop.RunFrames(2);
-        Assert.Equal(0.02f, animation["Cycle_01"].normalizedTime, 4);
+        EngineLoop.RunFrames(50);
+        Assert.InRange(time(), 0f, 0.05f);
         Assert.Equal(0f, glow());
+        run.Quit();
+    }
+
+    // An entity of the board with night effects, shown or not as its art has them, loaded.
+    private static GameObject NightEffects(bool shown)
+    {
+        var entity = new GameObject("house");
+        entity.AddComponent<SVDataScript>().ProtoInstanceName = "house";
+        var night = new GameObject("NightVFX");
+        night.transform.parent = entity.transform;
+        night.SetActive(shown);
+        EngineLoop.RunFrames(1);
+        return night;
+    }
+
+    [Fact]
+    public void AnEntitysNightEffectsFollowTheDayNightSettingAsItLoads()
+    {
+        var run = new GameRun().Service("experiments.json", "{\"castlem_daynight_onoff\": 1}").Start();
+        Assert.False(NightEffects(true).activeSelf);
+        SVParticleEffectManager.Instance.SetDayNightParticleEnabled(true);
+        run.Quit();
+
+        run.Start();
+        Assert.True(NightEffects(false).activeSelf);
         run.Quit();
     }
 

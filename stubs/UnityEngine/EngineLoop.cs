@@ -1,6 +1,6 @@
 // Not Unity's: the engine's frame loop, which the engine runs itself and which the host and the
 // tests drive here. Begin lays a fresh scene, Frame runs one frame (Start, Update, Invoke,
-// coroutines, LateUpdate, rendering's callbacks, then the destroys that are due), Click, Tap and PressKey are the
+// coroutines, animations, LateUpdate, rendering's callbacks, then the destroys that are due), Click, Tap and PressKey are the
 // player's taps and keys, Pause and Quit do what the engine does when the application is paused or closed.
 using System;
 using System.Collections;
@@ -114,6 +114,9 @@ namespace UnityEngine
             foreach (Coroutine c in _coroutines.ToList())
                 if (!c.done && Ready(c))
                     Step(c);
+            foreach (Animation a in LiveComponents().OfType<Animation>())
+                if (a.isActiveAndEnabled)
+                    a.Step();
             foreach (MonoBehaviour b in LiveBehaviours())
                 if (b.started && b.isActiveAndEnabled && !b.destroyed)
                     Call(b, "LateUpdate");
@@ -237,7 +240,11 @@ namespace UnityEngine
             {
                 foreach (Transform child in o.transform.children.ToList())
                     DestroyNow(child.gameObject);
-                foreach (Component c in o.components.ToList())
+                // Every script of the object hears of it before any of its components is gone.
+                List<Component> components = o.components.ToList();
+                foreach (Component c in components)
+                    TellDestroyed(c);
+                foreach (Component c in components)
                     DestroyComponent(c);
                 if (!ReferenceEquals(o.transform.parent, null))
                     o.transform.parent.children.Remove(o.transform);
@@ -246,6 +253,7 @@ namespace UnityEngine
             }
             else if (obj is Component c)
             {
+                TellDestroyed(c);
                 DestroyComponent(c);
                 c.gameObject.components.Remove(c);
             }
@@ -255,7 +263,7 @@ namespace UnityEngine
             }
         }
 
-        private static void DestroyComponent(Component c)
+        private static void TellDestroyed(Component c)
         {
             if (c is MonoBehaviour b && b.awoken)
             {
@@ -263,6 +271,10 @@ namespace UnityEngine
                     Call(b, "OnDisable");
                 Call(b, "OnDestroy");
             }
+        }
+
+        private static void DestroyComponent(Component c)
+        {
             if (c is MonoBehaviour owner)
             {
                 StopCoroutines(owner, x => true);
