@@ -7,13 +7,17 @@ using Wellezo.Zdk.ZLocalization;
 /// The complex merchant's orders: single orders and match-ups (several items at once). Filling one
 /// takes its items, pays their worth in soft currency (a match-up more, by its level's
 /// plusAmount), moves the bonus meter on, and brings a new order in its place; without the items
-/// it is refused and nothing is taken.
+/// it is refused and nothing is taken. Each order has its button, shown while the order is there,
+/// and the bonus meter's button shows its rewards.
 /// </summary>
 public class ComplexMerchantDialog : SVDialog
 {
 	public UILabel OrdersLabel;
 	public GameObject BonusTooltipAnchor;
 	public GameObject BonusTooltipPrefab;
+	public SVButtonCallDelegate[] ZRTOrderButtons;
+	public SVButtonCallDelegate[] MatchupOrderButtons;
+	public SVButtonCallDelegate BonusButton;
 
 	private ComplexMerchantBehavior _merchant;
 
@@ -21,6 +25,17 @@ public class ComplexMerchantDialog : SVDialog
 	{
 		ComplexMerchantDialog dialog = SVUIManager.Instance.OpenCustomDialog<ComplexMerchantDialog>();
 		dialog._merchant = merchant;
+		for (int i = 0; i < dialog.ZRTOrderButtons.Length; i++)
+		{
+			int index = i;
+			dialog.ZRTOrderButtons[i].Clicked += button => dialog.FillZRTOrder(index);
+		}
+		for (int i = 0; i < dialog.MatchupOrderButtons.Length; i++)
+		{
+			int index = i;
+			dialog.MatchupOrderButtons[i].Clicked += button => dialog.FillMatchupOrder(index);
+		}
+		dialog.BonusButton.Clicked += button => dialog.ShowBonusTooltip();
 		dialog.Refresh();
 		return dialog;
 	}
@@ -30,6 +45,14 @@ public class ComplexMerchantDialog : SVDialog
 		IEnumerable<string> single = _merchant.ZRTOrders.Select(o => o.Count + " " + o.ItemId);
 		IEnumerable<string> matchups = _merchant.MatchupOrders.Select(m => string.Join(" + ", m.orders.Select(o => o.count + " " + o.itemId).ToArray()));
 		OrdersLabel.text = string.Join("\n", single.Concat(matchups).ToArray());
+		for (int i = 0; i < ZRTOrderButtons.Length; i++)
+		{
+			ZRTOrderButtons[i].gameObject.SetActive(i < _merchant.ZRTOrders.Count);
+		}
+		for (int i = 0; i < MatchupOrderButtons.Length; i++)
+		{
+			MatchupOrderButtons[i].gameObject.SetActive(i < _merchant.MatchupOrders.Count);
+		}
 	}
 
 	public bool FillZRTOrder(int index)

@@ -117,6 +117,14 @@ public static class SVEngineNotifications
 	/// <summary>Raised when the friends' data has come in from the social network, or failed to.</summary>
 	public static event Action<bool, int, string> FriendsDataUpdated;
 
+	public static void RaiseFriendsDataUpdated(bool error, int errorCode, string errorMessage)
+	{
+		if (FriendsDataUpdated != null)
+		{
+			FriendsDataUpdated(error, errorCode, errorMessage);
+		}
+	}
+
 	/// <summary>Raised when the player uses a speed spell, with the time that was left and the
 	/// spells left.</summary>
 	public static event Action<string, int, int> SpeedSpell;

@@ -8,8 +8,8 @@ using Wellezo.Zdk;
 /// The player's friends on the social network, once the player is connected there: those who
 /// play this game (AppUserFriends) and those who do not (NonAppUserFriends), by their social
 /// network id, with the other apps they play. Friends are fetched once the game has loaded, and
-/// again on GetFBFriends; OnFacebookFriendsReady is raised each time they are in. The times the
-/// player last invited each friend are kept in the save.
+/// again on GetFBFriends; OnFacebookFriendsReady and FriendsDataUpdated are raised each time they
+/// are in. The times the player last invited each friend are kept in the save.
 /// </summary>
 public class SocialManager : SVSingletonBehaviour<SocialManager>, IUserBlobCallbacks2
 {
@@ -163,6 +163,7 @@ public class SocialManager : SVSingletonBehaviour<SocialManager>, IUserBlobCallb
 			Friend friend = new Friend(data.GetOrDefault<string>("playerId", null), data);
 			(data.GetOrDefault("appUser", false) ? _appUserFriends : _nonAppUserFriends)[friend.FBID] = friend;
 		}
+		SVEngineNotifications.RaiseFriendsDataUpdated(false, 0, null);
 		if (OnFacebookFriendsReady != null)
 		{
 			OnFacebookFriendsReady();

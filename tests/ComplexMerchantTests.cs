@@ -39,12 +39,14 @@ public class ComplexMerchantTests
         ComplexMerchantDialog dialog = SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<ComplexMerchantDialog>()).Single(d => d != null);
         int wood = merchant.ZRTOrders.FindIndex(o => o.ItemId == "wood");
         SVInventoryManager.Instance.Credit("wood", 4, "test");
-        Assert.False(dialog.FillZRTOrder(wood));
+        dialog.ZRTOrderButtons[wood].Activate();
         Assert.Equal((4, 0), (Count("wood"), Count("coin")));
 
         SVInventoryManager.Instance.Credit("wood", 1, "test");
-        Assert.True(dialog.FillZRTOrder(wood));
+        dialog.ZRTOrderButtons[wood].Activate();
         Assert.Equal((0, 5), (Count("wood"), Count("coin")));
+        dialog.BonusButton.Activate();
+        Assert.NotNull(dialog.BonusTooltipAnchor.GetComponentInChildren<MerchantBonusMeterRewardTooltip>());
         Assert.DoesNotContain(merchant.ZRTOrders, o => o.ItemId == "wood");
         string[] orders = merchant.ZRTOrders.Select(o => o.ItemId).ToArray();
         run.Quit();

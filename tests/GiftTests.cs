@@ -80,6 +80,18 @@ public class GiftTests
         Assert.False(Inbox.CanSendGift("Boost_POI_Speedup", "1002"));
         Assert.Empty(dialog.itemGrid.gameObject.GetComponentsInChildren<FriendCell>());
         Assert.Equal("You have sent gifts to all your friends today.", dialog.lblGeneral.text);
+
+        // A friend who joins the game shows once the friends are fetched again.
+        run.Service("social.json", Social.Substring(0, Social.IndexOf(",\n        \"apprequests\"")).Replace("\"friends\": [",
+            "\"friends\": [ { \"id\": \"fb_dee\", \"name\": \"Dee\", \"playerId\": \"1004\", \"appUser\": true, \"level\": 3 },") + "}");
+        bool? failed = null;
+        System.Action<bool, int, string> fetched = (error, code, message) => failed = error;
+        SVEngineNotifications.FriendsDataUpdated += fetched;
+        SocialManager.Instance.GetFBFriends();
+        SVEngineNotifications.FriendsDataUpdated -= fetched;
+        Assert.False(failed.Value);
+        EngineLoop.RunFrames(70);
+        Assert.Equal(new[] { "Dee" }, dialog.itemGrid.gameObject.GetComponentsInChildren<FriendCell>().Select(c => c.NameLabel.text));
         run.Quit();
 
         // A gift past its expiry leaves the inbox when the game loads.

@@ -32,7 +32,8 @@ public class LeaderboardTests
     [Fact]
     public void TheScoreRisesWithTheResourceItCountsAndTheRanksTierIsRewardedOnce()
     {
-        GameRun run = GiftTests.GiftingPlayer().Service(Board, "{\"5x6---lb_wood_2026_12/1-1\": {\"2001\": {\"score\": 50}, \"2002\": {\"score\": 5}}}");
+        GameRun run = GiftTests.GiftingPlayer().Service(Board, "{\"5x6---lb_wood_2026_12/1-1\": {\"2001\": {\"score\": 50}, \"2002\": {\"score\": 5}}}")
+            .Service("social.json", "{\"me\": {\"id\": \"fb_me\", \"name\": \"Me Too\"}}");
         StartWithLeaderboard(run, 100);
         Assert.True(Active());
         LeaderboardMOTD motd = SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<LeaderboardMOTD>()).Single(m => m != null);
@@ -40,6 +41,8 @@ public class LeaderboardTests
         SVInventoryManager.Instance.Credit("wood", 30, "test");
         Assert.Equal(30, Leaderboards.CurrentScore);
         Assert.Contains("\"score\":30", File.ReadAllText(Path.Combine(run.DataPath, "server", Board)));
+        // The score shows the player's name and picture on the social network.
+        Assert.Contains("fb_me/picture", File.ReadAllText(Path.Combine(run.DataPath, "server", Board)));
         Assert.Equal(3, Leaderboards.CurrentScoreboard.Count);
         Assert.Equal(1, Leaderboards.CurrentRank);
         run.Quit();

@@ -58,4 +58,22 @@ public class MercenaryTests
         Assert.Equal(9, SVInventoryManager.Instance.GetCount("currency", "gem"));
         run.Quit();
     }
+
+    [Fact]
+    public void AHireInACurrencyThePlayerLacksOffersToBuyItInWords()
+    {
+        ProtoDatabase db;
+        using (var file = System.IO.File.OpenRead(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "ProtoDB", "ProtoDB.bytes")))
+            db = (ProtoDatabase)SVProtoSerializer2.CreateRuntimeModel().Deserialize(file, null, typeof(ProtoDatabase));
+        ((ProtoConsumableItem)db.datas["merc_tri_jack"]).purchaseCosts = new[] { new System.Collections.Generic.KeyValuePair<string, int>("coin", 400) };
+        var run = DataTests.StartWithData(db);
+        Mercenaries.ConfirmHeroHire("tri_jack");
+        SVGenericMultifunctionDialog confirm = Open<SVGenericMultifunctionDialog>();
+        Assert.Equal("Hire Tri-Jack for 400 coins?", confirm.BodyLabel.text);
+        confirm.Buttons[0].Activate();
+        BuyThroughDialog buy = Open<BuyThroughDialog>();
+        Assert.Equal(("Not enough coins", "Buy the coins that Tri-Jack still needs?"), (buy.TitleLabel.text, buy.BodyLabel.text));
+        Assert.False(Hired());
+        run.Quit();
+    }
 }
