@@ -279,6 +279,16 @@ public static class Program
         db.datas["lt_totem_chest"] = new ProtoLootTable { fixedDrops = new[] { Fixed("coin", 25) } };
         db.datas["old_barn"] = new ProtoBuilding { constructionTimeSeconds = 1 };
 
+        // Screens that pop up by themselves once the game has loaded, the higher priority first:
+        // the hall's introduction once, from level 3; the gift inbox at most once a day,
+        // five times, while friends' gifts wait.
+        db.datas["autopop_hoh_intro"] = new ProtoAutopop { priority = 2, minLevel = 3, maxViews = 1, prefabName = "HallOfHeroesIntroDialog" };
+        db.datas["autopop_gift_inbox"] = new ProtoAutopop
+        {
+            priority = 1, minLevel = 2, cooldownSeconds = 86400, maxViews = 5, prefabName = "GiftInboxDialog", showParams = new[] { "Inbox" },
+            customRequirements = new ProtoExpression { expression = "hasReceivedAnyGifts()" }, isOnlineOnly = true,
+        };
+
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "Game.slnx")))
             root = Path.GetDirectoryName(root);

@@ -35,6 +35,9 @@ public class BoostAndSpeedSpellTests
         var run = GiftTests.GiftingPlayer().Service("social.json", Friends)
             .Service("experiments.json", "{\"castlem_speedspell_onoff\": 2}").Start();
         Assert.Equal(1, SVSingletonBehaviour<GiftInboxManager>.Instance.CountGifts("SpeedSpell_01"));
+        // The inbox pops up by itself with the friend's gift.
+        Assert.Equal("GiftInboxDialog(Clone)", SVUIManager.Instance.GetOpenDialogs().Single().name);
+        SVUIManager.Instance.CloseDialog(SVUIManager.Instance.GetOpenDialogs().Single().gameObject);
 
         bool done = false;
         SpeedSpellManager.Instance.StartFTUEIfNeededThenDoAction(() => done = true);

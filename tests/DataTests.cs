@@ -23,6 +23,13 @@ public class DataTests
         }
     }
 
+    // The game's own data, as the data tool wrote it.
+    internal static ProtoDatabase Shipped()
+    {
+        using (FileStream file = File.OpenRead(Path.Combine(System.AppContext.BaseDirectory, "Resources", "ProtoDB", "ProtoDB.bytes")))
+            return (ProtoDatabase)SVProtoSerializer2.CreateRuntimeModel().Deserialize(file, null, typeof(ProtoDatabase));
+    }
+
     private static ProtoDatabase Records()
     {
         var db = new ProtoDatabase();

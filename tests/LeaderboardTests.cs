@@ -15,9 +15,7 @@ public class LeaderboardTests
     // The shipped data, with its leaderboard running from startsAgo seconds ago for 1000 seconds.
     private static GameRun StartWithLeaderboard(GameRun run, long startsAgo)
     {
-        ProtoDatabase db;
-        using (FileStream file = File.OpenRead(Path.Combine(AppContext.BaseDirectory, "Resources", "ProtoDB", "ProtoDB.bytes")))
-            db = (ProtoDatabase)SVProtoSerializer2.CreateRuntimeModel().Deserialize(file, null, typeof(ProtoDatabase));
+        ProtoDatabase db = DataTests.Shipped();
         var leaderboard = (ProtoLeaderboard)db.datas["lb_wood_2026_12"];
         leaderboard.leaderboardStartTimeStamp = SVTime.CurrentUnix() - startsAgo;
         leaderboard.leaderboardDuration = 1000;

@@ -62,9 +62,7 @@ public class MercenaryTests
     [Fact]
     public void AHireInACurrencyThePlayerLacksOffersToBuyItInWords()
     {
-        ProtoDatabase db;
-        using (var file = System.IO.File.OpenRead(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "ProtoDB", "ProtoDB.bytes")))
-            db = (ProtoDatabase)SVProtoSerializer2.CreateRuntimeModel().Deserialize(file, null, typeof(ProtoDatabase));
+        ProtoDatabase db = DataTests.Shipped();
         ((ProtoConsumableItem)db.datas["merc_tri_jack"]).purchaseCosts = new[] { new System.Collections.Generic.KeyValuePair<string, int>("coin", 400) };
         var run = DataTests.StartWithData(db);
         Mercenaries.ConfirmHeroHire("tri_jack");

@@ -82,9 +82,7 @@ public class Spring2014Tests
     [Fact]
     public void AStartWithoutTheBucketSettingsLogsNoException()
     {
-        ProtoDatabase db;
-        using (var file = System.IO.File.OpenRead(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "ProtoDB", "ProtoDB.bytes")))
-            db = (ProtoDatabase)SVProtoSerializer2.CreateRuntimeModel().Deserialize(file, null, typeof(ProtoDatabase));
+        ProtoDatabase db = DataTests.Shipped();
         foreach (string setting in new[] { "BucketHatchCounts", "BucketBaseline", "RebucketTimespan", "RebucketTotalTime" })
             db.datas.Remove(setting);
         var run = DataTests.StartWithData(db);
