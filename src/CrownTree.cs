@@ -85,7 +85,7 @@ public class CrownTree : MonoBehaviour, IUserBlobCallbacks2
         // This runs before any saved blob is restored; RestoreFromBlobData checks again with the
         // saved values, which the save gives back once the tree has loaded on the board.
         CheckExpiration();
-		SVSingletonBehaviour<SVGameManager>.Instance.RegisterComponentForUserBlob(this);
+        SVSingletonBehaviour<SVGameManager>.Instance.RegisterComponentForUserBlob(this);
 	}
 
 	private void Start()

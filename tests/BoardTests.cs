@@ -1,6 +1,7 @@
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class BoardTests
 {
@@ -10,11 +11,6 @@ public class BoardTests
         entity.transform.position = position;
         EngineLoop.RunFrames(1);
         return entity;
-    }
-
-    private static int Count(string item)
-    {
-        return GameInventoryManager.Instance.GetCount("currency", item);
     }
 
     // The tree was planted an hour ago, as a save from then would have it.

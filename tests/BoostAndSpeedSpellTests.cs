@@ -1,16 +1,12 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class BoostAndSpeedSpellTests
 {
     private const string Friends = @"{ ""me"": { ""id"": ""fb_me"", ""name"": ""Me"" },
         ""friends"": [ { ""id"": ""fb_ann"", ""name"": ""Ann"", ""playerId"": ""1001"", ""appUser"": true, ""level"": 3 } ] }";
-
-    private static int Count(string item)
-    {
-        return GameInventoryManager.Instance.GetCount(GameInventoryManager.Currency, item);
-    }
 
     [Fact]
     public void ABoostIsGrantedOnceTheLevelUpUnlocksIt()

@@ -1,26 +1,13 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class CollectionEventTests
 {
     private const long EventStart = 2100000000;
 
-    private static GameRun At(GameRun run, long timestamp)
-    {
-        return run.Service("experiments.json", "{\"castlem_override_holiday_timestamps\": 2}")
-            .Service("zrt.json", "{\"TimestampOverride\": \"" + timestamp + "\"}");
-    }
 
-    private static T Open<T>() where T : Component
-    {
-        return SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<T>()).FirstOrDefault(c => c != null);
-    }
-
-    private static int Count(string item)
-    {
-        return GameInventoryManager.Instance.GetCount(GameInventoryManager.Currency, item);
-    }
 
     // The event's building on the land, tapped.
     private static void TapBuilding()

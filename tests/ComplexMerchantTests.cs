@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class ComplexMerchantTests
 {
@@ -11,11 +12,6 @@ public class ComplexMerchantTests
         merchant.transform.position = new Vector3(20, 0, 4);
         EngineLoop.RunFrames(1);
         return merchant;
-    }
-
-    private static int Count(string item)
-    {
-        return GameInventoryManager.Instance.GetCount("currency", item);
     }
 
     [Fact]

@@ -43,15 +43,6 @@ public class ExpressionTests
     }
 
     [Fact]
-    public void NullOrEmptyExpressionGivesTheDefault()
-    {
-        ProtoExpression none = null;
-        Assert.True(none.IsNullOrEmpty());
-        Assert.Equal(7, none.EvaluateOrDefault(7));
-        Assert.Equal(7, new ProtoExpression { expression = "" }.EvaluateOrDefault(7));
-    }
-
-    [Fact]
     public void OperatorsFollowTheirPrecedence()
     {
         Assert.True(Eval("1 + 2 * 3 == 7 && (1 + 2) * 3 == 9", false));

@@ -3,27 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class GameEventTests
 {
     private const long EventStart = 2000000000;
     private const long Day = 86400;
 
-    // The holiday clock set through the runtime setting, as the game's operators move it.
-    private static GameRun At(GameRun run, long timestamp)
-    {
-        return run.Service("experiments.json", "{\"castlem_override_holiday_timestamps\": 2}")
-            .Service("zrt.json", "{\"TimestampOverride\": \"" + timestamp + "\"}");
-    }
-
     private static bool Holds(string expression)
     {
         return new ProtoExpression { expression = expression }.EvaluateOrDefault(false);
-    }
-
-    private static T Open<T>() where T : Component
-    {
-        return SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<T>()).FirstOrDefault(c => c != null);
     }
 
     // Closes the screens that open, one after another, as the player would.
@@ -31,11 +20,6 @@ public class GameEventTests
     {
         for (EngineLoop.RunFrames(5); SVUIManager.Instance.AnyOpenDialogs(); EngineLoop.RunFrames(5))
             SVUIManager.Instance.CloseDialog(SVUIManager.Instance.GetOpenDialogs().First().gameObject);
-    }
-
-    private static int Count(string item)
-    {
-        return GameInventoryManager.Instance.GetCount(GameInventoryManager.Currency, item);
     }
 
     [Fact]

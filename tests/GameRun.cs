@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -50,5 +51,24 @@ internal sealed class GameRun
     public int IndexOf(string text)
     {
         return Log.FindIndex(line => line.Contains(text));
+    }
+
+    // The holiday clock set through the runtime setting, as the game's operators move it.
+    public static GameRun At(GameRun run, long timestamp)
+    {
+        return run.Service("experiments.json", "{\"castlem_override_holiday_timestamps\": 2}")
+            .Service("zrt.json", "{\"TimestampOverride\": \"" + timestamp + "\"}");
+    }
+
+    // The open screen that carries a T.
+    public static T Open<T>() where T : Component
+    {
+        return SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<T>()).FirstOrDefault(c => c != null);
+    }
+
+    // What the player holds of a currency or item.
+    public static int Count(string item)
+    {
+        return GameInventoryManager.Instance.GetCount(GameInventoryManager.Currency, item);
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class GiftTests
 {
@@ -22,11 +23,6 @@ public class GiftTests
     private static GiftInboxManager Inbox
     {
         get { return SVSingletonBehaviour<GiftInboxManager>.Instance; }
-    }
-
-    private static int Count(string item)
-    {
-        return GameInventoryManager.Instance.GetCount(GameInventoryManager.Currency, item);
     }
 
     // A player at the level where gifts open up.

@@ -1,14 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class HallOfHeroesTests
 {
-    private static T Open<T>() where T : Component
-    {
-        return SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<T>()).FirstOrDefault(c => c != null);
-    }
-
     private static string Status(HallOfHeroesDialog hall, string story)
     {
         return hall.IndexEntries.transform.Find(story).Find("Status").GetComponent<UILabel>().text;

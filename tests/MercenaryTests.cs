@@ -1,17 +1,13 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class MercenaryTests
 {
     private static MercenaryManager Mercenaries
     {
         get { return SVSingletonBehaviour<MercenaryManager>.Instance; }
-    }
-
-    private static T Open<T>() where T : Component
-    {
-        return SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<T>()).FirstOrDefault(c => c != null);
     }
 
     private static bool Hired()

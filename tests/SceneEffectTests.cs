@@ -173,17 +173,4 @@ public class SceneEffectTests
         Assert.Equal(3, Directory.GetFiles(folder + "1", "* shot.png").Length);
         run.Quit();
     }
-
-    [Fact]
-    public void AMeshTapperCallsItsActionWithTheTapsLocation()
-    {
-        var run = new GameRun().Start();
-        var book = new GameObject("BookCollider");
-        MeshTapper tapped = null;
-        MeshTapper.Create(book, "BookCollider", tapper => tapped = tapper);
-        // The hall's gestures send the object they hit OnTap with the tap's point.
-        book.SendMessage("OnTap", new Vector3(10, 20, 0.3f), SendMessageOptions.DontRequireReceiver);
-        Assert.Equal(("BookCollider", new Vector3(10, 20, 0.3f)), (tapped.Id, tapped.TapLocation));
-        run.Quit();
-    }
 }

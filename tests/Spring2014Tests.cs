@@ -1,20 +1,12 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class Spring2014Tests
 {
     private const long EventStart = 2200000000;
 
-    private static T Open<T>() where T : Component
-    {
-        return SVUIManager.Instance.GetOpenDialogs().Select(d => d.GetComponent<T>()).FirstOrDefault(c => c != null);
-    }
-
-    private static int Count(string item)
-    {
-        return GameInventoryManager.Instance.GetCount(GameInventoryManager.Currency, item);
-    }
 
     // A tap on the event's HUD bar opens its screen; its egg hatches with three taps.
     private static Spring2014ProgressCompletionDialog HatchFromTheHud(Spring2014Hud hud)
@@ -36,8 +28,7 @@ public class Spring2014Tests
     public void InWeekTwoTheFirstHatchGivesAMillAndTheNextOnesRollTheBucketTable()
     {
         SVTime.OverrideTimestampDelta = 0;
-        var run = new GameRun().Service("experiments.json", "{\"castlem_override_holiday_timestamps\": 2}")
-            .Service("zrt.json", "{\"TimestampOverride\": \"" + (EventStart + 604800 + 60) + "\"}").Start(200);
+        var run = At(new GameRun(), EventStart + 604800 + 60).Start(200);
         Assert.Equal(2, Spring2014Manager.Instance.GetCurrentWeek());
         Assert.Equal("SPRING2014_Recipe_Week2", Spring2014Manager.Instance.GetCurrentWeekRecipe().id);
         Spring2014Hud hud = GameObject.Find("Spring2014").GetComponent<Spring2014Hud>();

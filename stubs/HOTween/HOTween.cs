@@ -48,12 +48,6 @@ namespace Holoville.HOTween
         {
             HOTween.Play(this);
         }
-
-        public void Kill()
-        {
-            isComplete = true;
-            HOTween.Stop(this);
-        }
     }
 
     public class TweenParms

@@ -111,11 +111,6 @@ namespace UnityEngine
             EngineLoop.StopCoroutines(this, c => c.routine == routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            EngineLoop.StopCoroutines(this, c => c == routine);
-        }
-
         public void Invoke(string methodName, float time)
         {
             EngineLoop.AddInvoke(this, methodName, time);
