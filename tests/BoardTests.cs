@@ -81,6 +81,13 @@ public class BoardTests
         GameObject far = Place("Entities/SpringMill", new Vector3(30, 0, 0));
         GameObject totem = Place("Entities/AOETotem", new Vector3(0, 5, 0));
         Assert.True(totem.GetComponent<HoldToEdit>().SellEnabled);
+        // Selecting the totem lights the mills it would buff; placing it takes the light off.
+        EntityPlacementController.Instance.SelectedEntity = totem;
+        EngineLoop.RunFrames(1);
+        Assert.True(TextureHelper.IsHighlighted(near));
+        Assert.False(TextureHelper.IsHighlighted(far));
+        EntityPlacementController.Instance.PlacementDone(true);
+        Assert.False(TextureHelper.IsHighlighted(near));
         EngineLoop.Click(totem);
         Assert.NotNull(near.GetComponent<AOETotemBuffed>());
         Assert.Null(far.GetComponent<AOETotemBuffed>());
