@@ -375,6 +375,7 @@ public class AOETotem : GameTouchBehavior, IUserBlobCallbacks2
         PickWindow pw = _pickWindow.GetComponent<PickWindow>();
         if (pw != null)
         {
+            pw.DismissAction -= DestroyFastFinishWidget;
             pw.DismissAction += DestroyFastFinishWidget;
         }
         
@@ -382,11 +383,16 @@ public class AOETotem : GameTouchBehavior, IUserBlobCallbacks2
         _btnInfo = _pickWindowContent.transform.Find("btn-info").gameObject.GetComponent <SVButtonCallDelegate>();
         _lblCrownBuyout = _btnCrownBuyout.transform.Find("Label").gameObject.GetComponent <UILabel>();
         _lblTimer = _pickWindowContent.transform.Find("Timer-Red").GetComponent<UILabel>();
+        // A tap while the prompt is open reuses it: its handlers are bound once and its timer
+        // starts again.
+        _btnCrownBuyout.Clicked -= OnCrownBuyoutClicked;
         _btnCrownBuyout.Clicked += OnCrownBuyoutClicked;
         _btnInfo.gameObject.SetActive(true);
+        _btnInfo.Clicked -= OnInfoClicked;
         _btnInfo.Clicked += OnInfoClicked;
 
         // Started by name so MakeReady can stop it with StopCoroutine("CooldownTimer").
+        StopCoroutine("CooldownTimer");
         StartCoroutine("CooldownTimer");
     }
     

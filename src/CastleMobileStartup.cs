@@ -151,11 +151,12 @@ internal class CastleMobileStartup : MonoBehaviour
             // The delta is recomputed only when the string changes, so it stays anchored to the
             // clock reading at that moment. Example: ts "5000" read when CurrentUnix() is 4000
             // gives a delta of 1000.
-            if(ts != _zrtTimestampOverride)
+            long timestamp;
+            if(ts != _zrtTimestampOverride && long.TryParse( ts, out timestamp ))
             {
-                // A non-numeric or out-of-range value makes Convert.ToInt64 throw, which leaves
-                // _zrtTimestampOverride unchanged and skips the two updates below.
-                SVTime.OverrideTimestampDelta =  Convert.ToInt64( ts ) - SVTime.CurrentUnix();
+                // A non-numeric or out-of-range value leaves the delta and _zrtTimestampOverride
+                // unchanged.
+                SVTime.OverrideTimestampDelta =  timestamp - SVTime.CurrentUnix();
                 _zrtTimestampOverride = ts;
             }
         }

@@ -403,6 +403,8 @@ public class ComplexMerchantBehavior : GameTouchBehavior, IUserBlobCallbacks2
 		// This is how many of the NumZRTOrders slots the runtime-value orders cannot fill.
 		// Configured items only top up this shortfall.
 		int numValidItems = NumZRTOrders - sortedZRTOrders.Count;
+		// One generator for every pick below, so the picks do not repeat a clock seed.
+		System.Random rnd = new System.Random();
 
 		if (numValidItems > 0)
 		{
@@ -418,7 +420,6 @@ public class ComplexMerchantBehavior : GameTouchBehavior, IUserBlobCallbacks2
 			for (; numValidItems > 0 && possibleZRTOrders.Count > 0; numValidItems--)
 			{
 				// put those new ZRT items into sortedZRTOrders
-				System.Random rnd = new System.Random();
 				int randomIndex = rnd.Next(possibleZRTOrders.Count);
 				sortedZRTOrders.Add(possibleZRTOrders[randomIndex]);
 				possibleZRTOrders.Remove(possibleZRTOrders[randomIndex]);
@@ -431,7 +432,6 @@ public class ComplexMerchantBehavior : GameTouchBehavior, IUserBlobCallbacks2
 		for (int j = 0; j < NumZRTOrders && sortedZRTOrders.Count > 0; j++)
 		{
 			// shuffle sortedZRTOrders and pick n random Zrts from there
-			System.Random rnd = new System.Random();
 			int randomIndex = rnd.Next(sortedZRTOrders.Count);
 			_zrtOrders.Add(new SingleOrder(sortedZRTOrders[randomIndex]));
 			sortedZRTOrders.Remove(sortedZRTOrders[randomIndex]);
@@ -444,9 +444,9 @@ public class ComplexMerchantBehavior : GameTouchBehavior, IUserBlobCallbacks2
 	{
 		if (index >= _zrtOrders.Count)
 		{
-			// Padding starts one below Count, so it adds at least one entry beyond what is needed
-			// to reach index. For example, with Count 1 and index 2, it adds three.
-			for (int i = _zrtOrders.Count - 1; i <= index; i++)
+			// Padding adds just the entries needed to reach index. For example, with Count 1 and
+			// index 2, it adds two.
+			for (int i = _zrtOrders.Count; i <= index; i++)
 			{
 				_zrtOrders.Add(new SingleOrder(new Order(string.Empty, 0)));
 			}
@@ -593,9 +593,8 @@ public class ComplexMerchantBehavior : GameTouchBehavior, IUserBlobCallbacks2
 	{
 		if (index >= _matchupOrders.Count)
 		{
-			// Like the single-request padding, this adds placeholder bundles until index is valid,
-			// starting one below Count.
-			for (int i = _matchupOrders.Count - 1; i <= index; i++)
+			// Like the single-request padding, this adds placeholder bundles until index is valid.
+			for (int i = _matchupOrders.Count; i <= index; i++)
 			{
 				_matchupOrders.Add(new MatchupOrder(new List<Order>(0)));
 			}
@@ -793,7 +792,9 @@ public class ComplexMerchantBehavior : GameTouchBehavior, IUserBlobCallbacks2
 		{
 			return;
 		}
-		StartCoroutine(QueueIntroDialog());
+		// Started by name, so a later call restarts the one waiting and the intro is queued once.
+		StopCoroutine("QueueIntroDialog");
+		StartCoroutine("QueueIntroDialog");
 	}
 	
 	/// <summary>
@@ -924,11 +925,13 @@ public class ComplexMerchantBehavior : GameTouchBehavior, IUserBlobCallbacks2
 	
 		int rightMatchupLevelIndex = 0;
 		int playerLevel = SVSingletonBehaviour<SVLevelManager>.Instance.Level;
-		int firstUnlockLevel = merchantData.matchupLevels[0].level;
-		// The tier is picked by how many levels the player is past the first tier's level, clamped
-		// to the table. With first level 10 and 4 tiers, level 12 picks index 2 and level 20 picks
-		// index 3. This assumes one tier per player level, in order.
-		rightMatchupLevelIndex = Mathf.Clamp(playerLevel - firstUnlockLevel, 0, merchantData.matchupLevels.Length - 1);
+		// The tier is the last whose level the player has reached, the tiers in order; below the
+		// first tier's level it is the first. With tiers at levels 10, 12 and 20, level 15 picks
+		// index 1.
+		for (int i = 1; i < merchantData.matchupLevels.Length && merchantData.matchupLevels[i].level <= playerLevel; i++)
+		{
+			rightMatchupLevelIndex = i;
+		}
 		
 		return merchantData.matchupLevels[rightMatchupLevelIndex];
 	}

@@ -237,10 +237,10 @@ public class CrownTree : MonoBehaviour, IUserBlobCallbacks2
 
 		if (manager.currentStage is ObjectToolInteractStage)
 		{
-			return false;
+			return true;
 		}
 
-		return true;
+		return false;
 	}
 
 	private bool IsSubObject(GameObject go)

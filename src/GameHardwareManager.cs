@@ -212,9 +212,8 @@ public class GameHardwareManager : MonoBehaviour, IUserBlobCallbacks2 {
 	{
 		string filepath = Path.Combine(Application.persistentDataPath, "HardwareSettings.txt");
 		
-		// OpenWrite does not truncate the file, so if a new dump is shorter than the old one, old
-		// bytes are left at the end.
-		using (FileStream fs = System.IO.File.OpenWrite(filepath))
+		// Create truncates the file, so a shorter dump leaves none of the old one's bytes.
+		using (FileStream fs = System.IO.File.Create(filepath))
 		{
 			TextWriter tw = new StreamWriter(fs);
 			tw.NewLine = "\n";

@@ -20,9 +20,9 @@ public class MerchantBonusMeterRewardCell : MonoBehaviour
 		
 		if(itemDict.TryGetValue(itemId, out item) == false)
 		{
-			// Destroy(this) removes only this component, so the cell object stays in the grid
-			// without icon or amount.
-			Destroy(this);
+			// The cell leaves the grid at once and goes, so no empty cell is laid out.
+			transform.parent = null;
+			Destroy(gameObject);
 			return;
 		}
 		

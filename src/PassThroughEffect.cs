@@ -18,7 +18,7 @@ public class PassThroughEffect : MonoBehaviour {
 	}
 
 	protected void OnDestroy(){
-		if (_passThroughList.Contains(this)){
+		if (_passThroughList != null && _passThroughList.Contains(this)){
 			_passThroughList.Remove(this);
 		}
 	}

@@ -238,17 +238,18 @@ public class DeckOfCards : ILootAlgorithm
                 return null;
             }
 
-            // Pack two 0 - 65535 numbers into one int.
-            int ret = (cardCount << 16) | cardIndex;
+            // Pack two 0 - 65535 numbers into one int; a cardIndex of -1 keeps to its 16 bits.
+            int ret = (cardCount << 16) | (cardIndex & 0xFFFF);
             return ret.Obfuscate();
         }
         set
         {
             int ret = value.UnobfuscateInt();
-            int cc = ret & 0xFFFF;
+            int cc = (short)(ret & 0xFFFF);
             int ci = (ret >> 16) & 0xFFFF;
-            // Values outside [0, numCards) are treated as corrupt, and the current state is kept.
-            if (cc >= numCards || cc < 0 || ci >= numCards || ci < 0)
+            // A cardIndex of -1 (the target already drawn) is kept; other values outside
+            // [0, numCards) are treated as corrupt, and the current state is kept.
+            if (cc >= numCards || cc < -1 || ci >= numCards || ci < 0)
             {
                 // Corrupt data, keep the current state.
             }

@@ -9,6 +9,8 @@ public class RemovableAnimatedObject : MonoBehaviour
 
 	void Start()
 	{
+		if (!ColorShift)
+			return;
 		SkinnedMeshRenderer skinnedMeshRenderer = GetComponentInChildren<SkinnedMeshRenderer>();
 		// Writes into the shared mesh, so every renderer using it gets the same colour.
 		Mesh mesh = skinnedMeshRenderer.sharedMesh;

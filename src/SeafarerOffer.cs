@@ -78,9 +78,7 @@ public class SeafarerOffer
             offer.autoBuy = dict.ContainsKey("autobuy");
             offer.createdAt = dict.GetOrDefault("created_at", 0L);
             offer.autobuyTime = dict.GetOrDefault("autobuy_seconds", 0);
-            // alliance_only is read from extra rather than dict, although Save writes it into the
-            // main dictionary.
-            offer.allianceOnly = WellezoUtil.GetOrDefault(extra, "alliance_only", false);
+            offer.allianceOnly = dict.GetOrDefault("alliance_only", false);
         }
         catch
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 public class SettingsManager : MonoBehaviour, IUserBlobCallbacks2 {
     private bool _dayNightSetting;
+    private bool _dayNightApplied;
     
     public void Awake() {
         SVGameManager.Instance.RegisterComponentForUserBlob(this);
@@ -21,8 +22,11 @@ public class SettingsManager : MonoBehaviour, IUserBlobCallbacks2 {
 		
 		Dictionary<string, object> membersAndValues = new Dictionary<string, object>();
 
-        // Saves what the particle manager reports, not _dayNightSetting.
-        membersAndValues["daynight"] = particleEffectManager.GetDayNightParticleEnabled();
+        // Saves what the particle manager reports once the stored value is applied under the
+        // experiment; else the particles show none of the player's choice, which is saved as
+        // restored.
+        bool experimentDayNight = ExperimentManager.GetExperimentVariant("castlem_daynight_onoff") > 0;
+        membersAndValues["daynight"] = _dayNightApplied && experimentDayNight ? particleEffectManager.GetDayNightParticleEnabled() : _dayNightSetting;
 		
 		return membersAndValues;
 	}
@@ -43,5 +47,6 @@ public class SettingsManager : MonoBehaviour, IUserBlobCallbacks2 {
         SVParticleEffectManager.OnParticlesLoaded -= OnParticlesLoaded;
         bool experimentDayNight = ExperimentManager.GetExperimentVariant("castlem_daynight_onoff") > 0;
 		SVParticleEffectManager.Instance.SetDayNightParticleEnabled(_dayNightSetting && experimentDayNight);
+        _dayNightApplied = true;
     }
 }

@@ -22,10 +22,10 @@ public class WreckingSite : SVTouchBehavior
         if(_stages.Count > _nextStageIndex)
         {
             _activeStage = _stages[_nextStageIndex];
-            _activeStage.Activate(OnStageComplete);
-            // The index moves past the stage only after Activate, so a stage that completes inside
-            // Activate starts the following one first.
+            // The index moves past the stage before Activate, so a stage that completes inside
+            // Activate starts the following one, not itself again.
             _nextStageIndex++;
+            _activeStage.Activate(OnStageComplete);
             return true;
         }
 

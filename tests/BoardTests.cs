@@ -114,6 +114,10 @@ public class BoardTests
         // Within the cooldown a tap asks to bypass it, for a gem each whole 10 minutes left, plus one.
         EngineLoop.Click(totem);
         Assert.True(PickWindowManager.Instance.IsPickWindowOpen());
+        // A second tap reuses the open prompt, whose buttons still answer once.
+        EngineLoop.Click(totem);
+        GameObject.Find("btn-info").GetComponent<SVButtonCallDelegate>().Activate();
+        Assert.Single(SVUIManager.Instance.GetOpenDialogs());
         Assert.Null(far.GetComponent<AOETotemBuffed>());
         run.Quit();
 

@@ -67,6 +67,13 @@ public class LootTests
             for (int deck = 0; deck < 4; deck++)
                 Assert.Equal(1, Enumerable.Range(0, 5).Count(i => Loot.RollDoobers(table, null).ContainsKey("potion")));
         }
+        // A deck whose drop has come, with cards left, gives no more of it after a restart.
+        while (!Loot.RollDoobers("lt_deck", null).ContainsKey("potion") || Loot.GetAlgorithm("lt_deck", "potion").Probability() != 0f)
+        {
+        }
+        run.Quit();
+        run = DataTests.StartWithData(db, run);
+        Assert.Equal(0f, Loot.GetAlgorithm("lt_deck", "potion").Probability());
         run.Quit();
     }
 
