@@ -91,7 +91,7 @@ public static class Program
                     rewards = new[] { new ProtoGameEventReward { lootTableId = "lt_winter_fest_m2" } },
                 },
             },
-            rewards = new[] { new ProtoGameEventReward { lootTableId = "lt_winter_fest" } },
+            rewards = new[] { new ProtoGameEventReward { rewardItem = "gem", lootTableId = "lt_winter_fest" } },
         };
         // An event whose requirement does not hold never starts.
         db.datas["locked_fest"] = new ProtoGameEvent

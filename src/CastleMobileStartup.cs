@@ -152,10 +152,10 @@ internal class CastleMobileStartup : MonoBehaviour
             // clock reading at that moment. Example: ts "5000" read when CurrentUnix() is 4000
             // gives a delta of 1000.
             long timestamp;
-            if(ts != _zrtTimestampOverride && long.TryParse( ts, out timestamp ))
+            if(ts != _zrtTimestampOverride && long.TryParse( ts, out timestamp ) && timestamp != 0)
             {
-                // A non-numeric or out-of-range value leaves the delta and _zrtTimestampOverride
-                // unchanged.
+                // A missing, "0", non-numeric or out-of-range value leaves the delta and
+                // _zrtTimestampOverride unchanged.
                 SVTime.OverrideTimestampDelta =  timestamp - SVTime.CurrentUnix();
                 _zrtTimestampOverride = ts;
             }

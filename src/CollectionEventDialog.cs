@@ -28,13 +28,17 @@ public class CollectionEventDialog : MonoBehaviour
 	private bool _refreshedIngredients = false;
 	private ProtoCollectionEventData _eventData;
 
+	void Awake()
+	{
+		// The hatch button starts disabled, before Setup runs. Setup enables it only when the
+		// current recipe's ingredients are all held.
+		HatchButton.enabled = false;
+	}
+
 	void Start()
 	{
 		SVToaster.DismissAllToasters();
 		HUDTween.RaiseTween(HUDTweenType.disperse);
-		// The hatch button starts disabled. Setup enables it only when the current recipe's
-		// ingredients are all held.
-		HatchButton.enabled = false;
 		SVGameNotifications.SpinComplete += new SVGameNotifications.SpinCompleteHandler (this.SpinCompleteHandler);
 	}
 

@@ -416,9 +416,11 @@ public class GameEvent
 
 		// Jobs are gathered first and finished in a second pass so the job dictionary is not
 		// changed while it is being enumerated.
+		// In test mode the jobs are left running.
 		foreach(KeyValuePair<string, CraftingJob> kvp in eventJobs)
 		{
-			cm.AutoCompleteAndFinish(kvp.Key);
+			if (!testOnly)
+				cm.AutoCompleteAndFinish(kvp.Key);
 		}
 
 		// get list of event items in inventory for later selling
@@ -521,7 +523,7 @@ public class GameEvent
 	
 	public virtual void GiveRewards()
 	{
-		if (Rewards != null)
+		if (Rewards != null && Rewards.Length > 0)
 		{
 			// Only the first reward entry is granted; any further entries are ignored here.
 			SVSingletonBehaviour<GameEventManager>.Instance.GiveRewards(this.Rewards[0], this.EventName, string.Empty, null);

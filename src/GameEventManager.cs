@@ -75,11 +75,10 @@ public class GameEventManager : SVSingletonBehaviour<GameEventManager>, IUserBlo
 	public void RaiseEventOrModuleRewarded(string eventId, string moduleId)
 	{
 		// A null check on the static event is needed because raising an event with no subscribers
-		// throws. The handler is then called directly, so only this instance's handler runs and
-		// other subscribers are not invoked.
+		// throws. This manager's handler is one of the subscribers.
 		if (GameEventRewarded != null)
 		{
-			this.OnGameEventRewarded(eventId, moduleId);
+			GameEventRewarded(eventId, moduleId);
 		}
 	}
 
@@ -194,6 +193,7 @@ public class GameEventManager : SVSingletonBehaviour<GameEventManager>, IUserBlo
 		// exactly one of the two paths starts DoUpdate.
 		if (SVEntityChunkManager.AllEntitiesLoaded)
 		{
+			SVEntityChunkManager.LoadAddedEntitiesComplete -= this.OnEntitiesLoaded;
 			StartCoroutine(this.DoUpdate());
 		}
 	}
@@ -219,14 +219,16 @@ public class GameEventManager : SVSingletonBehaviour<GameEventManager>, IUserBlo
 	/// </summary>
 	protected void OnGameDidLoad()
 	{
-		// Only variant 2 takes its override from the runtime value. An override of "0" makes the
-		// delta equal to minus the current time, which puts the clock at the Unix epoch.
+		// Only variant 2 takes its override from the runtime value. A missing value, "0" or one
+		// that is not a number means no override, so the clock is left as it is.
+		long overrideTimestamp;
 		if (ExperimentManager.GetExperimentVariant(
 				GameEventManager.OVERRIDE_TIMESTAMP_EXPERIMENT_NAME
 			) == 2)
 		{
 			string overrideString = WellezoUtil.GetOrDefault(SVZRuntime.Values, "TimestampOverride", "0");
-			DebugFakeTimestamp(Convert.ToInt64(overrideString));
+			if (long.TryParse(overrideString, out overrideTimestamp) && overrideTimestamp != 0)
+				DebugFakeTimestamp(overrideTimestamp);
 		}
 	}
 
@@ -849,8 +851,7 @@ public class GameEventManager : SVSingletonBehaviour<GameEventManager>, IUserBlo
 			return;	
 		}
 		
-		// Loot is keyed by item id, so a table roll that contains rewardItem again would make Add
-		// throw a duplicate-key error.
+		// Loot is keyed by item id; a table roll that contains rewardItem again adds to its amount.
 		SODictionary<int> loot = new SODictionary<int>();
 		
 		// to make logic simpler, just make any rewards into loot
@@ -868,7 +869,7 @@ public class GameEventManager : SVSingletonBehaviour<GameEventManager>, IUserBlo
 			{
 				foreach (KeyValuePair<string, int> item in lootFromTable)
 				{
-					loot.Add(item.Key, item.Value);
+					loot.AddWith(item.Key, item.Value);
 				}
 			}
 		}

@@ -76,12 +76,16 @@ public class HolidayExpiration : MonoBehaviour, IMotdData
 		// Evaluate if they have content to collect
 		int softCurrencyEarned = SVSingletonBehaviour<HolidayManager>.Instance.SellTimedEventItems(holidayName,"holiday",true);		
 		
-		// A zero result keeps the no-coin wording; otherwise the labels keep whatever text they
-		// were given in the inspector.
+		// A zero result takes the no-coin wording; otherwise the coin wording.
 		if (softCurrencyEarned == 0)
 		{
 			this.DescriptionText.text = ZLoc.T("Dialogs", expirationTextNoCoin);
 			this.ButtonText.text = ZLoc.T("Dialogs", expirationButtonTextNoCoin);
+		}
+		else
+		{
+			this.DescriptionText.text = ZLoc.T("Dialogs", expirationTextCoins);
+			this.ButtonText.text = ZLoc.T("Dialogs", expirationButtonTextCoins);
 		}
 		
 		// Setup up Hero

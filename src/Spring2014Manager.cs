@@ -80,11 +80,14 @@ public class Spring2014Manager : SVSingletonBehaviour<Spring2014Manager>, IUserB
 			}
 		}
 		
-		// TryParse writes 0 on failure, so a missing or bad setting zeroes these fields rather
-		// than keeping their defaults.
-		Int32.TryParse (bucketBaselineString, out _currentBucketAssignment);
-		Int32.TryParse (rebucketTimespan, out _rebucketTimespan);
-		Int32.TryParse(rebucketTotalTime, out _rebucketTotalTime);
+		// A missing or bad setting keeps the field's default.
+		int parsed;
+		if (Int32.TryParse (bucketBaselineString, out parsed))
+			_currentBucketAssignment = parsed;
+		if (Int32.TryParse (rebucketTimespan, out parsed))
+			_rebucketTimespan = parsed;
+		if (Int32.TryParse(rebucketTotalTime, out parsed))
+			_rebucketTotalTime = parsed;
 
 		SVEngineNotifications.GameDidLoad += OnGameDidLoad;
 	}
@@ -148,10 +151,11 @@ public class Spring2014Manager : SVSingletonBehaviour<Spring2014Manager>, IUserB
 				_lastBucketChangeTimestamp += _rebucketTimespan;
 				
 				// now do the checks to see which bucket assignment we might be in.
-				int hatchesPerWeek = _hatchTimestamps.Count; // from the timestamps.
-				// Scales all recorded hatches to the total window, e.g. 10 hatches over 302400
-				// seconds with 3024000 total gives 100.
-				int hatchesPerHatchTime = (int)(hatchesPerWeek * _rebucketTotalTime / (secondsSinceLastBucketAdjustment));
+				long since = SVTime.OverriddenCurrentUnix() - secondsSinceLastBucketAdjustment;
+				int hatchesPerWeek = _hatchTimestamps.Count(t => t >= since); // from the timestamps.
+				// Scales the hatches since the last adjustment to the total window, e.g. 10 hatches
+				// over 302400 seconds with 3024000 total gives 100.
+				int hatchesPerHatchTime = (int)((long)hatchesPerWeek * _rebucketTotalTime / (secondsSinceLastBucketAdjustment));
 
 				int newBucket = 0;
 				foreach(int hatchesPerBucketTier in _bucketHatchCounts)
@@ -282,6 +286,7 @@ public class Spring2014Manager : SVSingletonBehaviour<Spring2014Manager>, IUserB
 						else // group has reached limit, clear loot so we continue to roll until we get something else
 						{
 							_loot.Clear();
+							break;
 						}
 					}
 					else 

@@ -54,6 +54,10 @@ public class WatchToEarnManager : SVSingletonBehaviour<WatchToEarnManager>, IUse
 	private long[] timestamp = new long[(int)Zone.NUM_ZONES];
 	private string lootTable = string.Empty;
 	private Dictionary<string, int> rewards;
+	/// <summary>
+	/// The first view's reward where a zone has no first-view table; lootTable is empty then.
+	/// </summary>
+	private static readonly Dictionary<string, int> FallbackRewards = new Dictionary<string, int> { { "crown", 2 } };
 
 	public enum DialogStage
 	{
@@ -305,7 +309,7 @@ public class WatchToEarnManager : SVSingletonBehaviour<WatchToEarnManager>, IUse
 			if (dialogStage == DialogStage.W2E_DIALOG_REWARD)
 			{
 				// Use previous lootTable, don't roll a new one until the player accepts the reward.
-				rewards = SVSingletonBehaviour<LootTableManager>.Instance.PeekDoobers(lootTable, null);
+				rewards = lootTable == string.Empty ? FallbackRewards : SVSingletonBehaviour<LootTableManager>.Instance.PeekDoobers(lootTable, null);
 			}
 			else if (!IsAdAvailable(zone))
 			{
@@ -332,10 +336,9 @@ public class WatchToEarnManager : SVSingletonBehaviour<WatchToEarnManager>, IUse
 
 				// Player hasn't seen the first view and there isn't one specified.
 				dialogStage = DialogStage.W2E_DIALOG_FIRST_VIEW;
-				// Fallback when no first-view table exists: show 2 crowns. lootTable keeps its
-				// earlier value here.
-				rewards = new Dictionary<string, int>();
-				rewards["crown"] = 2;
+				// Fallback when no first-view table exists: show 2 crowns, which GrantReward gives.
+				lootTable = string.Empty;
+				rewards = FallbackRewards;
 			}
 
 			log.Trace("DialogStage:" + dialogStage);
@@ -433,7 +436,7 @@ public class WatchToEarnManager : SVSingletonBehaviour<WatchToEarnManager>, IUse
 	public void GrantReward()
 	{
 		// Roll a new reward.
-		rewards = SVSingletonBehaviour<LootTableManager>.Instance.RollDoobers(lootTable, null);
+		rewards = lootTable == string.Empty ? FallbackRewards : SVSingletonBehaviour<LootTableManager>.Instance.RollDoobers(lootTable, null);
 
 		foreach (KeyValuePair<string, int> reward in rewards)
 		{
@@ -508,14 +511,14 @@ public class WatchToEarnManager : SVSingletonBehaviour<WatchToEarnManager>, IUse
 	}
 
 	/// <summary>
-	/// Only the timestamps of the first two zones are saved; the third zone's cooldown is not saved
-	/// in the blob.
+	/// Each zone's timestamp is saved, so every zone's cooldown survives a restart.
 	/// </summary>
 	public Dictionary<string, object> GetBlobDataToSave()
 	{
 		var blobData = new Dictionary<string, object>();
 		blobData["t0"] = timestamp[0];
 		blobData["t1"] = timestamp[1];
+		blobData["t2"] = timestamp[2];
 		blobData["s"] = (int)dialogStage;
 		blobData["lt"] = lootTable;
 		blobData["cz"] = currentZone;
@@ -529,6 +532,7 @@ public class WatchToEarnManager : SVSingletonBehaviour<WatchToEarnManager>, IUse
 	{
 		timestamp[0] = blobData.GetOrDefault("t0", timestamp[0]);
 		timestamp[1] = blobData.GetOrDefault("t1", timestamp[1]);
+		timestamp[2] = blobData.GetOrDefault("t2", timestamp[2]);
 		// The stage is stored as an int and cast back, so reordering DialogStage changes how saved
 		// data is read.
 		dialogStage = (DialogStage)blobData.GetOrDefault("s", (int)dialogStage);

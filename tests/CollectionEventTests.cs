@@ -33,6 +33,8 @@ public class CollectionEventTests
 
         TapBuilding();
         CollectionEventDialog dialog = Open<CollectionEventDialog>();
+        EngineLoop.RunFrames(1);
+        Assert.True(dialog.HatchButton.enabled);
         Assert.Equal(2, dialog.RewardGrid.transform.childCount);
         Assert.Equal(new[] { "2/2", "1/1" }, dialog.CraftingGrid.gameObject.GetComponentsInChildren<CollectionEventCraftingCard>().Select(c => c.countLabels[0].text));
 

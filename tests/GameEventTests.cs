@@ -59,6 +59,7 @@ public class GameEventTests
         Assert.False(Holds("IsEventActive('winter_fest')"));
         HolidayExpiration ending = Open<HolidayExpiration>();
         Assert.NotNull(ending.GetComponent<EventEndingDialog>());
+        Assert.Equal(("The festival is over: sell what is left of it.", "Collect"), (ending.DescriptionText.text, ending.ButtonText.text));
         ending.GetRewardsButton.Activate();
         EngineLoop.RunFrames(100);
         Assert.Null(Open<HolidayExpiration>());
@@ -104,7 +105,9 @@ public class GameEventTests
         At(run, EventStart + 3 * Day + 60).Start(200);
         var received = new List<string>();
         Action<GameEvent, GameEventModule, string> follow = (ev, module, item) => received.Add(module.Name + ":" + item);
+        GameEventManager.GameEventRewardedHandler rewarded = (ev, module) => received.Add("rewarded " + ev + ":" + module);
         GameEventCollectionModule.OnCollectionItemReceived += follow;
+        GameEventManager.GameEventRewarded += rewarded;
         try
         {
             CloseScreens();
@@ -117,9 +120,11 @@ public class GameEventTests
         finally
         {
             GameEventCollectionModule.OnCollectionItemReceived -= follow;
+            GameEventManager.GameEventRewarded -= rewarded;
         }
-        Assert.Equal(new[] { "winter_fest_m2:winter_fest_snowglobe", "winter_fest_m2:winter_fest_bell" }, received);
-        Assert.Equal((6, 15), (Count("crown"), Count("gem")));
+        Assert.Equal(new[] { "winter_fest_m2:winter_fest_snowglobe", "winter_fest_m2:winter_fest_bell", "rewarded winter_fest:winter_fest_m2", "rewarded winter_fest:" }, received);
+        // The event's reward item is also a drop of its table: they add up.
+        Assert.Equal((6, 16), (Count("crown"), Count("gem")));
         run.Quit();
 
         run.Start(200);
@@ -127,7 +132,7 @@ public class GameEventTests
         SVInventoryManager.Instance.Credit("winter_fest_bell", 1, "test");
         CloseScreens();
         Assert.True(Holds("IsModuleComplete('winter_fest', 'winter_fest_m2')"));
-        Assert.Equal((6, 15), (Count("crown"), Count("gem")));
+        Assert.Equal((6, 16), (Count("crown"), Count("gem")));
         run.Quit();
         SVTime.OverrideTimestampDelta = 0;
     }

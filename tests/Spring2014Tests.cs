@@ -71,6 +71,23 @@ public class Spring2014Tests
     }
 
     [Fact]
+    public void UnderAdaptiveTuningTheBucketFollowsTheHatchesSinceItsLastChange()
+    {
+        SVTime.OverrideTimestampDelta = 0;
+        string weekOneHatches = string.Join(", ", Enumerable.Range(0, 10).Select(i => EventStart + 100 + i));
+        var run = At(new GameRun(), EventStart + 3 * 604800 + 60)
+            .Service("experiments.json", "{\"castlem_override_holiday_timestamps\": 2, \"castlem_adaptive_tuning\": 2}")
+            .Service("account.json", "{\"playerId\": 42}")
+            .Service("userblob-42.json", "{\"Spring2014Manager\": {\"lastBucketChangeTimestamp\": " + (EventStart + 2 * 604800) + ", \"hatchTimestamps\": [" + weekOneHatches + "]}}")
+            .Start(200);
+        SVInventoryManager.Instance.Credit("wood", 10, "test");
+        // No hatch since the last change keeps the first bucket, whose table gives 5 wood or 3 stone.
+        Assert.Contains(Spring2014Manager.Instance.PerformHatch().Values.Single(), new[] { 5, 3 });
+        run.Quit();
+        SVTime.OverrideTimestampDelta = 0;
+    }
+
+    [Fact]
     public void AStartWithoutTheBucketSettingsLogsNoException()
     {
         ProtoDatabase db = DataTests.Shipped();

@@ -45,5 +45,7 @@ public class StartupTests
 
         new GameRun().Service("zrt.json", "{\"TimestampOverride\": \"5000\"}").Start().Quit();
         Assert.Equal(0, SVTime.OverrideTimestampDelta);
+        new GameRun().Service("experiments.json", "{\"castlem_override_holiday_timestamps\": 2}").Start().Quit();
+        Assert.Equal(0, SVTime.OverrideTimestampDelta);
     }
 }
