@@ -36,6 +36,10 @@ public class CastleKeepKnightCard : MonoBehaviour
     /// and sets the groups.
     /// </summary>
     State _currentState;
+    /// <summary>
+    /// The friend picture's material, made at run time; it goes with the card.
+    /// </summary>
+    Material _friendIconMaterial;
     
     /// <summary>
     /// Start and Update both read _hero. Until Setup runs, no picture loads and Update returns at
@@ -81,6 +85,14 @@ public class CastleKeepKnightCard : MonoBehaviour
         if (_hero != null && _hero.PlayerPic != null)
         {
             StartCoroutine(setOwnerPic(_hero.PlayerPic));
+        }
+    }
+    
+    void OnDestroy()
+    {
+        if (_friendIconMaterial != null)
+        {
+            Destroy(_friendIconMaterial);
         }
     }
     
@@ -181,7 +193,7 @@ public class CastleKeepKnightCard : MonoBehaviour
         
         UITexture ut = NGUITools.AddWidget<UITexture>(friendIconContainer);
         
-        ut.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+        ut.material = _friendIconMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
         ut.material.mainTexture = imageHandle.Texture;
         
         ut.transform.localScale = new Vector3(75,75,1);

@@ -46,12 +46,12 @@ public class FacebookRequestManager : SVSingletonBehaviour<FacebookRequestManage
 		string title = ZLoc.T2("Dialogs", "FriendsGifting_FB_Title");
 		string message = ZLoc.T2("Dialogs", "FriendsGifting_FB_Message");
 		
-		// The callback always receives false, whatever the request outcome.
+		// The callback receives true when the request went out without an error.
 		SendRequest(fbids, title, message, null, (data, errorMessage) =>
 			{
 				if (callback != null)
 				{
-					callback(false);
+					callback(string.IsNullOrEmpty(errorMessage));
 				}
 			});
 	}

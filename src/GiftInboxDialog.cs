@@ -64,6 +64,7 @@ public class GiftInboxDialog : SVDialog, IAutopoppable
 
     private bool _isAutopop;
     private bool _downloadingInboxBlob;
+    private bool _inboxDownloaded;
     private long _lastRefresh;
     private bool _isRefreshing;
 
@@ -588,8 +589,9 @@ public class GiftInboxDialog : SVDialog, IAutopoppable
         }
         else
         {
-            // A refresh in Inbox mode reuses the downloaded blob instead of downloading again.
-            ShowInbox(false);
+            // A refresh in Inbox mode reuses the downloaded blob instead of downloading again,
+            // once this dialog has downloaded it.
+            ShowInbox(!_inboxDownloaded);
         }
     }
 
@@ -776,11 +778,12 @@ public class GiftInboxDialog : SVDialog, IAutopoppable
                     }
                 }
                 foreach(var gift in sender.gifts) {
-                    if(gift != null) {
-                        // The inbox ignores AddFriendCell's result, so gifts beyond the display
-                        // cap get no cell but are still counted in giftsMap below.
-                        AddFriendCell(friend, FriendCell.State.ACCEPT_GIFT, inboxCellPrefab, gift);
+                    if(gift == null) {
+                        continue;
                     }
+                    // The inbox ignores AddFriendCell's result, so gifts beyond the display
+                    // cap get no cell but are still counted in giftsMap below.
+                    AddFriendCell(friend, FriendCell.State.ACCEPT_GIFT, inboxCellPrefab, gift);
 
                     var giftTypeEntry = giftsMap.GetOrDefault(gift.item);
                     if(giftTypeEntry == null) {
@@ -1234,6 +1237,13 @@ public class GiftInboxDialog : SVDialog, IAutopoppable
         // The download is cleared here, which lets ShowInbox start the next download.
         _downloadingInboxBlob = false;
         ShowSpinner(false);
+
+        // A failed download builds nothing and marks no gift read.
+        if (!success)
+        {
+            return;
+        }
+        _inboxDownloaded = true;
 
         //looks like at this point the gifts have been blob downloaded, so we can infer the inbox
         if (_currentGiftInboxMode == GiftInboxMode.Inbox)

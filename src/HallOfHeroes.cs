@@ -1172,13 +1172,12 @@ public class HallOfHeroes : MonoBehaviour, IGestureListener
 			if ( particle != null )
 			{
 				float newP = Mathf.Lerp( srcP, dstP, t );
-				// Playback stops as soon as the lerp leaves full and only restarts once t reaches
-				// 1.
+				// Playback stops as soon as the lerp leaves full and restarts once it is full again.
 				if ( particle.isPlaying && newP < 1.0f )
 				{
 					particle.Stop();
 				}
-				else if ( !particle.isPlaying && t >= 1.0f )
+				else if ( !particle.isPlaying && newP >= 1.0f )
 				{
 					particle.Play();
 				}
@@ -1191,7 +1190,7 @@ public class HallOfHeroes : MonoBehaviour, IGestureListener
 				{
 					animation.Stop();
 				}
-				else if ( !animation.isPlaying && t >= 1.0f )
+				else if ( !animation.isPlaying && newA >= 1.0f )
 				{
 					animation.Play();
 				}
@@ -1265,6 +1264,13 @@ public class HallOfHeroes : MonoBehaviour, IGestureListener
 				m.Lerp( 1 - t );
 			}
 			yield return null;
+		}
+
+		// The reverse pass may stop short of 0, so the source state is applied exactly, which
+		// restarts the effects stopped at the start.
+		foreach ( FanfareModulator m in modulators )
+		{
+			m.Lerp( 0 );
 		}
 
 		// The dialog stays faded if another dialog opened during the fanfare.

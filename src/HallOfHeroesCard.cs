@@ -312,9 +312,10 @@ public class HallOfHeroesCard : MonoBehaviour
                     List<ProtoStoryBookFragment> group = GetFragmentGroup(fragment.ProtoFragment);
                     // The first time a hint is seen, if any piece of the tapped group carries the
                     // GroupNext effect, the group is flagged as hinted and the highlights are
-                    // recomputed, so the hint moves to the next group. FindFragment may return
-                    // null here, and this loop does not check it.
-                    foreach (ProtoStoryBookFragment frag in group)
+                    // recomputed, so the hint moves to the next group; a fragment of no group has
+                    // none to look through. FindFragment may return null here, and this loop does
+                    // not check it.
+                    foreach (ProtoStoryBookFragment frag in group ?? new List<ProtoStoryBookFragment>())
                     {
                         HallOfHeroesFragment hohfrag = FindFragment(frag.prefab);
                         if (hohfrag.IsEffectShown("GroupNext"))
@@ -716,9 +717,14 @@ public class HallOfHeroesCard : MonoBehaviour
     {
         if (FragmentStagingNode != null)
         {
-            // Clear out the staging node.
+            // Clear out the staging node. Each child is detached first, as Destroy takes effect
+            // only at the end of the frame.
             for (int i = FragmentStagingNode.transform.childCount - 1; i >= 0; i--)
-                Destroy(FragmentStagingNode.transform.GetChild(i).gameObject);
+            {
+                Transform staged = FragmentStagingNode.transform.GetChild(i);
+                staged.parent = null;
+                Destroy(staged.gameObject);
+            }
         }
 
         // Turn on the fragment effects and sound
@@ -756,8 +762,8 @@ public class HallOfHeroesCard : MonoBehaviour
 			}
         }
 
-        // The next fragment is staged only when the staging node is empty. Destroy takes effect at
-        // the end of the frame, so the children cleared above may still be counted here.
+        // The next fragment is staged only when the staging node is empty; the children cleared
+        // above are no longer counted.
         if (FragmentStagingNode != null && FragmentStagingNode.transform.childCount == 0)
             StageUnplacedFragments();
     }

@@ -112,6 +112,7 @@ public class HallOfHeroesCollectDialog : MonoBehaviour, IHardwareBackButtonHandl
 		OPENING,
 		DROPPING_REWARDS,
 		COLLECT_REWARDS,
+		CLOSING,
 	}
 	
 	private State _state = State.OPENING;
@@ -167,6 +168,8 @@ public class HallOfHeroesCollectDialog : MonoBehaviour, IHardwareBackButtonHandl
 				{
 					// turn of hint text
 					HintLabel.gameObject.SetActive(false);
+					// The rewards are credited once, however long the dialog takes to close.
+					_state = State.CLOSING;
 					
 					int loopNum = 0;
 					// Only the first maxRewards entries are credited, which matches the cells that

@@ -11,10 +11,10 @@ public class HallOfHeroesCollectReward : MonoBehaviour
   public Vector2 DispersalAmount = new Vector2(128f, 64f);
   public ProtoInventoryItem Item { get; private set; }
   /// <summary>
-  /// The tween durations below are fractions of this value, taken in the tween library's time
-  /// units.
+  /// The tween durations below are fractions of this value, in seconds as the tween library
+  /// takes them.
   /// </summary>
-  public float DispersalTime = 10000f;
+  public float DispersalTime = 1f;
   public SVButtonCallDelegate Button;
   public SVButtonPlayAnimation PlayAnimButton;
   
@@ -140,7 +140,7 @@ public class HallOfHeroesCollectReward : MonoBehaviour
   public void Disperse()
   {
     // fr1 = 0.7 of the time covers the first arc up to p2 and fr3 = 0.075 covers a squash. With
-    // DispersalTime 10000, the big arc takes 7000 and the bounce takes 3000.
+    // DispersalTime 1, the big arc takes 0.7 seconds and the bounce takes 0.3.
     float fr1 = 0.7f;
     float fr2 = fr1 * 0.5f;
     float fr3 = (1f - fr1) * 0.25f;
@@ -217,10 +217,9 @@ public class HallOfHeroesCollectReward : MonoBehaviour
     seq.Insert(DispersalTime * fr1, HOTween.To(
       transform, DispersalTime * fr3,
       new TweenParms().Prop("localScale", s1).Ease(EaseType.EaseInCubic)));
-    // This runs from 0.775 to 1.425 of DispersalTime, which is past the end of the position
-    // tweens.
+    // This runs from 0.775 to 1 of DispersalTime, ending with the position tweens.
     seq.Insert(DispersalTime * (fr1 + fr3), HOTween.To(
-      transform, DispersalTime * (1f - fr2 - fr3),
+      transform, DispersalTime * (1f - fr1 - fr3),
       new TweenParms().Prop("localScale", s).Ease(EaseType.EaseInQuad)));
     seq.Play();
   }

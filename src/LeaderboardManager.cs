@@ -435,10 +435,12 @@ public class LeaderboardManager : SVSingletonBehaviour<LeaderboardManager>, IUse
                 _currentChallengeName = leaderboardData.leaderboardChallengeName;
                 _currentChallengeType = leaderboardData.leaderboardChallengeType;
                 _currentMOTDText = leaderboardData.leaderboardMOTDText;
-                // A max of 0 or less means no cap, so the limit stays at long.MaxValue and
-                // SetScore never reroutes to the cheater tier.
+                // A max of 0 or less means no cap, so the limit is long.MaxValue and SetScore
+                // never reroutes to the cheater tier.
                 if (leaderboardData.leaderboadrMaxPoints > 0) {
                     _leaderboardMaxPoints = leaderboardData.leaderboadrMaxPoints;
+                } else {
+                    _leaderboardMaxPoints = long.MaxValue;
                 }
             }
         }
@@ -749,7 +751,7 @@ public class LeaderboardManager : SVSingletonBehaviour<LeaderboardManager>, IUse
             if (appUserFriends != null) {
                 foreach (Friend anAppUserFriend in appUserFriends) {
                     // The Leaderboard supports only 50.
-                    if (leaderboardFriendsCount > _kMaxFriendsToCache) {
+                    if (leaderboardFriendsCount >= _kMaxFriendsToCache) {
                         break;
                     }
 
@@ -863,6 +865,8 @@ public class LeaderboardManager : SVSingletonBehaviour<LeaderboardManager>, IUse
     // Called after leaderboards have been set up, or whenever the current leaderboard has changed
     // and will set up our list of rewards specific to the chosen leaderboards for our tier
     void SetupCurrentRewards() {
+        // A season with no rewards for our tier has none, whatever the season before had.
+        _currentRewardList = null;
         if (CurrentLeaderboard != null) {
             ProtoLeaderboard leaderboardData = GetLeaderboardData(CurrentLeaderboard.LeaderboardName);
             if (leaderboardData != null && leaderboardData.leaderboardRewards != null) {

@@ -33,13 +33,13 @@ public class HallOfHeroesTests
         TapAt(GameObject.Find("BookCollider").transform, hall.Hall.Camera);
         Assert.Equal(1, GameInventoryManager.Instance.GetFlag("HOH_TapToOpen"));
 
-        // At the story's window, each shard the player holds waits to be placed: a tap on it places
-        // it, a tap on the empty wall does not.
+        // At the story's window, each shard the player holds waits to be placed, one after the
+        // other: a tap on it places it, a tap on the empty wall does not.
         HallOfHeroesCard card = hall.Hall.GetSegment(hall.IndexEntries.transform.Find("story_rafael").gameObject).GetComponent<HallOfHeroesCard>();
+        hall.GotoWindow("story_rafael");
+        EngineLoop.RunFrames(60);
         for (int fragment = 0; fragment < 2; fragment++)
         {
-            hall.GotoWindow("story_rafael");
-            EngineLoop.RunFrames(60);
             EngineLoop.Tap(10, 10);
             EngineLoop.RunFrames(60);
             Assert.False(HallOfHeroes.GetFlag("story_rafael", "f" + (fragment + 1), "PLACED"));
@@ -48,7 +48,9 @@ public class HallOfHeroesTests
         Assert.True(HallOfHeroes.GetFlag("story_rafael", "f1", "PLACED"));
 
         HallOfHeroesCollectDialog collect = Open<HallOfHeroesCollectDialog>();
-        EngineLoop.RunFrames(30);
+        // The rewards drop, and once they have landed the hint asks for a tap.
+        EngineLoop.RunFrames(45);
+        Assert.True(collect.HintLabel.gameObject.activeSelf);
         HallOfHeroesCollectReward[] rewards = collect.RewardGroup.GetComponentsInChildren<HallOfHeroesCollectReward>(true);
         Assert.Equal(new[] { "crown", "gem" }, rewards.Select(r => r.Item.id).OrderBy(id => id));
         foreach (HallOfHeroesCollectReward reward in rewards)

@@ -60,6 +60,29 @@ public class LeaderboardTests
     }
 
     [Fact]
+    public void TheNextSeasonWithoutAScoreCapKeepsNoneOfThePreviousOnes()
+    {
+        GameRun run = GiftTests.GiftingPlayer();
+        StartWithLeaderboard(run, 100);
+        run.Quit();
+        // The season played has ended with a cap of 10 points; the next runs uncapped.
+        ProtoDatabase db = DataTests.Shipped();
+        var played = (ProtoLeaderboard)db.datas["lb_wood_2026_12"];
+        played.leaderboardStartTimeStamp = SVTime.CurrentUnix() - 2000;
+        played.leaderboardDuration = 1000;
+        played.leaderboadrMaxPoints = 10;
+        db.datas["lb_wood_2027_01"] = new ProtoLeaderboard { leaderboardStartTimeStamp = SVTime.CurrentUnix() - 100, leaderboardDuration = 1000,
+            leaderboardTasks = played.leaderboardTasks, leaderboardRewards = played.leaderboardRewards };
+        DataTests.StartWithData(db, run);
+        Leaderboards.RewardPlayerAndFinishLeaderboard();
+        Assert.True(new ProtoExpression { expression = "IsLeaderboardActive('lb_wood_2027_01')" }.EvaluateOrDefault(false));
+        SVInventoryManager.Instance.Credit("wood", 30, "test");
+        Assert.Equal(30, Leaderboards.CurrentScore);
+        Assert.False(CheatManager.Instance.IsCheater);
+        run.Quit();
+    }
+
+    [Fact]
     public void BelowTheLevelGateNoLeaderboardIsActive()
     {
         var run = StartWithLeaderboard(new GameRun(), 100);
