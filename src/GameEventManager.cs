@@ -221,11 +221,11 @@ public class GameEventManager : SVSingletonBehaviour<GameEventManager>, IUserBlo
 	{
 		// Only variant 2 takes its override from the runtime value. A missing value, "0" or one
 		// that is not a number means no override, so the clock is left as it is.
-		long overrideTimestamp;
 		if (ExperimentManager.GetExperimentVariant(
 				GameEventManager.OVERRIDE_TIMESTAMP_EXPERIMENT_NAME
 			) == 2)
 		{
+			long overrideTimestamp;
 			string overrideString = WellezoUtil.GetOrDefault(SVZRuntime.Values, "TimestampOverride", "0");
 			if (long.TryParse(overrideString, out overrideTimestamp) && overrideTimestamp != 0)
 				DebugFakeTimestamp(overrideTimestamp);

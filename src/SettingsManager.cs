@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 public class SettingsManager : MonoBehaviour, IUserBlobCallbacks2 {
     private bool _dayNightSetting;
+    // True once the particles show the player's choice: restored, applied, experiment on.
     private bool _dayNightApplied;
     
     public void Awake() {
@@ -22,11 +23,9 @@ public class SettingsManager : MonoBehaviour, IUserBlobCallbacks2 {
 		
 		Dictionary<string, object> membersAndValues = new Dictionary<string, object>();
 
-        // Saves what the particle manager reports once the stored value is applied under the
-        // experiment; else the particles show none of the player's choice, which is saved as
-        // restored.
-        bool experimentDayNight = ExperimentManager.GetExperimentVariant("castlem_daynight_onoff") > 0;
-        membersAndValues["daynight"] = _dayNightApplied && experimentDayNight ? particleEffectManager.GetDayNightParticleEnabled() : _dayNightSetting;
+        // Saves what the particle manager reports once it shows the player's choice; else the
+        // choice as restored.
+        membersAndValues["daynight"] = _dayNightApplied ? particleEffectManager.GetDayNightParticleEnabled() : _dayNightSetting;
 		
 		return membersAndValues;
 	}
@@ -47,6 +46,6 @@ public class SettingsManager : MonoBehaviour, IUserBlobCallbacks2 {
         SVParticleEffectManager.OnParticlesLoaded -= OnParticlesLoaded;
         bool experimentDayNight = ExperimentManager.GetExperimentVariant("castlem_daynight_onoff") > 0;
 		SVParticleEffectManager.Instance.SetDayNightParticleEnabled(_dayNightSetting && experimentDayNight);
-        _dayNightApplied = true;
+        _dayNightApplied = experimentDayNight;
     }
 }
