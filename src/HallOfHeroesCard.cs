@@ -755,6 +755,9 @@ public class HallOfHeroesCard : MonoBehaviour
                 {
                     StartCoroutine(DelayedPopRewards(0, fragement));
                 }
+
+                // Nothing is staged after it: until then it is unplaced, and would be staged again.
+                return;
             }
 			else
 			{

@@ -59,6 +59,7 @@ public class HallOfHeroesTests
         Assert.Null(Open<HallOfHeroesCollectDialog>());
         Assert.Equal((10, 2), (GameInventoryManager.Instance.GetCount("currency", "gem"), GameInventoryManager.Instance.GetCount("currency", "crown")));
         Assert.True(HallOfHeroes.IsStoryComplete("story_rafael"));
+        Assert.Null(card.FragmentStagingNode.GetComponentInChildren<HallOfHeroesFragment>());
         run.Quit();
 
         run.Start();
