@@ -41,10 +41,10 @@ public class DayNightManager : SVSingletonBehaviour<DayNightManager>
 		if (nv != null)
 		{
 			bool isParticleSystemEnabled = SVSingletonBehaviour<SVParticleEffectManager>.Instance.GetDayNightParticleEnabled();			
-			bool isFilmStripExperimentOn = ExperimentManager.GetExperimentVariant( EXPERIMENT_NAME ) > 0;
+			bool isDayNightExperimentOn = ExperimentManager.GetExperimentVariant( EXPERIMENT_NAME ) > 0;
 			// Both the experiment and the particle setting must be on for the NightVFX child to
 			// show.
-			nv.SetActive(isFilmStripExperimentOn && isParticleSystemEnabled);
+			nv.SetActive(isDayNightExperimentOn && isParticleSystemEnabled);
 		}
 	}
 

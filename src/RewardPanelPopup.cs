@@ -35,17 +35,17 @@ public class RewardPanelPopup : MonoBehaviour
                 // One line is appended per reward entry, so an empty dictionary leaves only the
                 // heading; item is used without a null check, so every key must resolve in
                 // ItemManager.
-                foreach (KeyValuePair<string, int> current in potentialRewards)
+                foreach (KeyValuePair<string, int> reward in potentialRewards)
                 {
-                    ProtoInventoryItem item = SVSingletonBehaviour<ItemManager>.Instance.GetItem(current.Key);
+                    ProtoInventoryItem item = SVSingletonBehaviour<ItemManager>.Instance.GetItem(reward.Key);
                     // The amount is passed to GetItemNameToken too, so the name can follow the
                     // count.
                     text += string.Format("\n{0}", ZLoc.T2("Dialogs", "QuestDialog_PossibleReward_Item", new object[]
 					{
 						"amount",
-						current.Value,
+						reward.Value,
 						"itemName",
-						item.GetItemNameToken(current.Value)
+						item.GetItemNameToken(reward.Value)
 					}));
                 }
             }

@@ -217,7 +217,7 @@ public class SessionInfo {
     }
 
     public void RestoreFromBlobData(Dictionary<string, object> membersAndValues) {
-        Platform = (string)WellezoUtil.GetOrDefault(membersAndValues, "pl", SessionManager.PLATFORM_UNKNOWN);
+        Platform = WellezoUtil.GetOrDefault(membersAndValues, "pl", SessionManager.PLATFORM_UNKNOWN);
         TimestampSessionStart = WellezoUtil.GetOrDefault(membersAndValues, "ts", (long)0);
         _timestampSessionEnd = WellezoUtil.GetOrDefault(membersAndValues, "tse", (long)0);
     }

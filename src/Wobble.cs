@@ -15,10 +15,10 @@ public class Wobble : MonoBehaviour
     {
         t += Time.deltaTime * Speed;
 
-        // 57.29578 converts radians to degrees, so Amount is a peak angle in radians. For example,
+        // Rad2Deg converts radians to degrees, so Amount is a peak angle in radians. For example,
         // an Amount of 0.1 gives about 5.7 degrees.
-        float x = 57.29578f * Amount * Mathf.Sin(t * 2.0f);
-        float y = 57.29578f * Amount * Mathf.Cos(t);
+        float x = Mathf.Rad2Deg * Amount * Mathf.Sin(t * 2.0f);
+        float y = Mathf.Rad2Deg * Amount * Mathf.Cos(t);
 
         // The rotation is reset each frame so that the two Rotate calls apply an absolute pose and
         // do not pile up.

@@ -4,6 +4,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)System.Math.PI;
+        public const float Rad2Deg = 57.29578f;
 
         public static float Sin(float f)
         {
