@@ -494,13 +494,13 @@ public class AOETotem : GameTouchBehavior, IUserBlobCallbacks2
     int GetFastFinishCost()
     {
         int cost = 0;
-        long unix = _nextAvailableTimeStamp - SVTime.CurrentUnix();
-        if (unix > 0L)
+        long secondsLeft = _nextAvailableTimeStamp - SVTime.CurrentUnix();
+        if (secondsLeft > 0L)
         {
             // Whole minutes left divided by minutes per crown, plus one, so any time left costs at
             // least 1. For example, 1500 seconds with 10 minutes per crown gives 25 / 10 + 1 = 3.
             // _minutesPerCrown must be nonzero.
-            cost = (int)(unix / 60L) / _minutesPerCrown + 1;
+            cost = (int)(secondsLeft / 60L) / _minutesPerCrown + 1;
         }
         return cost;
     }

@@ -13,10 +13,10 @@ public class MeshTapper : MonoBehaviour
 
     public static void Create(GameObject obj, string id, System.Action<MeshTapper> tapaction)
     {
-        MeshTapper mg = obj.AddComponent<MeshTapper>();
-        mg.TapAction = tapaction;
-        mg.TapLocation = Vector3.zero;
-        mg.Id = id;
+        MeshTapper tapper = obj.AddComponent<MeshTapper>();
+        tapper.TapAction = tapaction;
+        tapper.TapLocation = Vector3.zero;
+        tapper.Id = id;
     }
 
     /// <summary>

@@ -14,10 +14,10 @@ public class RemovableAnimatedObject : MonoBehaviour
 		SkinnedMeshRenderer skinnedMeshRenderer = GetComponentInChildren<SkinnedMeshRenderer>();
 		// Writes into the shared mesh, so every renderer using it gets the same colour.
 		Mesh mesh = skinnedMeshRenderer.sharedMesh;
-		Vector3[] vertecies = mesh.vertices;
+		Vector3[] vertices = mesh.vertices;
 		// One colour per vertex; Unity needs the arrays the same length.
-		Color[] colors = new Color[vertecies.Length];
-		for (int i = 0; i < vertecies.Length; i++)
+		Color[] colors = new Color[vertices.Length];
+		for (int i = 0; i < vertices.Length; i++)
 		{
 			colors[i] = shiftedColor;
 		}

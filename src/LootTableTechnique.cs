@@ -173,7 +173,7 @@ public class DeckOfCards : ILootAlgorithm
             return 0;
         }
 
-        return ((float)1) / cardCount;
+        return 1f / cardCount;
     }
 
     // Call it when you have a "hit" (or roll a number once.)
@@ -245,19 +245,19 @@ public class DeckOfCards : ILootAlgorithm
         set
         {
             int ret = value.UnobfuscateInt();
-            int cc = (short)(ret & 0xFFFF);
-            int ci = (ret >> 16) & 0xFFFF;
+            int index = (short)(ret & 0xFFFF);
+            int count = (ret >> 16) & 0xFFFF;
             // A cardIndex of -1 (the target already drawn) is kept; other values outside
             // [0, numCards) are treated as corrupt, and the current state is kept.
-            if (cc >= numCards || cc < -1 || ci >= numCards || ci < 0)
+            if (index >= numCards || index < -1 || count >= numCards || count < 0)
             {
                 // Corrupt data, keep the current state.
             }
             else
             {
                 // De-serialize our state
-                cardIndex = cc;
-                cardCount = ci;
+                cardIndex = index;
+                cardCount = count;
                 // The next draw is not saved; it is drawn again on restore, so the first outcome
                 // after loading is freshly random.
                 rnNext = Draw();
@@ -719,16 +719,16 @@ internal class DropNLootTableTechnique : GenericMultiTableTechnique
             var randomWeight = (float)(localRng.NextDouble() * totalRate);
             var cumulativeWeight = 0f;
             for (int i = 0; i < tables.Count; ++i) {
-                var game = tables[i];
+                var table = tables[i];
 
-                cumulativeWeight += game.Value;
+                cumulativeWeight += table.Value;
                 // The comparison is strict, and rounding can leave randomWeight at or above the
                 // final cumulative sum. In that case no table is picked on this pass.
                 if (randomWeight < cumulativeWeight) {
-                    retval.AddWith(game.Key, potentialRewards[game.Key]);
+                    retval.AddWith(table.Key, potentialRewards[table.Key]);
                     // Subtracting the picked rate keeps totalRate equal to the sum of the
                     // remaining entries, so the next draw covers only those.
-                    totalRate -= game.Value;
+                    totalRate -= table.Value;
 
                     tables.RemoveAt(i);
 
