@@ -68,9 +68,8 @@ public class A2UManager : SVSingletonBehaviour<A2UManager>, IUserBlobCallbacks2
 			// longer than any elapsed time.
 			return int.MaxValue;
 		}
-		long t = SVTime.CurrentUnix();
 		// Claimed at 1000, now 1600: returns 600, in CurrentUnix units.
-		return t - A2UManager.Instance._lastRewardClaimedTimestamp;
+		return SVTime.CurrentUnix() - A2UManager.Instance._lastRewardClaimedTimestamp;
 	}
 
 	public Dictionary<string, object> GetBlobDataToSave()
@@ -83,7 +82,6 @@ public class A2UManager : SVSingletonBehaviour<A2UManager>, IUserBlobCallbacks2
 	public void RestoreFromBlobData(Dictionary<string, object> dict)
 	{
 		// Unboxing needs a boxed long; a missing key throws.
-		long lastRewardClaimedTimestamp = (long)dict["lastRewardClaimedTimestamp"];
-		this._lastRewardClaimedTimestamp = lastRewardClaimedTimestamp;
+		this._lastRewardClaimedTimestamp = (long)dict["lastRewardClaimedTimestamp"];
 	}
 }

@@ -156,7 +156,7 @@ public class CollectionEventDialog : MonoBehaviour
 				}
 				else if(RewardSprite != null)
 				{
-					UIHelper.SetIcon((reward as IProtoItem).icon, RewardSprite);
+					UIHelper.SetIcon(reward.icon, RewardSprite);
 				}
 
 				HeroNameLabel.text = (reward as ProtoData).GetItemName();
@@ -325,9 +325,9 @@ public class CollectionEventDialog : MonoBehaviour
 		{
 			// Example: start 1000, week length 600, week 2. The week starts at 1600 and ends at
 			// 2200, so at time 2000 this returns 200.
-			long _weekStart = CollectionEventManager.Instance.GetEventStartTime(eventName) + 
+			long weekStart = CollectionEventManager.Instance.GetEventStartTime(eventName) + 
 				(CollectionEventManager.Instance.GetCurrentWeekForEvent(eventName) - 1) * _eventData.weekLengthSeconds;
-			timeInSeconds = (int)(_weekStart + _eventData.weekLengthSeconds - CollectionEventManager.Instance.GetCurrentTime());
+			timeInSeconds = (int)(weekStart + _eventData.weekLengthSeconds - CollectionEventManager.Instance.GetCurrentTime());
 		}
 
 		return timeInSeconds;

@@ -79,9 +79,9 @@ public class CollectionEventMOTD : MonoBehaviour, IMotdData {
 		} else if (this.MarketTabToOpen.Contains("Quest:")) {
 			// Everything after the first colon is the quest id, so "Quest:abc" opens quest "abc".
 			// Contains matches the prefix anywhere in the string.
-			var eventId = this.MarketTabToOpen.Substring(this.MarketTabToOpen.IndexOf(':')+1);
+			var questId = this.MarketTabToOpen.Substring(this.MarketTabToOpen.IndexOf(':')+1);
 			var questMgr = SVSingletonBehaviour<SVQuestManager>.Instance;
-			var quest = questMgr.GetQuest(eventId);
+			var quest = questMgr.GetQuest(questId);
 			// A missing or hidden quest opens nothing.
 			if (quest != null && quest.visible) {
 				questMgr.ShowDialog(quest, null);

@@ -376,18 +376,18 @@ public class GameEvent
 		
 		foreach (int numDaysBeforeNotification in alertIntervals)
 		{
-			string localNotifeventEnding = eventName + "_alert_" + numDaysBeforeNotification;
+			string localNotifEventEnding = eventName + "_alert_" + numDaysBeforeNotification;
 			
 			// Reminders are keyed by event id and day count, so repeated calls from StartEvent and
 			// RestoreActiveEvent do not queue duplicates.
-			if (!notificationManager.HasLocalNotification(NotificationSubtype.Others, localNotifeventEnding))
+			if (!notificationManager.HasLocalNotification(NotificationSubtype.Others, localNotifEventEnding))
 			{
 				
 				string expiringText = ZLoc.T2 ("App", eventName+ "_expires", new object[] { "days", numDaysBeforeNotification } );
 				// Each reminder fires the given number of whole days before EndTime; e.g. with an
 				// end of 1,000,000 the two-day reminder is scheduled at 1,000,000 - 172,800 =
 				// 827,200.
-				notificationManager.AddLocalNotification(NotificationSubtype.Others, 1, localNotifeventEnding, expiringText, (long)(EndTime - (numDaysBeforeNotification * 24 * 60 * 60)), NotificationAggregation.None, string.Empty, string.Empty);
+				notificationManager.AddLocalNotification(NotificationSubtype.Others, 1, localNotifEventEnding, expiringText, EndTime - (numDaysBeforeNotification * 24 * 60 * 60), NotificationAggregation.None, string.Empty, string.Empty);
 			}
 		}
 		
@@ -395,7 +395,7 @@ public class GameEvent
 		if (!notificationManager.HasLocalNotification(NotificationSubtype.Others, localNotifEventExpired))
 		{
 			
-			string expiredText = ZLoc.T(("App"), eventName + "_expired");
+			string expiredText = ZLoc.T("App", eventName + "_expired");
 			notificationManager.AddLocalNotification(NotificationSubtype.Others, 1, localNotifEventExpired, expiredText, EndTime, NotificationAggregation.None, string.Empty, string.Empty);
 		}
 	}
@@ -587,10 +587,10 @@ public class GameEvent
 			DialogIsShowing = true;
 			SVSingletonBehaviour<DialogManager>.Instance.QueueDialogByName(EndingDialog, delegate(SVDialog dialog)
 			{
-				EventEndingDialog endigScript = dialog.GetComponent<EventEndingDialog>();
-				if (endigScript != null)
+				EventEndingDialog endingScript = dialog.GetComponent<EventEndingDialog>();
+				if (endingScript != null)
 				{
-					endigScript.Setup(this, _eventData.endedSellItems);
+					endingScript.Setup(this, _eventData.endedSellItems);
 				}
 			});
 		}

@@ -178,8 +178,6 @@ public class GameEventModule
 
     public void EndModule()
     {
-        // This value is not read anywhere in the method.
-        long now = SVTime.OverriddenCurrentUnix();
         // A module that was never started ends without its ending dialog, but the ended flag is
         // still set.
         if (IsAlreadyStarted() && !String.IsNullOrEmpty(this._moduleData.endingDialog) && !ShowStoryPanelWhenCompleted)
@@ -500,14 +498,14 @@ public class GameEventModule
     /// </summary>
     public static void DebugClearEventFlags(string moduleId)
     {
-        GameInventoryManager gameInventorManager = GameInventoryManager.Instance;
-        gameInventorManager.SetFlag(moduleId + "_started", 0);
-        gameInventorManager.SetFlag(moduleId + "_ended", 0);
-        gameInventorManager.SetFlag(moduleId + "_unlocked", 0);
-        gameInventorManager.SetFlag(moduleId + "_rewarded", 0);
+        GameInventoryManager gameInventoryManager = GameInventoryManager.Instance;
+        gameInventoryManager.SetFlag(moduleId + "_started", 0);
+        gameInventoryManager.SetFlag(moduleId + "_ended", 0);
+        gameInventoryManager.SetFlag(moduleId + "_unlocked", 0);
+        gameInventoryManager.SetFlag(moduleId + "_rewarded", 0);
 
         // reset weekly challenge flags
-        var flagsList = gameInventorManager.GetInventoryList("flags");
+        var flagsList = gameInventoryManager.GetInventoryList("flags");
         if (flagsList != null)
         {
             // The keys are copied first so that SetFlag does not change the flag collection while
@@ -522,7 +520,7 @@ public class GameEventModule
             }
             foreach (var module in weeklyChallengeModules)
             {
-                gameInventorManager.SetFlag(module.Key, 0);
+                gameInventoryManager.SetFlag(module.Key, 0);
             }
         }
     }

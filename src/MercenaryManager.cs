@@ -843,8 +843,7 @@ public partial class MercenaryManager : SVSingletonBehaviour<MercenaryManager>, 
     {
         if(itemData == null)
         {
-            KeyValuePair<string, int>[] test = { };
-            return test;
+            return new KeyValuePair<string, int>[0];
         }
 
         return itemData.purchaseCosts;
@@ -949,8 +948,7 @@ public partial class MercenaryManager : SVSingletonBehaviour<MercenaryManager>, 
         {
             foreach (Dictionary<string, object> data in deserialized)
             {
-                MercenaryData temp = new MercenaryData(data);
-                _hiredMercenaries.Add(temp);
+                _hiredMercenaries.Add(new MercenaryData(data));
             }
         }
 

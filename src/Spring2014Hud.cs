@@ -189,7 +189,7 @@ public class Spring2014Hud : HolidayHud
 			{
 				if( SVSingletonBehaviour<Spring2014Manager>.Instance.IsInBonusHeroMarketingExperiment() )
 				{
-					if( SVSingletonBehaviour<SVLevelManager>.Instance.Level >= 20 )
+					if( SVSingletonBehaviour<SVLevelManager>.Instance.Level >= Spring2014Manager.REDDRAGON_MINIMUM_LEVEL )
 					{
 						// The flag is set before queueing the dialog, so the intro is shown at
 						// most once per player.

@@ -441,13 +441,13 @@ public class Spring2014Manager : SVSingletonBehaviour<Spring2014Manager>, IUserB
 
     public int GetCurrentWeek()
     {
-        int currentHour = (int)(SVSingletonBehaviour<HolidayManager>.Instance.GetCurrentTime() - Convert.ToInt64(SVSingletonBehaviour<HolidayManager>.Instance.GetEventStartTime(eventName)));
+        int currentWeek = (int)(SVSingletonBehaviour<HolidayManager>.Instance.GetCurrentTime() - Convert.ToInt64(SVSingletonBehaviour<HolidayManager>.Instance.GetEventStartTime(eventName)));
         // Integer division floors before CeilToInt; 604800 seconds elapsed gives week 2, clamped
         // to 1 through 5.
-        currentHour = Mathf.CeilToInt(currentHour / kHatchRecipeDurationSeconds) + 1;
-        currentHour = Mathf.Max(1, currentHour);
-        currentHour = Mathf.Min(currentHour, kNumWeeksInEvent);
-        return currentHour;
+        currentWeek = Mathf.CeilToInt(currentWeek / kHatchRecipeDurationSeconds) + 1;
+        currentWeek = Mathf.Max(1, currentWeek);
+        currentWeek = Mathf.Min(currentWeek, kNumWeeksInEvent);
+        return currentWeek;
     }
 
     public ProtoInventoryItem GetCurrentWeekRecipe()

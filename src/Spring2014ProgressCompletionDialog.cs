@@ -74,21 +74,21 @@ public class Spring2014ProgressCompletionDialog : SVDialog, IHardwareBackButtonH
 			subItem = SVProtoDatabase.GetDataByTypeAndId<IProtoItem>(foundKeys[1]);
 		}
 
-		string eventName = string.Empty;
+		string rewardType = string.Empty;
 
 		if (mainItem != null)
 		{
 			if (mainItem is ProtoRoyal)
 			{
 				this.ContentB.SetActive(true);
-				eventName = "hero";
+				rewardType = "hero";
 
 				ProtoHero hero = SVProtoDatabase.GetDataByTypeAndId<ProtoHero>(((ProtoRoyal)mainItem).hero);
 				this.SetHeroPrefab(hero.visualUI);
 			}
 			else if (mainItem is ProtoMill)
 			{
-				eventName = "egg";
+				rewardType = "egg";
 				this.ContentA.SetActive(true);
 				string imageName = mainItem.icon;
 				// Strips the five-character "_icon" suffix, e.g. "egg_blue_icon" becomes
@@ -106,7 +106,7 @@ public class Spring2014ProgressCompletionDialog : SVDialog, IHardwareBackButtonH
 			}
 			else
 			{
-				eventName = "loot";
+				rewardType = "loot";
 				if (subItem != null)
 				{
 					this.ContentC.SetActive(true);
@@ -147,19 +147,19 @@ public class Spring2014ProgressCompletionDialog : SVDialog, IHardwareBackButtonH
 				// The key suffix comes from the branch above ("hero", "egg" or "loot"), so each
 				// needs all three localized strings.
 				this.CompletionLabel.text = ZLoc.T(
-					"Dialogs.Spring2014ProgressCompletion_" + eventName + "_completionText",
+					"Dialogs.Spring2014ProgressCompletion_" + rewardType + "_completionText",
 					customTermsDictionary.ToDictionary(k => k.Key, k => k.Value));
 			}
 			if(this.CollectLabel != null)
 			{
 				this.CollectLabel.text = ZLoc.T(
-					"Dialogs.Spring2014ProgressCompletion_" + eventName + "_collectText",
+					"Dialogs.Spring2014ProgressCompletion_" + rewardType + "_collectText",
 					customTermsDictionary.ToDictionary(k => k.Key, k => k.Value));
 			}
 			if(this.ActionLabel != null)
 			{
 				this.ActionLabel.text = ZLoc.T(
-					"Dialogs.Spring2014ProgressCompletion_" + eventName + "_collectButton",
+					"Dialogs.Spring2014ProgressCompletion_" + rewardType + "_collectButton",
 					customTermsDictionary.ToDictionary(k => k.Key, k => k.Value));
 			}
 		}
