@@ -24,7 +24,7 @@ public class FacebookRequestManager : SVSingletonBehaviour<FacebookRequestManage
 	{
 		SVEngineNotifications.GameDidLoad += OnGameDidLoad;
 		// Runtime config can turn off orphan deletion; the default is true.
-		deleteOrphanRequests = WellezoUtil.GetOrDefault((Dictionary<string, object>)SVZRuntime.Values, "DeleteOrphanRequests", true);
+		deleteOrphanRequests = WellezoUtil.GetOrDefault(SVZRuntime.Values, "DeleteOrphanRequests", true);
 	}
 	
 	void OnDestroy()

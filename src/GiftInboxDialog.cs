@@ -72,7 +72,7 @@ public class GiftInboxDialog : SVDialog, IAutopoppable
     /// These fields are static so Open and Show can set them before the dialog instance exists.
     /// Start then reads them to pick the first view, and they persist between openings.
     /// </summary>
-    private static GiftInboxMode _currentGiftInboxMode = 0;
+    private static GiftInboxMode _currentGiftInboxMode = GiftInboxMode.Inbox;
     private static GiftInboxTab _currentGiftInboxTab;
 
     SocialManager.AppCode[] tier1Apps = new SocialManager.AppCode[] {
@@ -133,7 +133,7 @@ public class GiftInboxDialog : SVDialog, IAutopoppable
         SocialManager.AppCode.Hit_It_Rich
     };
 
-    #region IAuotpoppable
+    #region IAutopoppable
     public ProtoAutopop AutopopData { get; set;}
 
     public bool Show(string[] showParams)

@@ -80,14 +80,14 @@ public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager>, IUserBlo
 	public static object hasReceivedAnyGifts(object[] args)
 	{
 		ProtoExpression.CheckArgCount("hasReceivedAnyGifts", args, new string[0]);
-		GiftInboxManager instance = SVSingletonBehaviour<GiftInboxManager>.Instance;
-		return (!(instance == null)) ? instance.HasReceivedAnyGifts() : false;
+		GiftInboxManager giftInboxManager = SVSingletonBehaviour<GiftInboxManager>.Instance;
+		return giftInboxManager != null && giftInboxManager.HasReceivedAnyGifts();
 	}
 
 	[ProtoExpressionMethodTableSetup]
 	private static void ProtoExpressionInit()
 	{
-		ProtoExpression.RegisterFunction("hasReceivedAnyGifts", null, new ProtoExpressionFunction(GiftInboxManager.hasReceivedAnyGifts));
+		ProtoExpression.RegisterFunction("hasReceivedAnyGifts", null, GiftInboxManager.hasReceivedAnyGifts);
 	}
 
 	public long LastAcceptedTimestamp
@@ -152,9 +152,9 @@ public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager>, IUserBlo
 				sender.friend = this.GetFriend(sender);
 			}
 		}
-		if (!this._downladingGiftInboxBlob)
+		if (!this._downloadingGiftInboxBlob)
 		{
-			this._downladingGiftInboxBlob = true;
+			this._downloadingGiftInboxBlob = true;
 			base.StartCoroutine(this.DownloadGiftInboxBlobRegularly());
 		}
 		TreasureChest_River.Spawn();
@@ -169,15 +169,15 @@ public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager>, IUserBlo
 
 	public Friend GetFriend(GiftSender giftSender)
 	{
-		SocialManager instance = SVSingletonBehaviour<SocialManager>.Instance;
+		SocialManager socialManager = SVSingletonBehaviour<SocialManager>.Instance;
 		if (giftSender == null || giftSender.playerID == null)
 		{
 			return null;
 		}
 		string pid = giftSender.playerID;
-		if (instance != null)
+		if (socialManager != null)
 		{
-			foreach (Friend appFriend in instance.AppUserFriends.Values)
+			foreach (Friend appFriend in socialManager.AppUserFriends.Values)
 			{
 				if ((appFriend.PlayerID != null && appFriend.PlayerID == pid) || (appFriend.ZID != null && appFriend.ZID == pid) || (appFriend.FBID != null && appFriend.FBID == pid))
 				{
@@ -187,7 +187,7 @@ public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager>, IUserBlo
 					}
 				}
 			}
-			foreach (Friend nonAppFriend in instance.NonAppUserFriends.Values)
+			foreach (Friend nonAppFriend in socialManager.NonAppUserFriends.Values)
 			{
 				if ((nonAppFriend.PlayerID != null && nonAppFriend.PlayerID == pid) || (nonAppFriend.ZID != null && nonAppFriend.ZID == pid) || (nonAppFriend.FBID != null && nonAppFriend.FBID == pid))
 				{
@@ -443,7 +443,7 @@ public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager>, IUserBlo
 		{
 			foreach (Gift existing in giftSender.gifts)
 			{
-				if ((object)existing == (object)gift)
+				if (existing == gift)
 				{
 					giftSender.gifts.Remove(gift);
 					if (giftSender.gifts.Count == 0)
@@ -753,7 +753,7 @@ public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager>, IUserBlo
 				ProtoGift giftData = this.GetGiftData(item);
 				if (giftData != null)
 				{
-					cooldownSeconds = (long)giftData.giftSendCooldown * 3600L;
+					cooldownSeconds = giftData.giftSendCooldown * 3600L;
 					if (sentToPlayer[item].timestamp + cooldownSeconds < now)
 					{
 						sentToPlayer.Remove(item);
@@ -894,7 +894,7 @@ public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager>, IUserBlo
 			}
 			if (giftData.giftExpirationHours > 0)
 			{
-				expirationSeconds = (long)giftData.giftExpirationHours * 3600L;
+				expirationSeconds = giftData.giftExpirationHours * 3600L;
 			}
 			if (count <= 0)
 			{
@@ -1206,13 +1206,13 @@ public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager>, IUserBlo
 
 	public void AddFakeGiftsFromRealFriends(string itemid, int count, int maxfriends, bool overrideGiftLimit = false)
 	{
-		SocialManager instance = SVSingletonBehaviour<SocialManager>.Instance;
-		if (instance == null)
+		SocialManager socialManager = SVSingletonBehaviour<SocialManager>.Instance;
+		if (socialManager == null)
 		{
 			return;
 		}
 		List<Friend> friends = new List<Friend>(0);
-		foreach (Friend friend in instance.AppUserFriends.Values)
+		foreach (Friend friend in socialManager.AppUserFriends.Values)
 		{
 			if (friend.Name == null || friend.Name.Trim() == string.Empty)
 			{
@@ -1421,7 +1421,7 @@ public class GiftInboxManager : SVSingletonBehaviour<GiftInboxManager>, IUserBlo
 
 	private bool _facebookFriendsReady;
 
-	private bool _downladingGiftInboxBlob;
+	private bool _downloadingGiftInboxBlob;
 
 	private float _downloadBlobInterval = 15f;
 

@@ -185,11 +185,11 @@ public class HallOfHeroesCard : MonoBehaviour
         if (string.IsNullOrEmpty(path))
             return null;
 
-        GameObject instance = SVAssetManager.Load<GameObject>(path);
-        if (instance == null)
+        GameObject prefab = SVAssetManager.Load<GameObject>(path);
+        if (prefab == null)
             return null;
 
-        GameObject obj = Instantiate(instance) as GameObject;
+        GameObject obj = Instantiate(prefab) as GameObject;
         obj.transform.parent = parent.transform;
         obj.transform.localPosition = Vector3.zero;
         obj.transform.localRotation = Quaternion.identity;
@@ -728,19 +728,19 @@ public class HallOfHeroesCard : MonoBehaviour
         }
 
         // Turn on the fragment effects and sound
-        HallOfHeroesFragment fragement = FindFragment(id);
-        if (fragement != null)
+        HallOfHeroesFragment fragment = FindFragment(id);
+        if (fragment != null)
         {
-            fragement.Show(true);
-            fragement.HideEffects(null);
+            fragment.Show(true);
+            fragment.HideEffects(null);
 
             if (!string.IsNullOrEmpty(SoundFragmentPlaced))
                 SVEngineNotifications.RaiseSound(SoundFragmentPlaced);
 
-            fragement.ShowEffects(new string[] { "Sparkle" });
+            fragment.ShowEffects(new string[] { "Sparkle" });
 
             // Check if the story is completing
-            bool storyComplete = HallOfHeroes.DoesFragmentCompleteStory(fragement.ProtoFragment);
+            bool storyComplete = HallOfHeroes.DoesFragmentCompleteStory(fragment.ProtoFragment);
             // On the completing fragment, PLACED is not set here. DelayedPopRewards sets it,
             // together with COMPLETED and REWARD_CLAIMED, only when the collect dialog calls back.
             // If the dialog fails to open, the fragment stays unplaced.
@@ -749,11 +749,11 @@ public class HallOfHeroesCard : MonoBehaviour
                 if (_finishFX != null)
                 {
                     StartFinishFX();
-                    StartCoroutine(DelayedPopRewards(PopRewardsDelay, fragement));
+                    StartCoroutine(DelayedPopRewards(PopRewardsDelay, fragment));
                 }
                 else
                 {
-                    StartCoroutine(DelayedPopRewards(0, fragement));
+                    StartCoroutine(DelayedPopRewards(0, fragment));
                 }
 
                 // Nothing is staged after it: until then it is unplaced, and would be staged again.
@@ -761,7 +761,7 @@ public class HallOfHeroesCard : MonoBehaviour
             }
 			else
 			{
-				HallOfHeroes.SetFlag(fragement.ProtoFragment, "PLACED", true);
+				HallOfHeroes.SetFlag(fragment.ProtoFragment, "PLACED", true);
 			}
         }
 

@@ -437,8 +437,8 @@ public class LeaderboardManager : SVSingletonBehaviour<LeaderboardManager>, IUse
                 _currentMOTDText = leaderboardData.leaderboardMOTDText;
                 // A max of 0 or less means no cap, so the limit is long.MaxValue and SetScore
                 // never reroutes to the cheater tier.
-                if (leaderboardData.leaderboadrMaxPoints > 0) {
-                    _leaderboardMaxPoints = leaderboardData.leaderboadrMaxPoints;
+                if (leaderboardData.leaderboardMaxPoints > 0) {
+                    _leaderboardMaxPoints = leaderboardData.leaderboardMaxPoints;
                 } else {
                     _leaderboardMaxPoints = long.MaxValue;
                 }
@@ -1053,7 +1053,7 @@ public class LeaderboardManager : SVSingletonBehaviour<LeaderboardManager>, IUse
     [ProtoExpressionMethodTableSetup]
     private static void ProtoExpressionInit() {
         // Leaderboard functions
-        ProtoExpression.RegisterFunction("IsLeaderboardActive", "'leaderbaordName'",
+        ProtoExpression.RegisterFunction("IsLeaderboardActive", "'leaderboardName'",
                 new ProtoExpressionFunction(IsLeaderboardActive));
     }
 

@@ -49,7 +49,7 @@ public class ProtoLeaderboard : ProtoData
 	/// The property name is spelled this way; renaming it leaves field 12 unchanged on the wire.
 	/// </summary>
 	[ProtoMember(12, IsRequired = false)]
-	public long leaderboadrMaxPoints { get; set; }
+	public long leaderboardMaxPoints { get; set; }
 	
     /// <summary>
     /// This is the only required field, so it is always written, even when null is not expected.

@@ -813,7 +813,7 @@ public partial class SVProtoSerializer2: ProtoBuf.Meta.TypeModel {
           result.leaderboardMOTDText = reader.ReadString();
           break;
         case 12:
-          result.leaderboadrMaxPoints = reader.ReadInt64();
+          result.leaderboardMaxPoints = reader.ReadInt64();
           break;
         case 13:
           result.DLCBundleAndVersion = reader.ReadString();

@@ -70,7 +70,7 @@ public class LeaderboardTests
         var played = (ProtoLeaderboard)db.datas["lb_wood_2026_12"];
         played.leaderboardStartTimeStamp = SVTime.CurrentUnix() - 2000;
         played.leaderboardDuration = 1000;
-        played.leaderboadrMaxPoints = 10;
+        played.leaderboardMaxPoints = 10;
         db.datas["lb_wood_2027_01"] = new ProtoLeaderboard { leaderboardStartTimeStamp = SVTime.CurrentUnix() - 100, leaderboardDuration = 1000,
             leaderboardTasks = played.leaderboardTasks, leaderboardRewards = played.leaderboardRewards };
         DataTests.StartWithData(db, run);
