@@ -115,7 +115,7 @@ namespace UnityEngine
                     : owner.transform.Find(path)?.gameObject;
                 if (o == null)
                     throw new InvalidOperationException("No object " + path + " for " + root.name);
-                return type == typeof(GameObject) ? o : (object)o.GetComponent(type);
+                return type == typeof(GameObject) ? o : o.GetComponent(type);
             }
             if (value.ValueKind == JsonValueKind.Object)
             {
@@ -127,7 +127,7 @@ namespace UnityEngine
             }
             if (value.ValueKind == JsonValueKind.String)
                 return type.IsEnum ? Enum.Parse(type, value.GetString()) : Convert.ChangeType(value.GetString(), type, CultureInfo.InvariantCulture);
-            return Convert.ChangeType(value.ValueKind == JsonValueKind.Number ? (object)value.GetDouble() : value.GetBoolean(), type, CultureInfo.InvariantCulture);
+            return Convert.ChangeType(value.ValueKind == JsonValueKind.Number ? value.GetDouble() : value.GetBoolean(), type, CultureInfo.InvariantCulture);
         }
 
         public static GameObject Clone(GameObject original)
