@@ -189,10 +189,10 @@ public class HallOfHeroes : MonoBehaviour, IGestureListener
 
 		GameHardwareManager.PerformGarbageCollection();
 
-		// Indexed by (int)ViewState; sized 3 to cover Unknown, Index and Hall, so Count must never
-		// be assigned to State or the lookup overflows.
-		_stateCamera = new Camera[ 3 ];
-		_stateObject = new GameObject[ 3 ];
+		// Indexed by (int)ViewState; sized by Count to cover Unknown, Index and Hall, so Count must
+		// never be assigned to State or the lookup overflows.
+		_stateCamera = new Camera[ (int)ViewState.Count ];
+		_stateObject = new GameObject[ (int)ViewState.Count ];
 
 		if ( HallCameraPrefab != null )
 		{
@@ -533,9 +533,9 @@ public class HallOfHeroes : MonoBehaviour, IGestureListener
 
 			Ray ray = _camera.ScreenPointToRay( screenPoint );
 			// Only colliders on layers this camera renders can be hit.
-			int ignore = _camera.cullingMask;
+			int layerMask = _camera.cullingMask;
 			RaycastHit hit;
-			if ( !Physics.Raycast( ray, out hit, _camera.farClipPlane, ignore ) )
+			if ( !Physics.Raycast( ray, out hit, _camera.farClipPlane, layerMask ) )
 			{
 				return false;
 			}
